@@ -375,7 +375,7 @@ public  class DialogBox : MonoBehaviour
 			}
 			else
 			{
-				ci chat = ((ci)this.GetComponent(typeof(ci)));
+				ChatBox chat = ((ChatBox)this.GetComponent(typeof(ChatBox)));
 
 				// The leave message must be sent before QuitGame, while the connection still
 				// exists to carry the RPC.

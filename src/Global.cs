@@ -3280,7 +3280,7 @@ public partial class Global : MonoBehaviour
 
 	/// <summary>
 	/// ClearLevel runs first, and going to the main menu leaves headless mode and reloads settings.
-	/// A scene with a Level object hands the switch to its GameLoader; otherwise the scene loads
+	/// A scene with a Level object hands the switch to its AutoLoad; otherwise the scene loads
 	/// directly.
 	/// </summary>
 	public static void LoadLevel(string levelName)
@@ -3292,7 +3292,7 @@ public partial class Global : MonoBehaviour
 		}
 		if ((bool)GameObject.FindWithTag("Level"))
 		{
-			((GameLoader)(GameObject.FindWithTag("Level").GetComponent(typeof(GameLoader)))).UnLoader(levelName);
+			((AutoLoad)(GameObject.FindWithTag("Level").GetComponent(typeof(AutoLoad)))).UnLoader(levelName);
 		}
 		else
 		{

@@ -65,7 +65,7 @@ public class Launcher : MonoBehaviour
 		Global.WriteBanned();
 		Global.DeleteLevel ("untitled");
 		Global.loadingIsDone = false;
-		((GameLoader) GetComponent (typeof (GameLoader))).Loader (); //Load custom equipment
+		((AutoLoad) GetComponent (typeof (AutoLoad))).Loader (); //Load custom equipment
 	}
 	
 	public void LoadIntro ()

@@ -96,7 +96,7 @@ public class Level : MonoBehaviour
 	
 	//PRIVATE SCRIPT REFERENCES
 	MainMenu menuScript;
-	Chat chatScript;
+	ChatBox chatScript;
 	ScreenShare shareScript;
 	Level levelScript;
 	UnityScript.Lang.Array connectedNamesArray = new UnityScript.Lang.Array();
@@ -122,12 +122,12 @@ public class Level : MonoBehaviour
 	public void Start () 
 	{
 		Global.loadingIsDone = false;
-		((ObjectController)GetComponent(typeof(ObjectController))).Loader();
+		((AutoLoad)GetComponent(typeof(AutoLoad))).Loader();
 
 		if (Application.loadedLevelName == "gamelevel" || Application.loadedLevelName == "mainmenu") 
 		{
 			menuScript = Global.ReturnMenuScript();
-			chatScript = (Chat)menuScript.GetComponent(typeof(Chat));
+			chatScript = (ChatBox)menuScript.GetComponent(typeof(ChatBox));
 			shareScript = (ScreenShare)menuScript.GetComponent(typeof(ScreenShare));
 		}
 		

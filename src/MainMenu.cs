@@ -31,7 +31,7 @@ public class MainMenu : MonoBehaviour
 
     // Other Scripts
     public MonoBehaviour[] screenScripts;
-    public ci chatScript;
+    public ChatBox chatScript;
     public DialogBox dialogScript;
 
     // Workshop

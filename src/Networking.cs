@@ -5,7 +5,7 @@ using Boo.Lang.Runtime;
 
 public class Networking : MonoBehaviour {
 
-	public ci chatScript;
+	public ChatBox chatScript;
 	public MainMenu mainMenuScript;
 	public DialogBox dialogScript;
 	

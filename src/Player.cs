@@ -1708,9 +1708,9 @@ public class Player : MonoBehaviour {
 							var hitByPlayer = (Player) NetworkView.Find(viewID).GetComponent(typeof(Player));
 							if (hitByPlayer.teamNumber == 1) myLevelScript.networkView.RPC("ScoreKill", RPCMode.All, hitByPlayer.playerName, playerName, 1, (Level.alliesScore + Level.killValue));
 							else if (hitByPlayer.teamNumber == 2) myLevelScript.networkView.RPC("ScoreKill", RPCMode.All, hitByPlayer.playerName, playerName, 2, (Level.axisScore + Level.killValue));
-							((MenuMessages) myMenuScript.GetComponent(typeof(MenuMessages))).GameMessage(hitByPlayer.playerName + " killed " + playerName + ".", hitByPlayer.teamNumber);
-						} else ((MenuMessages) myMenuScript.GetComponent(typeof(MenuMessages))).GameMessage(playerName + " hit the ground too hard.", teamNumber);
-					else ((MenuMessages) myMenuScript.GetComponent(typeof(MenuMessages))).GameMessage(playerName + " died.", teamNumber);
+							((ChatBox) myMenuScript.GetComponent(typeof(ChatBox))).GameMessage(hitByPlayer.playerName + " killed " + playerName + ".", hitByPlayer.teamNumber);
+						} else ((ChatBox) myMenuScript.GetComponent(typeof(ChatBox))).GameMessage(playerName + " hit the ground too hard.", teamNumber);
+					else ((ChatBox) myMenuScript.GetComponent(typeof(ChatBox))).GameMessage(playerName + " died.", teamNumber);
 				}
 			}
 	}

@@ -15,7 +15,7 @@ using Array = UnityScript.Lang.Array;
 public class ScreenShare : MonoBehaviour {
 
 	public GUISkin skin;
-	public ci chatScript;
+	public ChatBox chatScript;
 	int alreadyShared;
 	string[] availableMaps = new string[0];
 	Vector2 availableMapsScroll = Vector2.zero;

@@ -43,7 +43,7 @@ public class TEST_PATHFINDING : MonoBehaviour
             closed.Add(current);
             var adjacent = GetAdjacent(current);
             var lowestG = float.PositiveInfinity;
-            for (var i = 0; i < ((Array)adjacent).Length; i++)
+            for (var i = 0; i < ((System.Array)adjacent).Length; i++)
             {
                 if (!Contains(closed, adjacent[i]))
                 {
