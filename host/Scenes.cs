@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static readonly string[] names = { "launcher", "intro", "mainmenu", "gamelevel", "leveleditor", "charactereditor" };
 	public static bool development;
@@ -25,7 +25,7 @@ public static class Scenes
 				var logo = Make("Logo", "Untagged");
 				logo.transform.rotation = Quaternion.Euler(0, 30, 0);
 				var intro = Make("Intro", "Untagged", typeof(Intro)).GetComponent<Intro>();
-				intro.logo = logo; intro.sceneTime = 5; intro.cameraFadeTime = 1;
+				intro.logo = logo; intro.sceneTime = 1.5f; intro.cameraFadeTime = 0.5f;
 				Camera().AddComponent(typeof(CameraFade));
 				break;
 			case "mainmenu":
@@ -34,6 +34,8 @@ public static class Scenes
 				Level();
 				Steam();
 				break;
+			case "charactereditor": CharacterEditorScene(); break;
+			case "leveleditor": LevelEditorScene(); break;
 			default:
 				Debug.Log("Scene " + scene + " is not built by the start.");
 				break;
@@ -80,21 +82,21 @@ public static class Scenes
 		return m;
 	}
 
-	static GameObject Camera()
+	public static GameObject Camera()
 	{
 		var cam = Make("Main Camera", "MainCamera", typeof(Camera), typeof(AudioListener), typeof(Bloom), typeof(SunShafts));
 		cam.transform.position = new Vector3(0, 10, -20);
 		return cam;
 	}
-	static void Steam() { Make("Steam", "Steam", typeof(Steamworks), typeof(SteamWorkshop)); }
+	public static void Steam() { Make("Steam", "Steam", typeof(Steamworks), typeof(SteamWorkshop)); }
 
 	/// The menu: the main menu and its screens, the dialogs, the chat and the network messages.
-	static GameObject Menu(string firstMenu)
+	public static GameObject Menu(string firstMenu)
 	{
 		var menu = Make("Menu", "Menu", typeof(AudioSource), typeof(NetworkView), typeof(MainMenu), typeof(DialogBox), typeof(ChatBox), typeof(Networking), typeof(MenuControl),
 			typeof(ScreenHost), typeof(ScreenJoin), typeof(ScreenOptions), typeof(ScreenCredits), typeof(ScreenPlayer), typeof(ScreenShare), typeof(ScreenInGame));
 		var main = menu.GetComponent<MainMenu>();
-		main.firstMenu = firstMenu;
+		main.firstMenu = firstMenu; main.enabled = false;
 		main.screenScripts = new MonoBehaviour[] { menu.GetComponent<ScreenHost>(), menu.GetComponent<ScreenJoin>(), menu.GetComponent<ScreenOptions>(), menu.GetComponent<ScreenCredits>(),
 			menu.GetComponent<ScreenPlayer>(), menu.GetComponent<ScreenShare>(), menu.GetComponent<ScreenInGame>() };
 		foreach (var s in main.screenScripts) s.enabled = false;
@@ -109,7 +111,7 @@ public static class Scenes
 	}
 
 	/// The level: Level with its loader, the parents that a map's objects go under, the music, the ambient sound and the sun.
-	static GameObject Level()
+	public static GameObject Level()
 	{
 		var level = Make("Level", "Level", typeof(NetworkView), typeof(AudioSource), typeof(Level), typeof(AutoLoad));
 		foreach (var parent in new[] { "Brushes", "Props", "Plants", "Effects", "Gameplay" }) Make(parent, parent);

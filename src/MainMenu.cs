@@ -452,6 +452,8 @@ public class MainMenu : MonoBehaviour
                 Global.ReadSettings();
                 Global.ApplySettings();
 
+                // Enabled first: OnEnable makes the menu arrays that ChangeMenu compares against.
+                this.enabled = true;
                 ChangeMenu(null, firstMenu);
                 Screen.lockCursor = false;
                 chatScript.enabled = false;
@@ -465,8 +467,6 @@ public class MainMenu : MonoBehaviour
                     }
                     else if (myPlayer.GetComponent(typeof(Spectator))) ((Spectator)myPlayer.GetComponent(typeof(Spectator))).DisableInput();
                 }
-
-                this.enabled = true;
             }
         else
         {

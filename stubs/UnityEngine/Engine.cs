@@ -90,6 +90,7 @@ namespace UnityEngine
 			if (o is GameObject go)
 			{
 				foreach (Transform child in go.transform) DestroyNow(child.gameObject);
+				foreach (var c in go.components.ToArray()) if (c is MonoBehaviour m && m.awoken && go.InScene) { if (m.enabled && go.activeInHierarchy) Call(m, "OnDisable", null); Call(m, "OnDestroy", null); m.awoken = false; }
 				foreach (var c in go.components.ToArray()) DestroyNow(c);
 				go.destroyed = true;
 				go.transform.parent?.children.Remove(go.transform);
@@ -251,7 +252,7 @@ namespace UnityEngine
 			Resume(Coroutine.Phase.Update);
 			foreach (var m in Behaviours(true).ToList()) if (m.started) Call(m, "LateUpdate", null);
 			GUI.BeginPass();
-			foreach (var m in Behaviours(true).ToList()) if (m.started) Call(m, "OnGUI", null);
+			foreach (var m in Behaviours(true).ToList()) if (m.started) { GUI.ResetState(); Call(m, "OnGUI", null); }
 			GUI.EndPass();
 			AfterGUI?.Invoke();
 			Resume(Coroutine.Phase.EndOfFrame);

@@ -75,11 +75,14 @@ namespace UnityEngine
 		internal static void BeginPass()
 		{
 			current = new List<Control>();
-			enabled = true; tooltip = "";
+			tooltip = "";
 			var key = Input.pressedThisFrame;
 			Event.current = key == KeyCode.None || key >= KeyCode.Mouse0 ? new Event { mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) }
 				: new Event { type = EventType.KeyDown, keyCode = key, character = key == KeyCode.Return ? '\n' : '\0' };
 		}
+		/// Each behaviour's OnGUI starts with the default skin, colours and enabled state.
+		internal static void ResetState() { enabled = true; color = contentColor = backgroundColor = Color.white; skin = defaultSkin; }
+		static readonly GUISkin defaultSkin = skin;
 		internal static void EndPass() { last = current; clickAt = typeAt = -1; typed = null; }
 
 		static string Text(object content)
