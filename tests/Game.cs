@@ -14,9 +14,11 @@ public class GameCollection : ICollectionFixture<Game> { }
 public class Game
 {
 	public static readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+	public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
 	public Game()
 	{
-		Directory.CreateDirectory(Folder);
+		Directory.CreateDirectory(Path.Combine(Folder, "Maps"));
+		foreach (var map in Directory.GetFiles(Path.Combine(Root, "Maps"))) File.Copy(map, Path.Combine(Folder, "Maps", Path.GetFileName(map)), true);
 		Environment.CurrentDirectory = Folder;
 		Environment.SetEnvironmentVariable("MASTERSERVER_DIR", Path.Combine(Folder, "masterserver"));
 		Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", Path.Combine(Folder, "steam"));
@@ -27,4 +29,35 @@ public class Game
 	public static void Do(string command, float seconds = 0.5f) { Program.Run(command); Program.Frames(seconds); }
 	public static string[] Screen() { return GUI.last.Select(c => c.text).ToArray(); }
 	public static bool Shows(string text) { return GUI.last.Any(c => string.Equals(c.text, text, StringComparison.OrdinalIgnoreCase)); }
+}
+
+/// Another running copy of the game, started as the player starts it, in a folder of its own.
+public sealed class Copy : IDisposable
+{
+	readonly Process process;
+	readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+	public readonly string Folder;
+	public Copy(string name, params string[] args)
+	{
+		Folder = Path.Combine(Game.Folder, name);
+		Directory.CreateDirectory(Path.Combine(Folder, "Maps"));
+		foreach (var map in Directory.GetFiles(Path.Combine(Game.Root, "Maps"))) File.Copy(map, Path.Combine(Folder, "Maps", Path.GetFileName(map)), true);
+		var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\" " + string.Join(" ", args))
+		{ WorkingDirectory = Folder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		info.Environment["MASTERSERVER_DIR"] = Path.Combine(Game.Folder, "masterserver");
+		info.Environment["STEAM_STANDIN_DIR"] = Path.Combine(Game.Folder, "steam");
+		process = Process.Start(info);
+		process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+		process.BeginOutputReadLine();
+	}
+	public string Output { get { lock (output) return output.ToString(); } }
+	public void Type(string command) { process.StandardInput.WriteLine(command); }
+	/// Waits until the copy has printed the text (or the time runs out) and says whether it did.
+	public bool Says(string text, int seconds = 30)
+	{
+		for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100)) if (Output.Contains(text)) return true;
+		return false;
+	}
+	public int Exit(int seconds = 30) { process.WaitForExit(seconds * 1000); return process.HasExited ? process.ExitCode : -1; }
+	public void Dispose() { if (!process.HasExited) process.Kill(true); process.Dispose(); }
 }
