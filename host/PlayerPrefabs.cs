@@ -53,7 +53,8 @@ public static partial class Prefabs
 			var capsule = p.GetComponent<CapsuleCollider>(); capsule.center = new Vector3(0, 1.3f, 0); capsule.height = 1.8f;
 			foreach (var bone in bones.Skip(1).Take(2))
 			{
-				// Ragdoll parts, off until Ragdoll turns them on.
+				// Ragdoll parts, off until Ragdoll turns them on; on Ignore Raycast so that no cast stands on or aims at them.
+				bone.gameObject.layer = 2;
 				var box = bone.gameObject.AddComponent<BoxCollider>(); box.size = Vector3.one * 0.5f; box.enabled = false;
 				var part = bone.gameObject.AddComponent<Rigidbody>(); part.isKinematic = true; part.useGravity = false; part.detectCollisions = false;
 			}
@@ -66,6 +67,8 @@ public static partial class Prefabs
 			}
 			var target = Child(p, "CameraTarget", 0.5f, 1, 0);
 			player.robot = robot;
+			// Unity's serializer keeps a [Serializable] class's array items, never nulls: GetWeapon stops both slots first.
+			player.weapons = new[] { new Weapon(), new Weapon() };
 			player.myAnimatorScript = anim; player.mySerializedScript = ser; player.myAudioScript = audio; player.myClothingScript = p.GetComponent<PlayerClothing>();
 			player.bodyRenderer = body; player.ragdollParent = model; player.flagBone = bones[1]; player.damageUpgradeTargets = bones.Skip(3).ToArray();
 			player.trails = bones.Skip(3).Select(b => b.gameObject.AddComponent<TrailRenderer>()).ToArray();

@@ -34,6 +34,15 @@ public static partial class Scenes
 				Level();
 				Steam();
 				break;
+			case "gamelevel":
+				Camera().AddComponent(typeof(CameraFade));
+				Menu("In-Game Menu");
+				var level = Level().GetComponent<Level>();
+				// Whatever falls out of the map meets this floor far below, and the impact kills it.
+				level.worldKillBox = Engine.Asset("WorldKillBox", k => { k.transform.position = new Vector3(0, -500, 0); ((BoxCollider)k.AddComponent(typeof(BoxCollider))).size = new Vector3(100000, 10, 100000); });
+				level.pointSoundPrefab = Engine.Asset("PointSound", p => { p.AddComponent(typeof(AudioSource)); ((AutoDestructTimer)p.AddComponent(typeof(AutoDestructTimer))).destroyTime = 2; });
+				Steam();
+				break;
 			case "charactereditor": CharacterEditorScene(); break;
 			case "leveleditor": LevelEditorScene(); break;
 			default:

@@ -194,8 +194,16 @@ namespace UnityEngine
 				foreach (var item in l) copy.Add(Remap(item, map));
 				return copy;
 			}
+			if (v != null && !(v is string) && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable) && !(v is Delegate))
+			{
+				var copy = memberwiseClone.Invoke(v, null);
+				foreach (var f in v.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+					if (!f.IsInitOnly && ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false))) f.SetValue(copy, Remap(f.GetValue(v), map));
+				return copy;
+			}
 			return v;
 		}
+		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
 
 		/// Builds a scene in code as the start describes it, then wakes what it made.
 		internal static void Build(Action make)
