@@ -61,3 +61,9 @@ public sealed class Copy : IDisposable
 	public int Exit(int seconds = 30) { process.WaitForExit(seconds * 1000); return process.HasExited ? process.ExitCode : -1; }
 	public void Dispose() { if (!process.HasExited) process.Kill(true); process.Dispose(); }
 }
+
+public static class Controls
+{
+	/// The index of the first control after the label with this text (a field's label comes just before it).
+	public static int After(string label) { return GUI.last.FindIndex(c => c.text == label) + 1; }
+}
