@@ -40,11 +40,13 @@ public static partial class Prefabs
 			return indicator.transform;
 		}
 
-		// Brushes: a cube whose three submeshes (top, sides, bottom) take the three saved materials.
+		// Brushes: a cube with uvs (the brush merger copies them) whose three submeshes (top, sides,
+		// bottom) take the three saved materials.
 		foreach (BrushType type in Enum.GetValues(typeof(BrushType)))
 		{
 			if (type == BrushType.Grass) continue;
 			var mesh = Scenes.Cube(type.ToString()); var t = mesh.triangles;
+			mesh.uv = new Vector2[mesh.vertexCount];
 			mesh.SetTriangles(t.Skip(18).Take(6).ToArray(), 0);
 			mesh.SetTriangles(t.Take(12).Concat(t.Skip(24)).ToArray(), 1);
 			mesh.SetTriangles(t.Skip(12).Take(6).ToArray(), 2);

@@ -46,7 +46,7 @@ public static partial class Scenes
 			case "charactereditor": CharacterEditorScene(); break;
 			case "leveleditor": LevelEditorScene(); break;
 			default:
-				Debug.Log("Scene " + scene + " is not built by the start.");
+				if (!TestScene(scene)) Debug.Log("Scene " + scene + " is not built by the start.");
 				break;
 		}
 	}

@@ -53,7 +53,9 @@ namespace UnityEngine
 				foreach (var go in Engine.SceneObjects())
 					foreach (var r in go.components.OfType<Renderer>())
 						foreach (var m in r.sharedMaterials) if (m != null && !found.Contains(m)) found.Add(m);
-			return found.ToArray();
+			var typed = Array.CreateInstance(t, found.Count);
+			for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+			return (Object[])typed;
 		}
 		public static Object FindObjectOfType(Type t) { return FindObjectsOfType(t).FirstOrDefault(); }
 
