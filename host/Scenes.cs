@@ -105,6 +105,8 @@ public static partial class Scenes
 		var menu = Make("Menu", "Menu", typeof(AudioSource), typeof(NetworkView), typeof(MainMenu), typeof(DialogBox), typeof(ChatBox), typeof(Networking), typeof(MenuControl),
 			typeof(ScreenHost), typeof(ScreenJoin), typeof(ScreenOptions), typeof(ScreenCredits), typeof(ScreenPlayer), typeof(ScreenShare), typeof(ScreenInGame));
 		var main = menu.GetComponent<MainMenu>();
+		// MainMenu plays interface sounds 0 to 9 (CreatePlayer: 8 and 9).
+		main.interfaceSounds = Enumerable.Range(0, 10).Select(i => (AudioClip)Blank(typeof(AudioClip), "interfaceSounds" + i)).ToArray();
 		main.firstMenu = firstMenu; main.enabled = false;
 		main.screenScripts = new MonoBehaviour[] { menu.GetComponent<ScreenHost>(), menu.GetComponent<ScreenJoin>(), menu.GetComponent<ScreenOptions>(), menu.GetComponent<ScreenCredits>(),
 			menu.GetComponent<ScreenPlayer>(), menu.GetComponent<ScreenShare>(), menu.GetComponent<ScreenInGame>() };

@@ -266,6 +266,7 @@ public  class DialogBox : MonoBehaviour
 		{
 			Global.SettingsDefaults();
 			Global.ApplySettings();
+			((MainMenu)this.GetComponent(typeof(MainMenu))).LoadMenu(((MainMenu)this.GetComponent(typeof(MainMenu))).optionsMenu, typeof(ScreenOptions));
 			this.CloseDialogBox();
 		}
 		GUILayout.FlexibleSpace();

@@ -12,6 +12,12 @@ public partial class Global : MonoBehaviour
 			Global.WriteSettings();
 		}
 		Language.Localize(SettingsInfo.language);
+		// The menus' buttons are made from the language's texts, so they are made again.
+		MainMenu menu = (MainMenu)FindObjectOfType(typeof(MainMenu));
+		if (menu)
+		{
+			menu.SetMenu();
+		}
 		Resolution resolution = SettingsInfo.resolution;
 		if (resolution.width > 0 && resolution.height > 0)
 		{

@@ -326,6 +326,9 @@ public class Language : MonoBehaviour {
     [System.NonSerialized] public static string characterChoice = "Character";
     [System.NonSerialized] public static string characterChoiceTooltip = "Choose a character loadout.";
     [System.NonSerialized] public static string nextWave = "Next wave:";
+    // The English texts above, kept so that each language starts from them.
+    static readonly System.Reflection.FieldInfo[] texts = typeof(Language).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+    static readonly object[] english = System.Array.ConvertAll(texts, f => f.GetValue(null));
 
     // FUNCTIONS
 
@@ -336,9 +339,8 @@ public class Language : MonoBehaviour {
         // "Language/".
         string path = Global.directoryRoot + "Language/" + language + ".txt";
         string[] lines;
-        // When there is no file, every field keeps the value it already holds. After another
-        // language has been loaded, those earlier values stay in place and the English defaults
-        // are not restored.
+        // Every text starts from English, so a missing file or key gives the English text.
+        for (int i = 0; i < texts.Length; i++) texts[i].SetValue(null, english[i]);
         if(File.Exists(path))
         {
             // The whole file is read into memory at once, with the encoding given by Global.utf8.
