@@ -11,7 +11,7 @@ public class CharacterEditorTests
 	[Fact]
 	public void MakesSavesAndOpensACharacterThatBecomesTheActiveOne()
 	{
-		if (!Game.Shows("CHARACTER")) Game.Do("key Escape");
+		Game.Home();
 		Game.Do("click Character"); Game.Do("click Yes", 3);
 		Game.Do("click Cockpit01"); Game.Do("click Fuselage"); Game.Do("click Fuselage01");
 		// The save box ends with its name field, Save and Cancel; "Pilot!" is cleaned to pilot.

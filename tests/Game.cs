@@ -25,6 +25,13 @@ public class Game
 		Program.Start(new string[0]);
 		Program.Frames(8);
 	}
+	/// Brings the game back to a fresh main menu, as a test's starting point.
+	public static void Home()
+	{
+		if (Network.peerType != NetworkPeerType.Disconnected) { Network.Disconnect(200); Program.Frames(1); }
+		Application.LoadLevel("mainmenu");
+		Program.Frames(5);
+	}
 	/// Types a command as the player does, then lets the game run for a while.
 	public static void Do(string command, float seconds = 0.5f) { Program.Run(command); Program.Frames(seconds); }
 	public static string[] Screen() { return GUI.last.Select(c => c.text).ToArray(); }

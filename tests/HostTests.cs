@@ -9,6 +9,7 @@ public class HostTests
 	[Fact]
 	public void HostingListsTheServerAndLeavingReturnsToTheMainMenu()
 	{
+		Game.Home();
 		Game.Do("click Host Game");
 		Game.Do("type " + Controls.After("Server Name") + " Test Server");
 		Game.Do("type " + Controls.After("Port") + " 26100");

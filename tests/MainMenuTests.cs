@@ -8,7 +8,7 @@ public class MainMenuTests
 	[Fact]
 	public void MainMenuOpensCreditsAndGuideAndTogglesWithEscape()
 	{
-		Game.Do("key Escape"); if (!Game.Shows("JOIN GAME")) Game.Do("key Escape");
+		Game.Home();
 		Assert.True(new[] { "JOIN GAME", "HOST GAME", "CHARACTER", "OPTIONS", "EDITOR", "GUIDE", "CREDITS", "QUIT", "Download Subscribed" }.All(Game.Shows));
 		Assert.Contains(GUI.last, c => c.text.StartsWith("Version: " + Global.currentGameVersion));
 		Game.Do("click Credits");

@@ -150,7 +150,8 @@ namespace UnityEngine
 		public Mesh sharedMesh;
 		public Mesh mesh
 		{
-			get { if (sharedMesh != null && !owned) { sharedMesh = (Mesh)Instantiate(sharedMesh); owned = true; } return sharedMesh; }
+			// As the engine does: a filter with no mesh gets a new one; a shared one is copied for this filter.
+			get { if (sharedMesh == null) { sharedMesh = new Mesh(); owned = true; } else if (!owned) { sharedMesh = (Mesh)Instantiate(sharedMesh); owned = true; } return sharedMesh; }
 			set { sharedMesh = value; owned = true; }
 		}
 		bool owned;
