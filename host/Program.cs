@@ -46,6 +46,13 @@ public static class Program
 	/// Runs frames for the given game seconds without waiting for the clock (tests).
 	public static void Frames(float seconds) { for (var end = Time.time + seconds; Time.time < end && !Engine.quit;) Engine.Frame(); }
 
+	/// Prints an object and its active children, indented, with tag and world position.
+	static void List(Transform t, string indent)
+	{
+		Console.WriteLine(indent + t.name + " [" + t.tag + "] " + t.position);
+		foreach (Transform child in t) if (child.gameObject.activeSelf) List(child, indent + "  ");
+	}
+
 	/// Carries out one typed command; what it changes takes effect on the next frame.
 	public static void Run(string line)
 	{
@@ -83,8 +90,7 @@ public static class Program
 				Console.WriteLine("mouse at " + arg + " " + rest);
 				break;
 			case "objects":
-				foreach (var go in Engine.SceneObjects().Where(g => g.activeInHierarchy && g.transform.parent == null))
-					Console.WriteLine(go.name + " [" + go.tag + "] " + go.transform.position);
+				foreach (var go in Engine.SceneObjects().Where(g => g.activeInHierarchy && g.transform.parent == null)) List(go.transform, "");
 				break;
 			case "wait":
 				waitUntil = Time.time + float.Parse(arg, CultureInfo.InvariantCulture);

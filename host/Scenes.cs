@@ -62,6 +62,7 @@ public static partial class Scenes
 	/// Gives each empty public asset field (textures, skins, sounds, materials, meshes, and arrays of them) a blank asset named after the field.
 	public static void Fill(Component c)
 	{
+		if (c is Renderer r && r.sharedMaterials.Length == 0) r.sharedMaterial = (Material)Blank(typeof(Material), "material");
 		foreach (var f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (f.IsNotSerialized || f.GetValue(c) is UnityEngine.Object o && o || f.GetValue(c) is Array a && a.Length > 0) continue;

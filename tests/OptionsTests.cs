@@ -10,7 +10,7 @@ public class OptionsTests
 	[Fact]
 	public void OptionsChangeApplyAndKeepTheSettingsAndTheLanguage()
 	{
-		Game.Do("key Escape"); if (!Game.Shows("JOIN GAME")) Game.Do("key Escape");
+		Game.Home();
 		Game.Do("click Options");
 		Game.Do("click " + After("Language"));
 		Assert.True(Game.Shows(Language.noLanguages));

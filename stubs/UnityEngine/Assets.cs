@@ -160,10 +160,19 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true, castShadows = true, receiveShadows = true;
-		public Material[] sharedMaterials = new Material[0];
-		public Material sharedMaterial { get { return sharedMaterials.FirstOrDefault(); } set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; } }
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value; } }
+		Material[] mats = new Material[0];
+		bool instanced;
+		/// Copies of the array, as the engine hands them out; material and materials make this renderer's own instances first.
+		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); instanced = false; } }
+		public Material sharedMaterial { get { return mats.FirstOrDefault(); } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; instanced = false; } }
+		public Material material { get { Instance(); return mats.FirstOrDefault(); } set { sharedMaterial = value; instanced = true; } }
+		public Material[] materials { get { Instance(); return (Material[])mats.Clone(); } set { sharedMaterials = value; instanced = true; } }
+		void Instance()
+		{
+			if (instanced) return;
+			mats = mats.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+			instanced = true;
+		}
 		public bool isVisible { get { return enabled; } }
 		internal virtual Bounds LocalBounds { get { var f = GetComponent<MeshFilter>(); return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero); } }
 		/// The world bounds: the box around the local bounds' corners carried through the transform.

@@ -21,7 +21,7 @@ namespace UnityEngine
 		string objName = "";
 		public virtual string name { get { return objName; } set { objName = value ?? ""; } }
 		public int GetInstanceID() { return id; }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object o) { return o is Object other ? this == other : o == null && !this; }
 		static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
