@@ -536,7 +536,12 @@ public class MainMenu : MonoBehaviour
             case 9:
                 Dialog(18);
                 break;
+            case 10:
+                Dialog(14);
+                break;
         }
+        // Shown once: the dialogs' own buttons do not all clear it.
+        Global.kicked = 0;
     }
 
     public virtual IEnumerator SlowLoop()

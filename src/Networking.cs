@@ -41,15 +41,14 @@ public class Networking : MonoBehaviour {
 	}
 	
 	System.Collections.IEnumerator OnDisconnectedFromServer (NetworkDisconnection info) {
-		// The half-second wait lets the disconnect finish before the dialog is shown and the main
-		// menu is loaded.
+		// The half-second wait lets the disconnect finish before the main menu is loaded.
 		yield return new WaitForSeconds(0.5f);
 		switch(info)
 		{
 			case NetworkDisconnection.Disconnected:	break;
-			// Only a lost connection shows a dialog; a normal disconnect goes back to the menu
-			// quietly.
-			case NetworkDisconnection.LostConnection:	mainMenuScript.Dialog(14); break;
+			// Only a lost connection shows a dialog, opened by the main menu once loaded (loading
+			// closes any dialog open before); a normal disconnect goes back to the menu quietly.
+			case NetworkDisconnection.LostConnection:	Global.kicked = 10; break;
 		}
 		Debug.Log ("Disconnected.");
 		chatScript.ClearChat();

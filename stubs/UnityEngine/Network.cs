@@ -335,9 +335,10 @@ namespace UnityEngine
 		}
 		static void Welcome(Peer p, string password, string guid)
 		{
+			// As Unity's: a full server refuses before the password is looked at.
 			var error = !isServer ? NetworkConnectionError.ConnectionFailed
-				: !string.IsNullOrEmpty(incomingPassword) && password != incomingPassword ? NetworkConnectionError.InvalidPassword
-				: peers.Count >= maxConnections ? NetworkConnectionError.TooManyConnectedPlayers : NetworkConnectionError.NoError;
+				: peers.Count >= maxConnections ? NetworkConnectionError.TooManyConnectedPlayers
+				: !string.IsNullOrEmpty(incomingPassword) && password != incomingPassword ? NetworkConnectionError.InvalidPassword : NetworkConnectionError.NoError;
 			if (error != NetworkConnectionError.NoError) { Send(p, Write(Msg.Reject, w => w.Write((int)error))); Hang(p); return; }
 			p.index = ++nextIndex; p.guid = guid;
 			peers.Add(p);
