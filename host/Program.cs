@@ -70,7 +70,9 @@ public static class Program
 				Console.WriteLine("-- " + GUI.last.Count + " controls");
 				break;
 			case "click":
-				int at = int.TryParse(arg, out var n) ? n : GUI.last.FindIndex(c => string.Equals(c.text, (arg + " " + rest).Trim(), StringComparison.OrdinalIgnoreCase));
+				// By text: the first enabled control with it, else the first one.
+				Predicate<GUI.Control> named = c => string.Equals(c.text, (arg + " " + rest).Trim(), StringComparison.OrdinalIgnoreCase);
+				int at = int.TryParse(arg, out var n) ? n : GUI.last.FindIndex(c => c.enabled && named(c)) is var e && e >= 0 ? e : GUI.last.FindIndex(named);
 				if (at < 0 || at >= GUI.last.Count) { Console.WriteLine("no control " + arg + " " + rest); break; }
 				GUI.clickAt = at;
 				Console.WriteLine("clicked " + at + " " + GUI.last[at].kind + " " + GUI.last[at].text);
