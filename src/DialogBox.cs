@@ -1011,7 +1011,7 @@ public  class DialogBox : MonoBehaviour
 		// end the dialog.
 		if (!this.updateFinished && GUILayout.Button(Language.cancel)) 
 		{
-			// Only stops the wait if UpdateFilesWait was started by name.
+			// The main menu starts UpdateFilesWait by name, so it stops here.
 			StopCoroutine("UpdateFilesWait");
 			Global.ReturnWorkshopScript().CancelDownloadMaps();
 			CloseDialogBox();

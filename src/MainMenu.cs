@@ -171,8 +171,9 @@ public class MainMenu : MonoBehaviour
 
             if (GUI.Button(workshopTextRect, Language.downloadSubscribed, "Header") && Global.useSteam && Steamworks.SteamInterface != null)
             {
-                StartCoroutine(Global.ReturnWorkshopScript().DownloadMaps());
-                StartCoroutine(dialogScript.UpdateFilesWait());
+                // Started by name on their own objects, so that the dialog's Cancel stops them.
+                Global.ReturnWorkshopScript().StartCoroutine("DownloadMaps");
+                dialogScript.StartCoroutine("UpdateFilesWait");
             }
         }
 

@@ -105,7 +105,7 @@ public class SteamWorkshop : MonoBehaviour
 		for (int i = 0; i < publishedFileDetails.Length; i++) {
 			// An entry with the same title or the same file name counts as the same map and is
 			// updated instead of published again, and the first match wins.
-			if ((mapTitle == publishedFileDetails[i].Title) || (mapName == publishedFileDetails[i].FileName)) {
+			if ((mapTitle == publishedFileDetails[i].Title) || (mapName + ".txt" == publishedFileDetails[i].FileName)) {
 				updatingPublishedFile = true;
 				fileArrayIndex = i;
 				break;
