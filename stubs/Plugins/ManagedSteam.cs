@@ -1,5 +1,5 @@
 // Plain stand-in for the Steam client library (ManagedSteam): always signed in as one local user (the OS
-// user name, account 1). Everything is kept under $STEAM_STANDIN_DIR, or <temp>/steam-standin, which every
+// user name, account 1, or the user that STEAM_STANDIN_USER names). Everything is kept under $STEAM_STANDIN_DIR, or <temp>/steam-standin, which every
 // copy of the game on this machine shares: cloud/<account>/<name> holds the user's Cloud files;
 // workshop/<id>.json the entry (title, description, file names, tags, owner, app, times), <id>.file and
 // <id>.preview its bytes, <id>.unsub<account> that this account unsubscribed (every entry is subscribed
@@ -58,7 +58,9 @@ namespace ManagedSteam
 
 	public sealed class Steam : ICloud, IUGC, IUser, IFriends
 	{
-		public const uint Account = 1;
+		// STEAM_STANDIN_USER names another local user, so that two copies on this machine are two players.
+		static readonly string user = Environment.GetEnvironmentVariable("STEAM_STANDIN_USER");
+		public static readonly uint Account = string.IsNullOrWhiteSpace(user) ? 1 : 2 + (uint)user.Aggregate(7, (h, c) => unchecked(h * 31 + c) & 0xFFFFF);
 		class Entry { public ulong Id; public uint Owner, App, Created, Updated; public int Visibility, Type; public string Title, Description, File, Preview; public List<string> Tags; }
 		class Query { public uint Account, App, Page; public UserUGCList List; public List<PublishedFileId> Found; }
 		static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
@@ -111,7 +113,7 @@ namespace ManagedSteam
 		bool Has(string n) => CloudPath(n) is string p && File.Exists(p);
 
 		public SteamID GetSteamID() => new SteamID(76561197960265728UL + Account);
-		public string GetPersonaName() => string.IsNullOrWhiteSpace(Environment.UserName) ? "Player" : Environment.UserName;
+		public string GetPersonaName() => !string.IsNullOrWhiteSpace(user) ? user : string.IsNullOrWhiteSpace(Environment.UserName) ? "Player" : Environment.UserName;
 		public void ActivateGameOverlayToWebPage(string url) => UnityEngine.Debug.Log("Steam overlay: " + url);
 
 		public bool Write(string name, IntPtr data, int size)
