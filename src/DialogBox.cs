@@ -793,7 +793,8 @@ public  class DialogBox : MonoBehaviour
 	public virtual void SaveServerMapConf()
 	{
 		GUILayout.BeginVertical();
-		GUILayout.Label(Language.savedMap + " " + Global.currentMapName);
+		// Only a client saves the server's map, and a client's current map is its autosave copy of it.
+		GUILayout.Label(Language.savedMap + " " + Global.FormatMapName(Level.serverMapName));
 		GUILayout.FlexibleSpace();
 		GUILayout.BeginHorizontal();
 
