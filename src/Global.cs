@@ -376,6 +376,7 @@ public partial class Global : MonoBehaviour
 			"deleteKey=" + SettingsInfo.deleteKey.code,
 			"copyKey=" + SettingsInfo.copyKey.code,
 			"resetKey=" + SettingsInfo.resetKey.code,
+			"toggleGridKey=" + SettingsInfo.toggleGridKey.code,
 			"zoomKey=" + SettingsInfo.zoomKey.code
 		};
 		System.IO.File.WriteAllLines(path, settingsLines, Global.utf8);
@@ -571,6 +572,10 @@ public partial class Global : MonoBehaviour
 					else if (splitLine[0] == "resetKey")
 					{
 						SettingsInfo.resetKey.code = (KeyCode)(System.Enum.Parse(typeof(KeyCode), splitLine[1], true));
+					}
+					else if (splitLine[0] == "toggleGridKey")
+					{
+						SettingsInfo.toggleGridKey.code = (KeyCode)(System.Enum.Parse(typeof(KeyCode), splitLine[1], true));
 					}
 					else if (splitLine[0] == "zoomKey")
 					{
@@ -1480,14 +1485,19 @@ public partial class Global : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns 2 on the server and 0 everywhere else.
+	/// Returns 2 on the server, 1 for a player named in moderators.txt and 0 everywhere else.
 	/// </summary>
 	public static int ServerRank()
 	{
 		int myRank = 0;
+		Global.ReadModerators();
 		if (Network.isServer)
 		{
 			myRank = 2;
+		}
+		else if (System.Array.IndexOf(Global.moderators, PlayerInfo.playerName) >= 0)
+		{
+			myRank = 1;
 		}
 		return myRank;
 	}

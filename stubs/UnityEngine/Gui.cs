@@ -76,9 +76,11 @@ namespace UnityEngine
 		{
 			current = new List<Control>();
 			tooltip = "";
-			var key = Input.pressedThisFrame;
+			// A key pressed this frame is a KeyDown event; one let go this frame (and none pressed) a KeyUp.
+			var key = Input.pressedThisFrame; var up = key == KeyCode.None || key >= KeyCode.Mouse0;
+			if (up) key = Input.releasedThisFrame;
 			Event.current = key == KeyCode.None || key >= KeyCode.Mouse0 ? new Event { mousePosition = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y) }
-				: new Event { type = EventType.KeyDown, keyCode = key, character = key == KeyCode.Return ? '\n' : '\0' };
+				: new Event { type = up ? EventType.KeyUp : EventType.KeyDown, keyCode = key, character = !up && key == KeyCode.Return ? '\n' : '\0' };
 		}
 		/// Each behaviour's OnGUI starts with the default skin, colours and enabled state.
 		internal static void ResetState() { enabled = true; color = contentColor = backgroundColor = Color.white; skin = defaultSkin; }

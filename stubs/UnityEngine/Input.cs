@@ -11,15 +11,15 @@ namespace UnityEngine
 		static readonly Dictionary<KeyCode, float> releaseAt = new Dictionary<KeyCode, float>();
 		static readonly List<KeyValuePair<KeyCode, float>> queued = new List<KeyValuePair<KeyCode, float>>();
 		static Vector3 mouse, lastMouse, nextMouse;
-		internal static KeyCode pressedThisFrame;
+		internal static KeyCode pressedThisFrame, releasedThisFrame;
 
 		/// Presses a key at the next frame and lets it go after the given seconds (at least one frame).
 		internal static void Press(KeyCode key, float seconds) { queued.Add(new KeyValuePair<KeyCode, float>(key, seconds)); }
 		internal static void MoveMouse(float x, float y) { nextMouse = new Vector3(x, y, 0); }
 		internal static void BeginFrame()
 		{
-			down.Clear(); up.Clear(); pressedThisFrame = KeyCode.None;
-			foreach (var k in releaseAt.Where(p => p.Value <= Time.time).Select(p => p.Key).ToList()) { releaseAt.Remove(k); held.Remove(k); up.Add(k); }
+			down.Clear(); up.Clear(); pressedThisFrame = releasedThisFrame = KeyCode.None;
+			foreach (var k in releaseAt.Where(p => p.Value <= Time.time).Select(p => p.Key).ToList()) { releaseAt.Remove(k); held.Remove(k); up.Add(k); releasedThisFrame = k; }
 			foreach (var q in queued) { down.Add(q.Key); held.Add(q.Key); releaseAt[q.Key] = Time.time + Mathf.Max(q.Value, Time.frameStep / 2); pressedThisFrame = q.Key; }
 			queued.Clear();
 			lastMouse = mouse; mouse = nextMouse;

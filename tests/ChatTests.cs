@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// The chat: a line goes to every copy; commands answer by the rank that Global.ServerRank gives.
+[Collection("game")]
+public class ChatTests : IDisposable
+{
+	readonly string name = PlayerInfo.playerName;
+	public void Dispose() { Game.Home(); File.Delete("moderators.txt"); Global.moderators = new string[0]; PlayerInfo.playerName = name; Global.kicked = 0; }
+
+	static ChatBox Box { get { return GameObject.FindWithTag("Menu").GetComponent<ChatBox>(); } }
+	/// Opens the chat field, types the line and sends it, as the player does.
+	static void Say(string line) { Game.Do("key Return"); Game.Do("type " + GUI.last.FindIndex(c => c.kind == "TextField*") + " " + line); Game.Do("key Return"); }
+	static bool Said(string text) { Program.Frames(0.1f); return Game.Screen().Any(t => t.Contains(text)); }
+	static void Until(Func<bool> done)
+	{
+		for (var end = DateTime.Now.AddSeconds(60); !done(); Thread.Sleep(10)) { Assert.True(DateTime.Now < end, string.Join(" | ", Game.Screen())); Program.Frames(0.05f); }
+	}
+	/// A fresh main menu, closed so that the chat shows.
+	static void Home() { Game.Home(); Game.Do("key Escape"); }
+
+	[Fact]
+	public void ALineReachesTheHostWhichListsMapsPlaysMusicAndKicksTheClient()
+	{
+		Game.Home();
+		PlayerInfo.playerName = "Host"; // copies on one machine share the Steam name
+		Game.Do("click Host Game");
+		Game.Do("type " + Controls.After("Port") + " 26401");
+		if (!Global.mapCycle.Contains("templeofthewind")) Game.Do("click templeofthewind");
+		Game.Do("click Launch");
+		Game.Do("click Yes", 5);
+		Game.Do("key Escape");
+		using var client = new Copy("chat-client");
+		foreach (var c in new[] { "wait 8", "click Join Game", "wait 1", "click 17", "wait 0.5", "click Join", "wait 0.5", "click Yes", "wait 5", "key Escape", "wait 0.5",
+			"key Return", "wait 0.5", "type 1 hello all", "wait 0.5", "key Return", "wait 0.5", "key Return", "wait 0.5", "type 1 /kick x", "wait 0.5", "key Return", "wait 0.5", "screen" }) client.Type(c);
+		Until(() => Said("</color>: hello all"));
+		Assert.True(client.Says("You do not have permission to kick players."));
+		Say("/maps");
+		Assert.True(Said(Global.FormatList(Global.GetMaps())));
+		Say("/play 1");
+		var music = GameObject.FindWithTag("Music").audio;
+		Assert.True(music.clip.name == "1_the_rise_of_the_king" && music.isPlaying);
+		Say("/kick " + Environment.UserName);
+		Until(() => Network.connections.Length == 0);
+		client.Type("wait 2"); client.Type("screen");
+		Assert.True(client.Says("You were kicked."));
+	}
+
+	[Fact]
+	public void RanksComeFromHostingAndTheModeratorsFile()
+	{
+		Home();
+		Assert.Equal(0, Global.ServerRank());
+		Box.PardonName("Someone");
+		Assert.True(Said(Language.cantPardon));
+		File.WriteAllText("moderators.txt", "Other\n" + PlayerInfo.playerName);
+		Assert.Equal(1, Global.ServerRank());
+		Box.PardonName("Someone");
+		Assert.True(Said(Language.pardoning + " Someone"));
+		Box.ChangeMap("templeofthewind");
+		Assert.True(Said(Language.cantChangeMap));
+		Network.InitializeServer(4, 26402, false);
+		Assert.Equal(2, Global.ServerRank());
+	}
+
+	[Fact]
+	public void BanWritesTheBanListOnceAndPardonTakesTheNameOut()
+	{
+		Home();
+		Global.Ban("Cheat", "10.0.0.9"); Global.Ban("Cheat", "10.0.0.9"); Global.Ban("Other", "10.0.0.8");
+		Assert.Single(File.ReadAllLines("banned.txt"), "Cheat 10.0.0.9");
+		Network.InitializeServer(4, 26403, false);
+		Say("/pardon Cheat");
+		Assert.True(Said(Language.pardoning + " Cheat"));
+		Assert.Equal(new[] { "Other 10.0.0.8" }, File.ReadAllLines("banned.txt").Where(l => l.StartsWith("Cheat") || l.StartsWith("Other")));
+		Global.Pardon("Other");
+	}
+
+	[Fact]
+	public void CommandsSayWhatIsWrong()
+	{
+		Home();
+		Say("/maps");
+		Assert.True(Said(Language.cantUseCommands));
+		Network.InitializeServer(4, 26404, false);
+		Say("/nonsense");
+		Assert.True(Said("Command NONSENSE does not exist."));
+		Say("/kick");
+		Assert.True(Said(Language.specifyPlayer));
+		Say("/map");
+		Assert.True(Said(Language.specifyMap));
+	}
+}
