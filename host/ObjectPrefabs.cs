@@ -110,8 +110,10 @@ public static partial class Prefabs
 				Part(p, "Ring", 3, new Vector3(3, 0.2f, 3), true, shape);
 				g.indicator = Indicator(p, out g.quad);
 			}, typeof(Goal));
-		// Pickups by item kind (Global.RandomItem): 0 weapon, 2 upgrade, 3 supply; the item bobs at height 0.
-		foreach (var (name, type) in new[] { ("PickupWeapon", 0), ("PickupUpgrade", 2), ("PickupSupply", 3) })
+		// Pickups by item kind (Global.RandomItem), which is also the slot the item goes to: 1 weapon (the
+		// secondary slot, as robots get theirs: the main gun stays, and Ammo refills it), 2 upgrade, 3 supply.
+		// The item bobs at height 0.
+		foreach (var (name, type) in new[] { ("PickupWeapon", 1), ("PickupUpgrade", 2), ("PickupSupply", 3) })
 			Prefab(G + name, "PrefabGameplay", p =>
 			{
 				p.layer = 2;
@@ -129,13 +131,14 @@ public static partial class Prefabs
 			Box(p, 1.5f, new Vector3(4, 3, 4), true);
 			Part(p, "Pad", 0.05f, new Vector3(4, 0.1f, 4), true, shape);
 		}, typeof(ResupplyArea));
-		// Catapults: a player's ground cast hits the solid pad and reads its Catapult.
+		// Catapults: a player's ground cast hits the solid pad and reads its Catapult. The pad is lower than the
+		// player's hover height (its collider starts 0.4 above its feet), so that a player walks onto it.
 		foreach (var (name, team) in new[] { ("CatapultAllies", 1), ("CatapultAxis", 2) })
 			Prefab(G + name, "PrefabGameplay", p =>
 			{
 				p.GetComponent<Catapult>().team = team;
-				Box(p, 0.25f, new Vector3(3, 0.5f, 3), false);
-				Part(p, "Pad", 0.25f, new Vector3(3, 0.5f, 3), true, shape);
+				Box(p, 0.15f, new Vector3(3, 0.3f, 3), false);
+				Part(p, "Pad", 0.15f, new Vector3(3, 0.3f, 3), true, shape);
 			}, typeof(Catapult));
 		Prefab(G + "MovingPlatform", "PrefabGameplay", p =>
 		{

@@ -11,6 +11,7 @@ public class ResupplyArea : MonoBehaviour
 	{
 		if (Network.isServer && (bool)other.attachedRigidbody && (bool)(Player)other.attachedRigidbody.GetComponent(typeof(Player)))
 		{
+			((Player)other.attachedRigidbody.GetComponent(typeof(Player))).Resupply();
 		}
 	}
 }

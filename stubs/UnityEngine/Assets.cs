@@ -268,6 +268,17 @@ namespace UnityEngine
 		readonly Dictionary<int, float> weights = new Dictionary<int, float>();
 		internal string state;
 		public float speed = 1;
+		// The pose of the bones under it, kept when it starts and put back whenever it is switched on again, as animating does.
+		Transform[] bones; Vector3[] bonePos; Quaternion[] boneRot;
+		internal override void Awakened()
+		{
+			bones = GetComponentsInChildren<Transform>(true).Where(t => t != transform).ToArray();
+			bonePos = bones.Select(t => t.localPos).ToArray(); boneRot = bones.Select(t => t.localRot).ToArray();
+		}
+		internal override void Switched(bool on)
+		{
+			if (on && bones != null) for (int i = 0; i < bones.Length; i++) if (bones[i]) { bones[i].localPos = bonePos[i]; bones[i].localRot = boneRot[i]; }
+		}
 		public static int StringToHash(string name) { unchecked { int h = 5381; foreach (var ch in name) h = h * 33 + ch; return h; } }
 		public void SetBool(string name, bool v) { values[StringToHash(name)] = v; }
 		public void SetBool(int id, bool v) { values[id] = v; }

@@ -172,6 +172,7 @@ namespace UnityEngine
 		/// Engine-side components (network views, colliders) hook their own start and end here.
 		internal virtual void Awakened() { }
 		internal virtual void Destroyed() { }
+		internal virtual void Switched(bool on) { }
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go?.transform; } }
 		public override string name { get { return go?.name; } set { go.name = value; } }
@@ -211,6 +212,7 @@ namespace UnityEngine
 			{
 				if (on == value) return;
 				on = value;
+				if (go != null && go.InScene && awoken) Switched(value);
 				if (this is MonoBehaviour m && go != null && go.InScene && go.activeInHierarchy && m.awoken) Engine.Call(m, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
