@@ -16,10 +16,6 @@ public class ChatTests : IDisposable
 	/// Opens the chat field, types the line and sends it, as the player does.
 	static void Say(string line) { Game.Do("key Return"); Game.Do("type " + GUI.last.FindIndex(c => c.kind == "TextField*") + " " + line); Game.Do("key Return"); }
 	static bool Said(string text) { Program.Frames(0.1f); return Game.Screen().Any(t => t.Contains(text)); }
-	static void Until(Func<bool> done)
-	{
-		for (var end = DateTime.Now.AddSeconds(60); !done(); Thread.Sleep(10)) { Assert.True(DateTime.Now < end, string.Join(" | ", Game.Screen())); Program.Frames(0.05f); }
-	}
 	/// A fresh main menu, closed so that the chat shows.
 	static void Home() { Game.Home(); Game.Do("key Escape"); }
 
@@ -37,7 +33,7 @@ public class ChatTests : IDisposable
 		using var client = new Copy("chat-client");
 		foreach (var c in new[] { "wait 8", "click Join Game", "wait 1", "click 17", "wait 0.5", "click Join", "wait 0.5", "click Yes", "wait 5", "key Escape", "wait 0.5",
 			"key Return", "wait 0.5", "type 1 hello all", "wait 0.5", "key Return", "wait 0.5", "key Return", "wait 0.5", "type 1 /kick x", "wait 0.5", "key Return", "wait 0.5", "screen" }) client.Type(c);
-		Until(() => Said("</color>: hello all"));
+		Game.Until(() => Said("</color>: hello all"));
 		Assert.True(client.Says("You do not have permission to kick players."));
 		Say("/maps");
 		Assert.True(Said(Global.FormatList(Global.GetMaps())));
@@ -45,7 +41,7 @@ public class ChatTests : IDisposable
 		var music = GameObject.FindWithTag("Music").audio;
 		Assert.True(music.clip.name == "1_the_rise_of_the_king" && music.isPlaying);
 		Say("/kick " + Environment.UserName);
-		Until(() => Network.connections.Length == 0);
+		Game.Until(() => Network.connections.Length == 0);
 		client.Type("wait 2"); client.Type("screen");
 		Assert.True(client.Says("You were kicked."));
 	}

@@ -32,6 +32,11 @@ public class Game
 		Application.LoadLevel("mainmenu");
 		Program.Frames(5);
 	}
+	/// Runs the game until it happens (other copies answer in real time), failing with the screen after the time runs out.
+	public static void Until(Func<bool> done, int seconds = 60)
+	{
+		for (var end = DateTime.Now.AddSeconds(seconds); !done(); Thread.Sleep(10)) { Assert.True(DateTime.Now < end, "timed out at: " + string.Join(" | ", Screen())); Program.Frames(0.05f); }
+	}
 	/// Types a command as the player does, then lets the game run for a while.
 	public static void Do(string command, float seconds = 0.5f) { Program.Run(command); Program.Frames(seconds); }
 	public static string[] Screen() { return GUI.last.Select(c => c.text).ToArray(); }

@@ -28,21 +28,12 @@ public class JoinTests : IDisposable
 		foreach (var c in new[] { "wait 8", "click Host Game", "wait 1", "click Launch", "wait 1", "click Yes" }) copy.Type(c);
 		return copy;
 	}
-	/// Runs the game until it happens (the other copies answer in real time).
-	static void Until(Func<bool> done)
-	{
-		for (var end = DateTime.Now.AddSeconds(45); !done(); Thread.Sleep(10))
-		{
-			Assert.True(DateTime.Now < end, "timed out at: " + string.Join(" | ", Game.Screen()));
-			Program.Frames(0.05f);
-		}
-	}
-	static void Listed(int port) { Until(() => { MasterServer.RequestHostList(Global.gameString); return MasterServer.PollHostList().Any(h => h.port == port); }); }
+	static void Listed(int port) { Game.Until(() => { MasterServer.RequestHostList(Global.gameString); return MasterServer.PollHostList().Any(h => h.port == port); }); }
 	static bool OnMenu() { return Application.loadedLevelName == "mainmenu" && Network.peerType == NetworkPeerType.Disconnected && Game.Shows("JOIN GAME"); }
 	static void Pick(string server)
 	{
 		Game.Do("click Join Game");
-		Until(() => Game.Screen().Any(t => t.Contains(server)));
+		Game.Until(() => Game.Screen().Any(t => t.Contains(server)));
 		Game.Do("click " + (Array.FindIndex(Game.Screen(), t => t.Contains(server)) - 1));
 		Game.Do("click Join");
 		Game.Do("click Yes");
@@ -59,7 +50,7 @@ public class JoinTests : IDisposable
 	/// The dialog shows on the main menu and stays until OK.
 	static void Dialog(string text)
 	{
-		Until(() => Game.Shows(text) && Game.Shows("JOIN GAME"));
+		Game.Until(() => Game.Shows(text) && Game.Shows("JOIN GAME"));
 		Program.Frames(1);
 		Assert.True(Game.Shows(text));
 		Game.Do("click OK");
@@ -72,16 +63,16 @@ public class JoinTests : IDisposable
 		using var server = Host("Join Server", 26220);
 		Listed(26220);
 		Pick("Join Server");
-		Until(() => Network.isClient && Application.loadedLevelName == "gamelevel" && Game.Shows("LEAVE GAME"));
+		Game.Until(() => Network.isClient && Application.loadedLevelName == "gamelevel" && Game.Shows("LEAVE GAME"));
 		Game.Do("click Spectate");
-		Until(() => Global.ReturnSpectatorPlayerNames().Contains("Joiner"));
+		Game.Until(() => Global.ReturnSpectatorPlayerNames().Contains("Joiner"));
 		foreach (var c in new[] { "key Tab", "wait 1", "key Tab", "wait 1", "screen" }) server.Type(c);
 		Assert.True(server.Says("Label Joiner"));
 		Game.Do("key Tab");
 		Assert.True(Game.Shows("Joiner"));
 		Game.Do("click Leave Game");
 		Game.Do("click Yes");
-		Until(OnMenu);
+		Game.Until(OnMenu);
 	}
 
 	[Fact]
@@ -118,7 +109,7 @@ public class JoinTests : IDisposable
 		{
 			Listed(26225);
 			Direct(26225);
-			Until(() => Network.isClient && Game.Shows("LEAVE GAME"));
+			Game.Until(() => Network.isClient && Game.Shows("LEAVE GAME"));
 		}
 		Dialog("Connection lost.");
 	}

@@ -10,10 +10,6 @@ public class RoundTests : IDisposable
 {
 	public void Dispose() { Game.Home(); Global.desiredTeam = 1; }
 
-	static void Until(Func<bool> done, int seconds = 45)
-	{
-		for (var end = DateTime.Now.AddSeconds(seconds); !done(); Thread.Sleep(10)) { Assert.True(DateTime.Now < end, string.Join(" | ", Game.Screen())); Program.Frames(0.05f); }
-	}
 	/// Hosts templeofthewind through the host screen with these limits.
 	static Level Host(int port, int flagLimit, float respawn = 10, int killLimit = 30)
 	{
@@ -26,7 +22,7 @@ public class RoundTests : IDisposable
 		if (!Global.mapCycle.Contains("templeofthewind")) Game.Do("click templeofthewind");
 		Game.Do("click Launch");
 		Game.Do("click Yes", 5);
-		Until(() => Global.loadingIsDone && Level.flags.Length == 2);
+		Game.Until(() => Global.loadingIsDone && Level.flags.Length == 2);
 		return Global.ReturnLevelScript();
 	}
 	/// Spawns through the Player screen and waits for the next wave.
@@ -35,7 +31,7 @@ public class RoundTests : IDisposable
 		Global.desiredTeam = team;
 		Game.Do("click Player");
 		Game.Do("click Spawn");
-		Until(() => Global.ReturnMyPlayer() && !Me.dead);
+		Game.Until(() => Global.ReturnMyPlayer() && !Me.dead);
 		return Me;
 	}
 	/// Lets the game run for this long in real time (the other copy's pace).
@@ -53,7 +49,7 @@ public class RoundTests : IDisposable
 		foreach (var c in new[] { "wait 8", "click Join Game", "wait 2", "click 17", "wait 1", "click Join", "wait 1", "click Yes", "wait 5",
 			"click Player", "wait 1", "click Allies", "wait 1", "click Axis", "wait 1", "click Spawn" }) client.Type(c);
 		Player them = null;
-		Until(() => (them = GameObject.FindGameObjectsWithTag("Axis").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p && !p.dead)) != null, 60);
+		Game.Until(() => (them = GameObject.FindGameObjectsWithTag("Axis").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p && !p.dead)) != null, 60);
 		Assert.Equal(new Vector3(5, 1, 2), them.transform.position);
 		// The client walks forward to its flag's row, then sideways along it to the host team's flag, back, and on into its goal.
 		void Step(string key, float hold, Func<bool> until) { for (int i = 0; i < 8 && !until(); i++) { client.Type("hold " + key + " " + hold); Pass(2); } Assert.True(until(), key + " " + them.transform.position); }
@@ -64,11 +60,11 @@ public class RoundTests : IDisposable
 		Step("W", 0.5f, () => Level.gameEnded);
 		Assert.Equal(1, Level.axisScore);
 		Assert.Contains(them.playerName + " captured the ALLIES flag!", Chat);
-		Until(() => Game.Shows("Axis wins!"));
+		Game.Until(() => Game.Shows("Axis wins!"));
 		client.Type("screen");
 		Assert.True(client.Says("Axis wins!"));
 		// Then the next map of the cycle loads, on the client too.
-		Until(() => !Level.gameEnded && Global.loadingIsDone);
+		Game.Until(() => !Level.gameEnded && Global.loadingIsDone);
 		Assert.True(client.Says("Changing level..."));
 	}
 
@@ -82,7 +78,7 @@ public class RoundTests : IDisposable
 		Player bot = null;
 		void Kill()
 		{
-			Until(() => (bot = GameObject.FindGameObjectsWithTag("Axis").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p && !p.dead)) != null);
+			Game.Until(() => (bot = GameObject.FindGameObjectsWithTag("Axis").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p && !p.dead)) != null);
 			bot.RequestHit(9999, 1, me.networkView.viewID);
 			Program.Frames(0.1f);
 			Assert.True(bot.dead);
@@ -103,7 +99,7 @@ public class RoundTests : IDisposable
 		// On a map without flags a kill is worth 1: this one brings the same team score to the kill limit.
 		Level.killValue = 1;
 		Kill();
-		Until(() => Game.Shows(Language.alliesWin));
+		Game.Until(() => Game.Shows(Language.alliesWin));
 		Assert.True(Level.gameEnded);
 		Assert.Equal(new[] { 1, 0, 2, 0 }, new[] { Level.alliesTotal, Level.axisTotal, Level.alliesScore, Level.axisScore });
 		Assert.False(me.dead);
@@ -128,20 +124,20 @@ public class RoundTests : IDisposable
 		Program.Frames(0.2f);
 		Assert.Equal(me.networkView.viewID, axisFlag.carrier);
 		me.rigidbody.position = new Vector3(20, 0, 0);
-		Until(() => me.dead);
+		Game.Until(() => me.dead);
 		var died = Time.timeSinceLevelLoad;
 		Assert.Contains(me.playerName + " hit the ground too hard.", Chat);
 		Assert.True(axisFlag.carrier == NetworkViewID.unassigned && axisFlag.transform.position.y < -400);
-		Until(() => Game.Shows("Next wave: " + Level.respawnTimeString) && Level.respawnTimeString != "");
+		Game.Until(() => Game.Shows("Next wave: " + Level.respawnTimeString) && Level.respawnTimeString != "");
 		// Back at the first wave (every 5 seconds from the level's start) that comes 3 seconds or more after death.
-		Until(() => !me.dead);
+		Game.Until(() => !me.dead);
 		var back = Time.timeSinceLevelLoad;
 		Assert.InRange(back % 5, 0, 0.2f);
 		Assert.InRange(back - died, 3, 8.1f);
 		Assert.Equal(new Vector3(-5, 1, 2), me.transform.position);
 		Assert.Equal(100, me.health);
 		// The dropped flag is returned when its time runs out.
-		Until(() => axisFlag.transform.position == axisFlag.startPos);
+		Game.Until(() => axisFlag.transform.position == axisFlag.startPos);
 		Assert.Contains("The AXIS flag was returned!", Chat);
 	}
 }
