@@ -29,7 +29,6 @@ namespace UnityEngine
 		Color[] Pixels { get { return pixels ?? (pixels = new Color[width * height]); } }
 		public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
 		public void SetPixels(Color[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
 		public void Apply() { }
 		/// Reads from the screen, which the stand-in never draws: the pixels read are blank.
@@ -91,8 +90,6 @@ namespace UnityEngine
 		public float GetFloat(string prop) { return props.TryGetValue(prop, out var v) ? (float)v : 0; }
 		public void SetTexture(string prop, Texture value) { props[prop] = value; }
 		public void SetTextureOffset(string prop, Vector2 offset) { props[prop + "_ST"] = offset; }
-		public void SetColor(string prop, Color value) { if (prop == "_Color") color = value; else props[prop] = value; }
-		public Color GetColor(string prop) { return prop == "_Color" ? color : props.TryGetValue(prop, out var v) ? (Color)v : Color.white; }
 	}
 
 	public class Mesh : Object
@@ -173,7 +170,6 @@ namespace UnityEngine
 			mats = mats.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
 			instanced = true;
 		}
-		public bool isVisible { get { return enabled; } }
 		internal virtual Bounds LocalBounds { get { var f = GetComponent<MeshFilter>(); return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero); } }
 		/// The world bounds: the box around the local bounds' corners carried through the transform.
 		public Bounds bounds
@@ -197,8 +193,7 @@ namespace UnityEngine
 		public Bounds localBounds;
 		internal override Bounds LocalBounds { get { return localBounds; } }
 	}
-	public class TrailRenderer : Renderer { public float time, startWidth, endWidth; }
-	public class LineRenderer : Renderer { }
+	public class TrailRenderer : Renderer { public float time; }
 
 	public class Camera : Behaviour
 	{
@@ -208,7 +203,6 @@ namespace UnityEngine
 		public Color backgroundColor;
 		public RenderTexture targetTexture;
 		public static Camera main { get { return Engine.SceneObjects().Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled); } }
-		public static Camera[] allCameras { get { return Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).Where(c => c != null && c.enabled).ToArray(); } }
 		Rect? rect;
 		public Rect pixelRect { get { return rect ?? new Rect(0, 0, Screen.width, Screen.height); } set { rect = value; } }
 		public void Render() { }
@@ -238,7 +232,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get; internal set; } = 1;
-		public static AudioClip Create(string name, int samples, int channels, int frequency, bool stream) { return new AudioClip { name = name, length = (float)samples / frequency }; }
 	}
 	/// Keeps what it is told to play: a clip plays from Play until its length has passed (or for good when looped).
 	public class AudioSource : Behaviour
@@ -255,7 +248,6 @@ namespace UnityEngine
 		public void Stop() { playedAt = float.NegativeInfinity; paused = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
 		internal override void Awakened() { if (playOnAwake && clip != null) Play(); }
 	}
 	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
@@ -288,8 +280,6 @@ namespace UnityEngine
 		public void SetFloat(int id, float v) { values[id] = v; }
 		public void SetFloat(string name, float v, float dampTime, float deltaTime) { SetFloat(name, v); }
 		public float GetFloat(string name) { return values.TryGetValue(StringToHash(name), out var v) ? (float)v : 0; }
-		public void SetInteger(string name, int v) { values[StringToHash(name)] = v; }
-		public void SetTrigger(string name) { values[StringToHash(name)] = true; }
 		public float GetLayerWeight(int layer) { return weights.TryGetValue(layer, out var w) ? w : layer == 0 ? 1 : 0; }
 		public void SetLayerWeight(int layer, float w) { weights[layer] = w; }
 		public bool IsInTransition(int layer) { return false; }
@@ -304,13 +294,12 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public Color startColor = Color.white;
-		public float emissionRate = 10, startSize = 1, startSpeed = 5, startLifetime = 5;
+		public float startSize = 1, startSpeed = 5, startLifetime = 5;
 		public bool loop = true, playOnAwake = true;
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
-		public void Emit(int count) { }
 		public void Clear() { }
 		internal override void Awakened() { playing = playOnAwake; }
 	}
@@ -329,17 +318,12 @@ namespace UnityEngine
 	{
 		public static string[] names { get; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		static int level = 3;
-		public static int GetQualityLevel() { return level; }
 		public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, names.Length - 1); }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
 		public static float shadowDistance { get; set; } = 150;
 		public static int antiAliasing { get; set; }
 		public static int vSyncCount { get; set; } = 1;
-		public static int pixelLightCount { get; set; } = 4;
-		public static int masterTextureLimit { get; set; }
-		public static AnisotropicFiltering anisotropicFiltering { get; set; }
 	}
-	public enum AnisotropicFiltering { Disable, Enable, ForceEnable }
 	public static class Graphics
 	{
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }

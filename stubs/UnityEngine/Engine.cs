@@ -18,7 +18,7 @@ namespace UnityEngine
 		internal static string pendingLevel;
 		internal static Action<string> sceneBuilder;
 		internal static string[] levels = new string[0];
-		internal static event Action BeforeFrame, PhysicsStep, AfterGUI, LevelLoading;
+		internal static event Action BeforeFrame, PhysicsStep, LevelLoading;
 
 		internal static void Register(GameObject go) { if (!go.isAsset) scene.Add(go); }
 		internal static IEnumerable<GameObject> SceneObjects() { return scene.Where(g => !g.destroyed); }
@@ -262,7 +262,6 @@ namespace UnityEngine
 			GUI.BeginPass();
 			foreach (var m in Behaviours(true).ToList()) if (m.started) { GUI.ResetState(); Call(m, "OnGUI", null); }
 			GUI.EndPass();
-			AfterGUI?.Invoke();
 			Resume(Coroutine.Phase.EndOfFrame);
 			if (pendingLevel != null) LoadLevelNow(pendingLevel);
 			foreach (var d in doomed.ToArray()) if (d.Value <= Time.time) { doomed.Remove(d); DestroyNow(d.Key); }
@@ -349,7 +348,6 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string dataPath { get { return System.IO.Directory.GetCurrentDirectory(); } }
-		public static string persistentDataPath { get { return dataPath; } }
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
 		public static void LoadLevel(int index) { LoadLevel(Engine.levels[index]); }
 		public static void Quit() { Engine.Quit(); }
@@ -361,13 +359,11 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Log(message); }
 		public static void LogException(Exception e) { Console.WriteLine(e); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	public static class PlayerPrefs

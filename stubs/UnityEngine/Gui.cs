@@ -39,10 +39,9 @@ namespace UnityEngine
 			foreach (var s in customStyles) if (s != null && s.name == name) return s;
 			return new GUIStyle { name = name };
 		}
-		public GUIStyle FindStyle(string name) { return GetStyle(name); }
 	}
 	public sealed class GUILayoutOption { internal GUILayoutOption() { } }
-	public static class GUIUtility { public static int hotControl { get; set; } public static int keyboardControl { get; set; } }
+	public static class GUIUtility { public static int hotControl { get; set; } }
 
 	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }
 	public class Event
@@ -51,9 +50,7 @@ namespace UnityEngine
 		public KeyCode keyCode;
 		public char character;
 		public Vector2 mousePosition;
-		public bool shift, control, alt;
 		public static Event current { get; internal set; } = new Event();
-		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 		public void Use() { type = EventType.Used; }
 	}
 
@@ -150,7 +147,6 @@ namespace UnityEngine
 		public static void EndGroup() { }
 		public static void SetNextControlName(string name) { nextName = name; }
 		public static void FocusControl(string name) { focused = name; }
-		public static string GetNameOfFocusedControl() { return focused ?? ""; }
 	}
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
@@ -158,8 +154,6 @@ namespace UnityEngine
 	{
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
-		public static GUILayoutOption MinWidth(float w) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandWidth(bool e) { return new GUILayoutOption(); }
 		public static bool Button(object content, params GUILayoutOption[] options) { return GUI.Clicked("Button", content); }
 		public static bool Button(object content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Clicked("Button", content); }
 		public static void Label(object content, params GUILayoutOption[] options) { GUI.Label(default(Rect), GUI_Text(content)); }

@@ -28,12 +28,8 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
-		public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
-		public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
 		public static float GetAxis(string axis) { return GetAxisRaw(axis); }
 		public static float GetAxisRaw(string axis)
 		{
@@ -47,7 +43,6 @@ namespace UnityEngine
 			}
 		}
 		static KeyCode Button(string name) { return name == "Fire1" ? KeyCode.Mouse0 : name == "Fire2" ? KeyCode.Mouse1 : name == "Fire3" ? KeyCode.Mouse2 : name == "Jump" ? KeyCode.Space : KeyCode.None; }
-		public static bool GetButton(string name) { return GetKey(Button(name)); }
 		public static bool GetButtonDown(string name) { return GetKeyDown(Button(name)); }
 		public static bool GetButtonUp(string name) { return GetKeyUp(Button(name)); }
 		public static string[] GetJoystickNames() { return new string[0]; }
@@ -63,7 +58,6 @@ namespace UnityEngine
 		public static bool showCursor { get; set; } = true;
 		public static bool lockCursor { get; set; }
 		public static Resolution[] resolutions { get; } = { new Resolution { width = 800, height = 600, refreshRate = 60 }, new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 

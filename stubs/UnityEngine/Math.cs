@@ -44,7 +44,6 @@ public struct Vector3 {
   public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
   public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
   public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-  public static Vector3 Project(Vector3 v, Vector3 n) { float s = Dot(n, n); return s < Mathf.Epsilon ? zero : n * Dot(v, n) / s; }
   public static Vector3 Reflect(Vector3 d, Vector3 n) => -2f * Dot(n, d) * n + d;
   public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
   public static float Angle(Vector3 a, Vector3 b) {
@@ -181,8 +180,6 @@ public struct Matrix4x4 {
       m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c]; return m; }
   public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03,
     m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-  public Vector3 MultiplyPoint(Vector3 p) { float w = 1f / (m30 * p.x + m31 * p.y + m32 * p.z + m33); return MultiplyPoint3x4(p) * w; }
-  public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
   public override string ToString() { var s = "";
     for (int r = 0; r < 4; r++) s += MathFmt.F("F5", this[r, 0], this[r, 1], this[r, 2], this[r, 3]).Replace(", ", "\t") + "\n"; return s; }
 }
@@ -215,7 +212,6 @@ public static class Mathf {
   public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
   public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
   public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
-  public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8);
   public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
   public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
   public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
@@ -257,8 +253,8 @@ public struct Color {
   public static Color black => new Color(0, 0, 0, 1); public static Color white => new Color(1, 1, 1, 1);
   public static Color clear => new Color(0, 0, 0, 0); public static Color red => new Color(1, 0, 0, 1);
   public static Color green => new Color(0, 1, 0, 1); public static Color blue => new Color(0, 0, 1, 1);
-  public static Color yellow => new Color(1, 0.921568632f, 0.0156862754f, 1); public static Color cyan => new Color(0, 1, 1, 1);
-  public static Color magenta => new Color(1, 0, 1, 1); public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1); public static Color grey => gray;
+  public static Color yellow => new Color(1, 0.921568632f, 0.0156862754f, 1);
+  public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
   public static Color Lerp(Color a, Color b, float t) => a + (b - a) * Mathf.Clamp01(t);
   public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
   public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
@@ -284,23 +280,8 @@ public struct Bounds {
   static Vector3 Mx(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
   public void Encapsulate(Vector3 p) { SetMinMax(Mn(min, p), Mx(max, p)); }
   public void Encapsulate(Bounds b) { Encapsulate(b.c - b.e); Encapsulate(b.c + b.e); }
-  public void Expand(float amount) { amount *= 0.5f; e += new Vector3(amount, amount, amount); }
   public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z; }
-  public bool Intersects(Bounds o) { Vector3 a = min, b = max, oa = o.min, ob = o.max;
-    return a.x <= ob.x && b.x >= oa.x && a.y <= ob.y && b.y >= oa.y && a.z <= ob.z && b.z >= oa.z; }
   public Vector3 ClosestPoint(Vector3 p) => Mx(min, Mn(max, p));
-  public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
-  // distance is where the ray enters: negative when its origin is inside, as in Unity
-  public bool IntersectRay(Ray ray, out float distance) {
-    Vector3 o = ray.origin, d = ray.direction, a = min, b = max; double t0 = double.NegativeInfinity, t1 = double.PositiveInfinity;
-    for (int i = 0; i < 3; i++) {
-      double oi = C(o, i), di = C(d, i), lo = C(a, i), hi = C(b, i);
-      if (Math.Abs(di) < 1e-12) { if (oi < lo || oi > hi) { distance = 0; return false; } continue; }
-      double u = (lo - oi) / di, v = (hi - oi) / di; if (u > v) (u, v) = (v, u);
-      t0 = Math.Max(t0, u); t1 = Math.Min(t1, v); }
-    if (t1 < 0 || t0 > t1) { distance = 0; return false; }
-    distance = (float)t0; return true; }
-  static float C(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
   public override string ToString() => "Center: " + c + ", Extents: " + e;
 }
 
@@ -309,7 +290,6 @@ public struct Ray {
   public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
   public Vector3 origin { get => o; set => o = value; }
   public Vector3 direction { get => d; set => d = value.normalized; }
-  public Vector3 GetPoint(float distance) => o + d * distance;
   public override string ToString() => "Origin: " + o + ", Dir: " + d;
 }
 
@@ -320,8 +300,6 @@ public static class Random {
   public static int Range(int min, int max) => max > min ? R.Next(min, max) : max == min ? min : min - R.Next(min - max);
   static float S => Range(-1f, 1f);
   public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(S, S, S); while (v.sqrMagnitude > 1); return v; } }
-  public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(S, S); while (v.sqrMagnitude > 1); return v; } }
-  public static Vector3 onUnitSphere { get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-4f); return v.normalized; } }
 }
 
 public struct LayerMask {
@@ -333,6 +311,5 @@ public struct LayerMask {
   static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
     "HUD", "PlayerAllies", "PlayerAxis", "PlayerGeneric" };
   public static int NameToLayer(string name) => name == null || name == "" ? -1 : Array.IndexOf(names, name);
-  public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
 }
 }

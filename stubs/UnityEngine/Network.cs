@@ -71,7 +71,6 @@ namespace UnityEngine
 		readonly BinaryWriter w; readonly BinaryReader r;
 		internal BitStream(BinaryWriter writer, BinaryReader reader) { w = writer; r = reader; }
 		public bool isWriting { get { return w != null; } }
-		public bool isReading { get { return r != null; } }
 		public void Serialize(ref bool v) { if (w != null) w.Write(v); else v = r.ReadBoolean(); }
 		public void Serialize(ref float v) { if (w != null) w.Write(v); else v = r.ReadSingle(); }
 		public void Serialize(ref Vector3 v) { Serialize(ref v.x); Serialize(ref v.y); Serialize(ref v.z); }
