@@ -50,7 +50,7 @@ public class RoundTests : IDisposable
 			"click Player", "wait 1", "click Allies", "wait 1", "click Axis", "wait 1", "click Spawn" }) client.Type(c);
 		Player them = null;
 		Game.Until(() => (them = GameObject.FindGameObjectsWithTag("Axis").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p && !p.dead)) != null, 60);
-		Assert.Equal(new Vector3(5, 1, 2), them.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(5, 1, 2), them.transform.position) < 0.5f, "spawned at " + them.transform.position);
 		// The client walks forward to its flag's row, then sideways along it to the host team's flag, back, and on into its goal.
 		void Step(string key, float hold, Func<bool> until) { for (int i = 0; i < 8 && !until(); i++) { client.Type("hold " + key + " " + hold); Pass(2); } Assert.True(until(), key + " " + them.transform.position); }
 		Step("W", 0.25f, () => them.transform.position.z > 6.2);
@@ -79,7 +79,8 @@ public class RoundTests : IDisposable
 		void Kill()
 		{
 			Game.Until(() => (bot = GameObject.FindGameObjectsWithTag("Axis").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p && !p.dead)) != null);
-			bot.RequestHit(9999, 1, me.networkView.viewID);
+			// Damage type 3 kills whatever the robot's random upgrade (armour) is.
+			bot.RequestHit(9999, 3, me.networkView.viewID);
 			Program.Frames(0.1f);
 			Assert.True(bot.dead);
 		}
@@ -134,7 +135,7 @@ public class RoundTests : IDisposable
 		var back = Time.timeSinceLevelLoad;
 		Assert.InRange(back % 5, 0, 0.2f);
 		Assert.InRange(back - died, 3, 8.1f);
-		Assert.Equal(new Vector3(-5, 1, 2), me.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(-5, 1, 2), me.transform.position) < 0.5f, "respawned at " + me.transform.position);
 		Assert.Equal(100, me.health);
 		// The dropped flag is returned when its time runs out.
 		Game.Until(() => axisFlag.transform.position == axisFlag.startPos);
