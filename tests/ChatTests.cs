@@ -24,14 +24,11 @@ public class ChatTests : IDisposable
 	{
 		Game.Home();
 		PlayerInfo.playerName = "Host"; // copies on one machine share the Steam name
-		Game.Do("click Host Game");
-		Game.Do("type " + Controls.After("Port") + " 26401");
-		if (!Global.mapCycle.Contains("templeofthewind")) Game.Do("click templeofthewind");
-		Game.Do("click Launch");
-		Game.Do("click Yes", 5);
+		Game.Host(26401);
 		Game.Do("key Escape");
 		using var client = new Copy("chat-client");
-		foreach (var c in new[] { "wait 8", "click Join Game", "wait 1", "click 17", "wait 0.5", "click Join", "wait 0.5", "click Yes", "wait 5", "key Escape", "wait 0.5",
+		client.Join();
+		foreach (var c in new[] { "key Escape", "wait 0.5",
 			"key Return", "wait 0.5", "type 1 hello all", "wait 0.5", "key Return", "wait 0.5", "key Return", "wait 0.5", "type 1 /kick x", "wait 0.5", "key Return", "wait 0.5", "screen" }) client.Type(c);
 		Game.Until(() => Said("</color>: hello all"));
 		Assert.True(client.Says("You do not have permission to kick players."));

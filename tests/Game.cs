@@ -17,13 +17,28 @@ public class Game
 	public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
 	public Game()
 	{
-		Directory.CreateDirectory(Path.Combine(Folder, "Maps"));
-		foreach (var map in Directory.GetFiles(Path.Combine(Root, "Maps"))) File.Copy(map, Path.Combine(Folder, "Maps", Path.GetFileName(map)), true);
+		CopyMaps(Folder);
 		Environment.CurrentDirectory = Folder;
 		Environment.SetEnvironmentVariable("MASTERSERVER_DIR", Path.Combine(Folder, "masterserver"));
 		Environment.SetEnvironmentVariable("STEAM_STANDIN_DIR", Path.Combine(Folder, "steam"));
 		Program.Start(new string[0]);
 		Program.Frames(8);
+	}
+	/// Puts the shipped maps into a copy's Maps/ folder.
+	public static void CopyMaps(string folder)
+	{
+		Directory.CreateDirectory(Path.Combine(folder, "Maps"));
+		foreach (var map in Directory.GetFiles(Path.Combine(Root, "Maps"))) File.Copy(map, Path.Combine(folder, "Maps", Path.GetFileName(map)), true);
+	}
+	/// Hosts templeofthewind through the host screen on this port, after the other fields that settings types.
+	public static void Host(int port, Action settings = null)
+	{
+		Do("click Host Game");
+		Do("type " + Controls.After("Port") + " " + port);
+		settings?.Invoke();
+		if (!Global.mapCycle.Contains("templeofthewind")) Do("click templeofthewind");
+		Do("click Launch");
+		Do("click Yes", 5);
 	}
 	/// Brings the game back to a fresh main menu, as a test's starting point.
 	public static void Home()
@@ -52,8 +67,7 @@ public sealed class Copy : IDisposable
 	public Copy(string name, params string[] args)
 	{
 		Folder = Path.Combine(Game.Folder, name);
-		Directory.CreateDirectory(Path.Combine(Folder, "Maps"));
-		foreach (var map in Directory.GetFiles(Path.Combine(Game.Root, "Maps"))) File.Copy(map, Path.Combine(Folder, "Maps", Path.GetFileName(map)), true);
+		Game.CopyMaps(Folder);
 		var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "host.dll") + "\" " + string.Join(" ", args))
 		{ WorkingDirectory = Folder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 		info.Environment["MASTERSERVER_DIR"] = Path.Combine(Game.Folder, "masterserver");
@@ -64,6 +78,8 @@ public sealed class Copy : IDisposable
 	}
 	public string Output { get { lock (output) return output.ToString(); } }
 	public void Type(string command) { process.StandardInput.WriteLine(command); }
+	/// Joins the first server that Join Game lists, as the player does.
+	public void Join() { foreach (var c in new[] { "wait 8", "click Join Game", "wait 2", "click 17", "wait 1", "click Join", "wait 1", "click Yes", "wait 5" }) Type(c); }
 	/// Waits until the copy has printed the text (or the time runs out) and says whether it did.
 	public bool Says(string text, int seconds = 30)
 	{

@@ -10,13 +10,7 @@ public class HostTests
 	public void HostingListsTheServerAndLeavingReturnsToTheMainMenu()
 	{
 		Game.Home();
-		Game.Do("click Host Game");
-		Game.Do("type " + Controls.After("Server Name") + " Test Server");
-		Game.Do("type " + Controls.After("Port") + " 26100");
-		Game.Do("type " + Controls.After("Max Players") + " 4");
-		if (!Global.mapCycle.Contains("templeofthewind")) Game.Do("click templeofthewind");
-		Game.Do("click Launch");
-		Game.Do("click Yes", 5);
+		Game.Host(26100, () => { Game.Do("type " + Controls.After("Server Name") + " Test Server"); Game.Do("type " + Controls.After("Max Players") + " 4"); });
 		Assert.True(Network.isServer);
 		Assert.Equal("gamelevel", Application.loadedLevelName);
 		Assert.True(Game.Shows("LEAVE GAME"));

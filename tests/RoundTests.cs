@@ -14,14 +14,12 @@ public class RoundTests : IDisposable
 	static Level Host(int port, int flagLimit, float respawn = 10, int killLimit = 30)
 	{
 		Game.Home();
-		Game.Do("click Host Game");
-		Game.Do("type " + Controls.After("Port") + " " + port);
-		Game.Do("type " + Controls.After("Flag Score Limit") + " " + flagLimit);
-		Game.Do("type " + Controls.After("Kill Score Limit") + " " + killLimit);
-		Game.Do("type " + Controls.After("Respawn Time") + " " + respawn);
-		if (!Global.mapCycle.Contains("templeofthewind")) Game.Do("click templeofthewind");
-		Game.Do("click Launch");
-		Game.Do("click Yes", 5);
+		Game.Host(port, () =>
+		{
+			Game.Do("type " + Controls.After("Flag Score Limit") + " " + flagLimit);
+			Game.Do("type " + Controls.After("Kill Score Limit") + " " + killLimit);
+			Game.Do("type " + Controls.After("Respawn Time") + " " + respawn);
+		});
 		Game.Until(() => Global.loadingIsDone && Level.flags.Length == 2);
 		return Global.ReturnLevelScript();
 	}
@@ -46,8 +44,8 @@ public class RoundTests : IDisposable
 		Host(26610, 1);
 		Spawn(1);
 		using var client = new Copy("round-client");
-		foreach (var c in new[] { "wait 8", "click Join Game", "wait 2", "click 17", "wait 1", "click Join", "wait 1", "click Yes", "wait 5",
-			"click Player", "wait 1", "click Allies", "wait 1", "click Axis", "wait 1", "click Spawn" }) client.Type(c);
+		client.Join();
+		foreach (var c in new[] { "click Player", "wait 1", "click Allies", "wait 1", "click Axis", "wait 1", "click Spawn" }) client.Type(c);
 		Player them = null;
 		Game.Until(() => (them = GameObject.FindGameObjectsWithTag("Axis").Select(g => g.GetComponent<Player>()).FirstOrDefault(p => p && !p.dead)) != null, 60);
 		Assert.True(Vector3.Distance(new Vector3(5, 1, 2), them.transform.position) < 0.5f, "spawned at " + them.transform.position);
