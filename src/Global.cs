@@ -1485,19 +1485,14 @@ public partial class Global : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns 2 on the server, 1 for a player named in moderators.txt and 0 everywhere else.
+	/// Returns 2 on the server and 0 everywhere else.
 	/// </summary>
 	public static int ServerRank()
 	{
 		int myRank = 0;
-		Global.ReadModerators();
 		if (Network.isServer)
 		{
 			myRank = 2;
-		}
-		else if (System.Array.IndexOf(Global.moderators, PlayerInfo.playerName) >= 0)
-		{
-			myRank = 1;
 		}
 		return myRank;
 	}

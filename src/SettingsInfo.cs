@@ -94,9 +94,6 @@ public class SettingsInfo : MonoBehaviour
 	public static Key resetKey = new Key("Reset", KeyCode.R);
 	[NonSerialized]
 	public static Key zoomKey = new Key("Zoom", KeyCode.Z);
-	// The key codes above, kept so that the defaults restore them too.
-	static readonly System.Reflection.FieldInfo[] keys = Array.FindAll(typeof(SettingsInfo).GetFields(), f => f.FieldType == typeof(Key));
-	static readonly KeyCode[] defaultKeys = Array.ConvertAll(keys, f => ((Key)f.GetValue(null)).code);
 
 	// Default settings info
 	public static void GetSettingsInfo()
@@ -124,7 +121,6 @@ public class SettingsInfo : MonoBehaviour
 		useGamepad = false;
 		sensitivity = 1;
 		language = "English";
-		for (int i = 0; i < keys.Length; i++) ((Key)keys[i].GetValue(null)).code = defaultKeys[i];
 	}
 
 	// Get key names from language file

@@ -10,9 +10,8 @@ using Xunit;
 public class ChatTests : IDisposable
 {
 	readonly string name = PlayerInfo.playerName;
-	public void Dispose() { Game.Home(); File.Delete("moderators.txt"); Global.moderators = new string[0]; PlayerInfo.playerName = name; Global.kicked = 0; }
+	public void Dispose() { Game.Home(); PlayerInfo.playerName = name; Global.kicked = 0; }
 
-	static ChatBox Box { get { return GameObject.FindWithTag("Menu").GetComponent<ChatBox>(); } }
 	/// Opens the chat field, types the line and sends it, as the player does.
 	static void Say(string line) { Game.Do("key Return"); Game.Do("type " + GUI.last.FindIndex(c => c.kind == "TextField*") + " " + line); Game.Do("key Return"); }
 	static bool Said(string text) { Program.Frames(0.1f); return Game.Screen().Any(t => t.Contains(text)); }
@@ -41,23 +40,6 @@ public class ChatTests : IDisposable
 		Game.Until(() => Network.connections.Length == 0);
 		client.Type("wait 2"); client.Type("screen");
 		Assert.True(client.Says("You were kicked."));
-	}
-
-	[Fact]
-	public void RanksComeFromHostingAndTheModeratorsFile()
-	{
-		Home();
-		Assert.Equal(0, Global.ServerRank());
-		Box.PardonName("Someone");
-		Assert.True(Said(Language.cantPardon));
-		File.WriteAllText("moderators.txt", "Other\n" + PlayerInfo.playerName);
-		Assert.Equal(1, Global.ServerRank());
-		Box.PardonName("Someone");
-		Assert.True(Said(Language.pardoning + " Someone"));
-		Box.ChangeMap("templeofthewind");
-		Assert.True(Said(Language.cantChangeMap));
-		Network.InitializeServer(4, 26402, false);
-		Assert.Equal(2, Global.ServerRank());
 	}
 
 	[Fact]

@@ -32,7 +32,7 @@ public class OptionsTests
 		Assert.True(Game.Shows("Zuruck") && Game.Shows("K") && GUI.last[After("Master Volume")].value.Equals(0.3f));
 		Game.Do("click Defaults");
 		Game.Do("click Yes");
-		Assert.True(Game.Shows("Back") && Game.Shows("W") && Game.Shows("English"));
+		Assert.True(Game.Shows("Back") && Game.Shows("English"));
 		File.Delete("Language/Test.txt");
 		Game.Do("click Back");
 		Assert.True(Game.Shows("JOIN GAME"));
