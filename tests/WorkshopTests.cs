@@ -24,6 +24,8 @@ public class WorkshopTests
 		var ws = Path.Combine(Environment.GetEnvironmentVariable("STEAM_STANDIN_DIR"), "workshop");
 		var entry = Directory.GetFiles(ws, "*.json").Single(f => File.ReadAllText(f).Contains("\"mine.txt\""));
 		Assert.Contains("\"Description\":\"Second\"", File.ReadAllText(entry));
+		var preview = File.ReadAllBytes(Path.ChangeExtension(entry, ".preview"));
+		Assert.Equal((320, 180), (System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(preview.AsSpan(16)), System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(preview.AsSpan(20))));
 		File.Delete("Maps/mine.txt");
 		Game.Do("click Exit"); Game.Do("click Yes", 4);
 		Game.Do("click Download Subscribed", 5);

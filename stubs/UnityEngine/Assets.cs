@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 
 namespace UnityEngine
@@ -36,33 +35,15 @@ namespace UnityEngine
 		{
 			for (int y = 0; y < (int)source.height; y++) for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
 		}
-		/// A real PNG of the pixels: 8-bit RGBA, one unfiltered scanline after another.
+		/// A real PNG of the pixels, 8-bit RGBA, top row first, written by StbImageWriteSharp.
 		public byte[] EncodeToPNG()
 		{
-			var raw = new MemoryStream();
+			var rgba = new List<byte>();
 			for (int y = height - 1; y >= 0; y--)
-			{
-				raw.WriteByte(0);
-				for (int x = 0; x < width; x++) { var c = GetPixel(x, y); foreach (var f in new[] { c.r, c.g, c.b, c.a }) raw.WriteByte((byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255)); }
-			}
-			var z = new MemoryStream();
-			using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) raw.WriteTo(zs);
+				for (int x = 0; x < width; x++) { var c = GetPixel(x, y); foreach (var f in new[] { c.r, c.g, c.b, c.a }) rgba.Add((byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255)); }
 			var png = new MemoryStream();
-			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			var ihdr = new byte[13];
-			BE(ihdr, 0, width); BE(ihdr, 4, height); ihdr[8] = 8; ihdr[9] = 6;
-			Chunk(png, "IHDR", ihdr); Chunk(png, "IDAT", z.ToArray()); Chunk(png, "IEND", new byte[0]);
+			new StbImageWriteSharp.ImageWriter().WritePng(rgba.ToArray(), width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, png);
 			return png.ToArray();
-		}
-		static void BE(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			var head = new byte[8]; BE(head, 0, data.Length);
-			for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
-			uint crc = 0xFFFFFFFF;
-			foreach (var b in head.Skip(4).Concat(data)) { crc ^= b; for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1)); }
-			var tail = new byte[4]; BE(tail, 0, (int)~crc);
-			s.Write(head); s.Write(data); s.Write(tail);
 		}
 	}
 	public class RenderTexture : Texture

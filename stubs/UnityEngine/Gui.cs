@@ -97,10 +97,11 @@ namespace UnityEngine
 			return current.Count - 1;
 		}
 		internal static bool Clicked(string kind, object content) { int i = Record(kind, content); return enabled && i == clickAt; }
-		internal static string Field(string kind, string text)
+		// Typed text is cut to maxLength, as the engine's fields do.
+		internal static string Field(string kind, string text, int maxLength = -1)
 		{
 			int i = current.Count;
-			if (enabled && i == typeAt && typed != null) { text = typed; GUI.changed = true; }
+			if (enabled && i == typeAt && typed != null) { text = maxLength >= 0 && typed.Length > maxLength ? typed.Substring(0, maxLength) : typed; GUI.changed = true; }
 			if (nextName != null && nextName == focused) kind += "*";
 			nextName = null;
 			Record(kind, text ?? "", text);
@@ -138,9 +139,9 @@ namespace UnityEngine
 		public static void DrawTexture(Rect position, Texture image, ScaleMode mode) { }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode mode, bool alphaBlend) { }
 		public static string TextField(Rect position, string text) { return Field("TextField", text); }
-		public static string TextField(Rect position, string text, int maxLength) { return Field("TextField", text); }
+		public static string TextField(Rect position, string text, int maxLength) { return Field("TextField", text, maxLength); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return Field("TextField", text); }
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Field("TextField", text); }
+		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Field("TextField", text, maxLength); }
 		public static void BeginGroup(Rect position) { }
 		public static void BeginGroup(Rect position, GUIStyle style) { }
 		public static void BeginGroup(Rect position, string text, GUIStyle style) { }
@@ -162,11 +163,11 @@ namespace UnityEngine
 		public static void Box(object content, params GUILayoutOption[] options) { GUI.Box(default(Rect), GUI_Text(content).text); }
 		public static void Box(object content, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(default(Rect), GUI_Text(content).text); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Field("TextField", text); }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field("TextField", text); }
+		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field("TextField", text, maxLength); }
 		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Field("TextField", text); }
-		public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return GUI.Field("TextField", text); }
+		public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) { return GUI.Field("TextField", text, maxLength); }
 		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Field("TextArea", text); }
-		public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field("TextArea", text); }
+		public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field("TextArea", text, maxLength); }
 		public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Field("TextArea", text); }
 		public static bool Toggle(bool value, object content, params GUILayoutOption[] options) { return GUI.Toggle(value, content); }
 		public static bool Toggle(bool value, object content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Toggle(value, content); }
