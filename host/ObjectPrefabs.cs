@@ -19,10 +19,8 @@ public static partial class Prefabs
 		// A child on the parent's up axis; a shape gets a cube mesh and one material.
 		GameObject Part(GameObject parent, string name, float y, Vector3 scale, bool active, params Type[] components)
 		{
-			var go = Scenes.Make(name, "Untagged", components);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = new Vector3(0, y, 0); go.transform.localScale = scale;
-			if (go.renderer) go.renderer.sharedMaterials = go.renderer.sharedMaterials.Take(1).ToArray();
+			var go = Child(parent, name, 0, y, 0, components);
+			go.transform.localScale = scale;
 			go.SetActive(active);
 			return go;
 		}

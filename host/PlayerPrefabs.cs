@@ -14,15 +14,6 @@ public static partial class Prefabs
 
 	static void RegisterPlayers()
 	{
-		// A child at a local position; a renderer keeps one blank material.
-		GameObject Child(GameObject parent, string name, float x, float y, float z, params Type[] components)
-		{
-			var go = Scenes.Make(name, "Untagged", components);
-			go.transform.SetParent(parent.transform, false);
-			go.transform.localPosition = new Vector3(x, y, z);
-			if (go.renderer) go.renderer.sharedMaterials = go.renderer.sharedMaterials.Take(1).ToArray();
-			return go;
-		}
 		// The model that PlayerClothing dresses: an Animator over the skinned body and its bones, which the
 		// parts find by name ("head" for hats, "spine_middle" for body parts, any of them for skinned parts).
 		SkinnedMeshRenderer Model(GameObject root)

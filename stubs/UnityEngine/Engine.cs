@@ -168,13 +168,15 @@ namespace UnityEngine
 				{
 					if (engineState.Contains(f.Name) || f.IsInitOnly) continue;
 					bool engine = bt.Assembly == typeof(Object).Assembly;
-					bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false);
 					var ft = f.FieldType;
-					bool serializable = ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) || (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(IEnumerable).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft));
-					if (engine || (serialized && serializable)) list.Add(f);
+					bool serializable = ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) || SerializableClass(ft);
+					if (engine || (Serialized(f) && serializable)) list.Add(f);
 				}
 			return copied[t] = list.ToArray();
 		}
+		static bool Serialized(FieldInfo f) { return !f.IsInitOnly && ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false)); }
+		/// A plain [Serializable] class, whose fields the serializer copies as a value.
+		static bool SerializableClass(Type t) { return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(IEnumerable).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t); }
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
 		{
 			foreach (var f in Copied(src.GetType())) f.SetValue(dst, Remap(f.GetValue(src), map));
@@ -194,11 +196,11 @@ namespace UnityEngine
 				foreach (var item in l) copy.Add(Remap(item, map));
 				return copy;
 			}
-			if (v != null && !(v is string) && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable) && !(v is Delegate))
+			if (v != null && SerializableClass(v.GetType()))
 			{
 				var copy = memberwiseClone.Invoke(v, null);
 				foreach (var f in v.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-					if (!f.IsInitOnly && ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false))) f.SetValue(copy, Remap(f.GetValue(v), map));
+					if (Serialized(f)) f.SetValue(copy, Remap(f.GetValue(v), map));
 				return copy;
 			}
 			return v;

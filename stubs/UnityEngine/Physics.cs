@@ -329,7 +329,7 @@ namespace UnityEngine
 		}
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
 		{
-			return Colliders(layerMask).Where(c => { var s = new Shape { c = c }; s.Refresh(); return (new Bounds((s.lo + s.hi) * 0.5f, s.hi - s.lo).ClosestPoint(position) - position).sqrMagnitude <= radius * radius; }).ToArray();
+			return Colliders(layerMask).Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
 		}
 	}
 }
