@@ -34,8 +34,6 @@ public static class Program
 	/// Registers the prefabs and scenes and loads the first scene, as the player does when starting the game.
 	public static void Start(string[] args)
 	{
-		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		Scenes.development = args.Contains("-development");
 		Prefabs.Register();
 		Engine.levels = Scenes.names;

@@ -332,6 +332,9 @@ public partial class Global : MonoBehaviour
 		{
 			System.IO.File.Delete(path);
 		}
+		var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		// Numbers are written with '.', as ReadSettings parses them, whatever the system's locale.
+		System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		string[] settingsLines = new string[]{
 			"width=" + SettingsInfo.resolution.width,
 			"height=" + SettingsInfo.resolution.height,
@@ -379,6 +382,7 @@ public partial class Global : MonoBehaviour
 			"toggleGridKey=" + SettingsInfo.toggleGridKey.code,
 			"zoomKey=" + SettingsInfo.zoomKey.code
 		};
+		System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 		System.IO.File.WriteAllLines(path, settingsLines, Global.utf8);
 	}
 
@@ -601,6 +605,9 @@ public partial class Global : MonoBehaviour
 		{
 			System.IO.File.Delete(path);
 		}
+		var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		// Numbers are written with '.', as ReadServer parses them, whatever the system's locale.
+		System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		string[] serverLines = new string[]{
 			"name=" + ServerInfo.serverName,
 			"message=" + ServerInfo.message,
@@ -617,6 +624,7 @@ public partial class Global : MonoBehaviour
 			"autoBalance=" + ServerInfo.autoBalance,
 			"loadSharedMaps=" + ServerInfo.loadSharedMaps
 		};
+		System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 		System.IO.File.WriteAllLines(path, serverLines, Global.utf8);
 	}
 
@@ -1804,12 +1812,17 @@ public partial class Global : MonoBehaviour
 				newCenter.renderer.material = myMaterials[iMat];
 				CombineInstance[] combine = null;
 				// Submeshes are shared out by count, not by vertices. The first group takes the
-				// average rounded up and the rest take it rounded down. With 10 submeshes in 3
-				// groups, the average of 3.33 gives 4, 3 and 3.
+				// average rounded up, the last takes what is left and the others take it rounded
+				// down. With 10 submeshes in 3 groups, the average of 3.33 gives 4, 3 and 3; with
+				// 8, the average of 2.67 gives 3, 2 and 3.
 				float myAvg = UnityScript.Lang.UnityBuiltins.parseFloat(((System.Array)meshArray).Length) / UnityScript.Lang.UnityBuiltins.parseFloat(numMeshes);
 				if (iNew == 0)
 				{
 					combine = new CombineInstance[Mathf.CeilToInt(myAvg)];
+				}
+				else if (iNew == numMeshes - 1)
+				{
+					combine = new CombineInstance[((System.Array)meshArray).Length - currentMesh];
 				}
 				else
 				{
@@ -2635,7 +2648,11 @@ public partial class Global : MonoBehaviour
 		// Section order is properties, props, plants, effects, gameplay, brushes. The gameplay
 		// order fixes the myId values assigned on load. An existing file with the same name is
 		// overwritten.
+		var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		// Numbers are written with '.', as the loader parses them, whatever the system's locale.
+		System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		var exportLines = (string[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string), (string[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string), (string[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string), (string[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string), (string[])(Boo.Lang.Runtime.RuntimeServices.AddArrays(typeof(string), Global.WriteLevelProperties(), Global.WriteProps())), Global.WritePlants())), Global.WriteEffects())), Global.WriteGameplay())), Global.WriteBrushes()));
+		System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 		System.IO.File.WriteAllLines(Global.directoryRoot + "Maps/" + levelName + ".txt", exportLines, Global.utf8);
 	}
 
