@@ -1480,6 +1480,7 @@ public class LevelEditor : MonoBehaviour
 		this.screenshot.ReadPixels(new Rect(0f, 0f, (float)rt.width, (float)rt.height), 0, 0);
 		RenderTexture.active = null;
 		Camera.main.targetTexture = null;
+		UnityEngine.Object.Destroy(rt);
 		this.screenshot.Apply();
 		this.gridEnabled = currentGrid;
 		this.grid.SetActive(this.gridEnabled);

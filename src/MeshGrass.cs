@@ -48,8 +48,8 @@ public class MeshGrass : MonoBehaviour
 		var increment2 = height / 10;
 		float mid = perlinTexture.width / 2;
 		float mid2 = perlinTexture.height / 2;
-		float diminish = perlinTexture.width / 10;
-		float diminish2 = perlinTexture.height / 10;
+		float diminish = perlinTexture.width / 10f;
+		float diminish2 = perlinTexture.height / 10f;
 		var scale = width / height;
 		// Jitter stays within a quarter of a slot, so neighbouring blades overlap only a little.
 		var offsetRange = 0.25f / divisor;
