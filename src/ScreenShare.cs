@@ -41,6 +41,7 @@ public class ScreenShare : MonoBehaviour {
 	bool playerAndMapConfirmed;
 	public bool loadingSharedMap;
 	bool receivedSharedLevel;
+	bool sharedLevelRequested;
 	/// <summary>
 	/// The host rejects entries once the list reaches this many.
 	/// </summary>
@@ -75,8 +76,10 @@ public class ScreenShare : MonoBehaviour {
 				yield return new WaitForSeconds(1);
 			}
 
-			if(playerAndMapConfirmed == loadReady)
+			if(playerAndMapConfirmed == loadReady) {
+				sharedLevelRequested = true;
 				networkView.RPC("SendSharedLevelData", RPCMode.All, sharedMapPlayerName, sharedMapName);
+			}
 			
 			else
 				SharedChangeLevel(null);
@@ -144,9 +147,9 @@ public class ScreenShare : MonoBehaviour {
 
 	[RPC]
 	public virtual void ReceiveSharedLevelData(byte[] bytesReceived, string nameReceived) {
-		// Accepts only the first transfer. The flag is reset only in Start, so a second map needs
-		// a fresh instance.
-		if(Network.isServer == true && receivedSharedLevel == false) {
+		// Accepts only the map that LoadSharedLevel asked for, and only the first transfer. The flag
+		// is reset only in Start, so a second map needs a fresh instance.
+		if(Network.isServer == true && receivedSharedLevel == false && sharedLevelRequested == true && nameReceived == sharedMapName) {
 			receivedSharedLevel = true;
 			// The name is formatted before being written, so the stored file name can differ from
 			// the sender's.
@@ -356,6 +359,9 @@ public class ScreenShare : MonoBehaviour {
 		sharedMapStrings = new string[0];
 		sharedString = string.Empty;
 		alreadyShared = 0;
+		currentSharedLevels = 0;
+		if(Network.isServer == true)
+			networkView.RPC("SendSharedMaps", RPCMode.All, sharedString, currentSharedLevels);
     }
 
     public virtual void Start() {
