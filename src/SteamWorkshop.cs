@@ -34,6 +34,7 @@ public class SteamWorkshop : MonoBehaviour
 	private CloudGetPublishedFileDetailsResult[] subscribedFileDetails;
 	private int subscribedFileIndex = 0;
 	private CloudGetPublishedFileDetailsResult[] mapsToDownload;
+	private int downloadedMaps = 0;
 	
 	private CloudGetPublishedFileDetailsResult workShopFileDetails;
 	private CloudEnumerateUserPublishedFilesResult enumPublishedFilesResult;
@@ -127,16 +128,20 @@ public class SteamWorkshop : MonoBehaviour
 			// default by ResetVariables so the wait below cannot see a stale OK.
 			cloud.CloudUpdatePublishedFileResult += UpdatePublishedFileResult;
 			float updateTimer = 0f;
-			// The wait ends on success or after 10 seconds; the publish flag is set afterwards
-			// either way.
+			// The wait ends on success or after 10 seconds; without success the publish flag
+			// stays unset.
 			while ((updateTimer < 10f) && (updateFileResult.Result != Result.OK)) {
 				updateTimer += tick;
 				yield return new WaitForSeconds(tick);
 			}
 			cloud.CloudUpdatePublishedFileResult -= UpdatePublishedFileResult;
 			
-			// This reads the publish result, which stays at its default during an update.
-			if (publishFileResult.UserNeedsToAcceptWorkshopLegalAgreement) {	
+			if (updateFileResult.Result != Result.OK) {
+				Debug.Log("ERROR: Could not update " + mapName + " in Workshop.");
+				yield break;
+			}
+			
+			if (updateFileResult.UserNeedsToAcceptWorkshopLegalAgreement) {	
 				Global.OpenURL(Global.agreementURL);
 			}
 			
@@ -155,6 +160,11 @@ public class SteamWorkshop : MonoBehaviour
 			} 
 			
 			cloud.CloudPublishFileResult -= PublishFileResult;
+			
+			if (publishFileResult.Result != Result.OK) {
+				Debug.Log("ERROR: Could not publish " + mapName + " to Workshop.");
+				yield break;
+			}
 			
 			if (publishFileResult.UserNeedsToAcceptWorkshopLegalAgreement) {	
 				Global.OpenURL(Global.agreementURL);
@@ -193,6 +203,7 @@ public class SteamWorkshop : MonoBehaviour
 		subscribedFileDetails = new CloudGetPublishedFileDetailsResult[0];
 		enumSubscribedFilesResult = new CloudEnumerateUserSubscribedFilesResult();		
 		mapsToDownload = new CloudGetPublishedFileDetailsResult[0];
+		downloadedMaps = 0;
 		
 		lastQueryTimer = 3f;
 		
@@ -236,12 +247,11 @@ public class SteamWorkshop : MonoBehaviour
 		
 		int filesInCloud = cloud.GetFileCount();
 		
-		for (int i = 0; i < filesInCloud; i++) {
+		// Walks from the last index down, so deleting a file does not shift the ones still to come.
+		for (int i = filesInCloud - 1; i >= 0; i--) {
 			int fileSize = 0;
 			string fileName = cloud.GetFileNameAndSize(i, out fileSize);
 			Debug.Log("Deleted " + fileName + " (" + fileSize + " bytes)");
-			// Deleting while walking by index can shift later files down, so the count read above
-			// may no longer match.
 			cloud.Delete(fileName);
 		}
 	}
@@ -274,6 +284,11 @@ public class SteamWorkshop : MonoBehaviour
 		}
 		
 		cloud.CloudEnumerateUserPublishedFilesResult -= EnumerateUserPublishedFilesResult;
+		
+		// Without an answer the published files are unknown, so readPublishedSuccess stays unset.
+		if (enumPublishedFilesResult.Result != Result.OK) {
+			yield break;
+		}
 		
 		totalPublishedResults = enumPublishedFilesResult.TotalResultCount;
 		// At most 50 entries are read, so arrays and the per-file loops stay bounded no matter
@@ -336,14 +351,17 @@ public class SteamWorkshop : MonoBehaviour
 		}
 		
 		// Details are requested one file at a time because every request writes the same shared
-		// field through the single handler.
-		cloud.GetPublishedFileDetails(publishedQueries[publishedFileIndex], 0);
-		
-		float getFileTimer = 0f;
-		
-		while ((getFileTimer < 5f) && ((workShopFileDetails.Result != Result.OK) && (publishedFileIndex < publishedQueries.Length))) {
-			getFileTimer += tick;
-			yield return new WaitForSeconds(tick);
+		// field through the single handler. A zero ID marks a query that never returned a result,
+		// so no request is sent for it.
+		if (publishedQueries[publishedFileIndex].AsUInt64 != 0) {
+			cloud.GetPublishedFileDetails(publishedQueries[publishedFileIndex], 0);
+			
+			float getFileTimer = 0f;
+			
+			while ((getFileTimer < 5f) && ((workShopFileDetails.Result != Result.OK) && (publishedFileIndex < publishedQueries.Length))) {
+				getFileTimer += tick;
+				yield return new WaitForSeconds(tick);
+			}
 		}
 		
 		cloud.CloudGetPublishedFileDetailsResult -= GetPublishedFileDetailsResult;
@@ -392,6 +410,10 @@ public class SteamWorkshop : MonoBehaviour
 		}
 		
 		cloud.CloudEnumerateUserSubscribedFilesResult -= EnumerateUserSubscribedFilesResult;
+
+		if (enumSubscribedFilesResult.Result != Result.OK) {
+			yield break;
+		}
 
 		totalSubscribedResults = enumSubscribedFilesResult.TotalResultCount;
 		// Same cap of 50 as the published list.
@@ -625,9 +647,9 @@ public class SteamWorkshop : MonoBehaviour
 		
 		float downloadTimer = 0f;
 				
-		// The loop waits until the reported bytes reach the expected size or 20 seconds pass; the
-		// one-second pause before it gives the transfer time to start.
-		while ((downloadTimer < 20f) && (downloadProgressResult.bytesDownloadedSender  < downloadProgressResult.bytesExpectedSender)) {
+		// The loop waits until the transfer has started and the reported bytes reach the expected
+		// size, or 20 seconds pass; the one-second pause before it gives the transfer time to start.
+		while ((downloadTimer < 20f) && ((downloadProgressResult.bytesExpectedSender == 0) || (downloadProgressResult.bytesDownloadedSender  < downloadProgressResult.bytesExpectedSender))) {
 			downloadTimer += tick;
 			downloadProgressResult = cloud.GetUGCDownloadProgress(download.File);
 			yield return new WaitForSeconds(tick);
@@ -640,14 +662,19 @@ public class SteamWorkshop : MonoBehaviour
 		
 		int read = cloud.UGCRead(readHandle, fileBytes, 0, UGCReadAction.ReadContinueUntilFileEnd);
 		
+		// A short read is not saved, so no partial map is left to pass the size check later.
+		if (read != download.FileSize) {
+			Debug.Log("ERROR: Could not download Workshop file: "+download.FileName);
+			yield break;
+		}
+		
 		yield return new WaitForSeconds(1f);
 		
 		string savedName = Global.WriteMapBytes(download.FileName, fileBytes, true);
 		Debug.Log("Downloaded Workshop file: "+download.FileName);
 		
-		// Success is set when the download with the last index finishes, not when every download
-		// has.
-		if (downloadIndex >= mapsToDownload.Length -1) {
+		// Success is set when every download has finished.
+		if (++downloadedMaps >= mapsToDownload.Length) {
 			downloadSubscribedSuccess = true;
 			ResetVariables();
 		}

@@ -23,7 +23,7 @@ namespace ManagedSteam.SteamTypes
 namespace ManagedSteam.CallbackStructures
 {
 	public struct CloudPublishFileResult { public Result Result; public PublishedFileId PublishedFileId; public bool UserNeedsToAcceptWorkshopLegalAgreement; }
-	public struct CloudUpdatePublishedFileResult { public Result Result; public PublishedFileId PublishedFileId; }
+	public struct CloudUpdatePublishedFileResult { public Result Result; public PublishedFileId PublishedFileId; public bool UserNeedsToAcceptWorkshopLegalAgreement; }
 	public struct CloudEnumerateUserPublishedFilesResult { public Result Result; public int TotalResultCount; }
 	public struct CloudEnumerateUserSubscribedFilesResult { public Result Result; public int TotalResultCount; }
 	public struct CloudGetPublishedFileDetailsResult { public Result Result; public PublishedFileId PublishedFileId; public UGCHandle File; public string Title, FileName; public int FileSize; public uint TimeUpdated; }
