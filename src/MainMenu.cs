@@ -702,7 +702,7 @@ public class MainMenu : MonoBehaviour
             {
                 if (authKick == 1) networkView.RPC("RejectVersion", info.sender, Global.currentGameVersion);
                 else if (authKick == 2) networkView.RPC("RejectBanned", info.sender);
-                else if (authKick == 3) return;
+                else if (authKick == 3) networkView.RPC("RejectName", info.sender);
             }
             else Global.SetPlayer(Global.StringToInt(info.sender.ToString()), name);
         }

@@ -89,7 +89,7 @@ public class JoinTests : IDisposable
 	}
 
 	[Fact]
-	public void TheServerTurnsAwayABannedAddressAndAnotherVersion()
+	public void TheServerTurnsAwayABannedAddressAnotherVersionAndATakenName()
 	{
 		using Copy banning = Host("Banning Server", 26223, banned: "Joiner 127.0.0.1"), other = Host("Other Server", 26224);
 		Listed(26223); Listed(26224);
@@ -98,6 +98,10 @@ public class JoinTests : IDisposable
 		Global.currentGameVersion = "0.9";
 		Direct(26224);
 		Dialog("Server version: 1.0");
+		Global.currentGameVersion = version;
+		PlayerInfo.playerName = Environment.UserName; // the host copy's name
+		Direct(26224);
+		Dialog(Language.nameInUse);
 	}
 
 	[Fact]

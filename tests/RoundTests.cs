@@ -8,7 +8,8 @@ using Xunit;
 [Collection("game")]
 public class RoundTests : IDisposable
 {
-	public void Dispose() { Game.Home(); Global.desiredTeam = 1; }
+	readonly string name = PlayerInfo.playerName;
+	public void Dispose() { Game.Home(); Global.desiredTeam = 1; PlayerInfo.playerName = name; }
 
 	/// Hosts templeofthewind through the host screen with these limits.
 	static Level Host(int port, int flagLimit, float respawn = 10, int killLimit = 30)
@@ -41,6 +42,7 @@ public class RoundTests : IDisposable
 	[Fact]
 	public void AClientTakesTheHostTeamsFlagAndScoresAndTheRoundEndsOnBoth()
 	{
+		PlayerInfo.playerName = "Host"; // copies on one machine share the Steam name, which the server turns away
 		Host(26610, 1);
 		Spawn(1);
 		using var client = new Copy("round-client");
