@@ -502,7 +502,7 @@ public  class DialogBox : MonoBehaviour
 
 		GUILayout.Label(Language.port);
 
-		Global.directPort = int.Parse(GUILayout.TextField(Global.directPort.ToString(), "TextFieldLight"));
+		Global.directPort = Global.StringToInt(GUILayout.TextField(Global.directPort.ToString(), "TextFieldLight"));
 
 		GUILayout.Label(Language.password);
 

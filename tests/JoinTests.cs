@@ -105,6 +105,17 @@ public class JoinTests : IDisposable
 	}
 
 	[Fact]
+	public void AClearedPortFieldKeepsTheDirectDialog()
+	{
+		Game.Do("click Join Game");
+		Game.Do("click Direct");
+		Game.Do("type " + Controls.After("Port:") + " ", 0.01f);
+		Assert.True(Game.Shows("Join") && Game.Shows("Cancel"));
+		Assert.Equal(0, Global.directPort);
+		Global.directPort = 25565;
+	}
+
+	[Fact]
 	public void NoServerThereCannotBeJoinedAndAServerGoingAwayLosesTheConnection()
 	{
 		Direct(26225);
