@@ -653,9 +653,10 @@ public class MainMenu : MonoBehaviour
     }
 
     [RPC]
-    public virtual void SendBanInfo(string name)
+    public virtual void SendBanInfo(string name, NetworkMessageInfo info)
     {
-        if (PlayerInfo.playerName == name)
+        // Only the server's ban counts: it is the one connection a client has.
+        if (PlayerInfo.playerName == name && (Network.isServer || info.sender == Network.connections[0]))
         {
             if (!Network.isServer)
             {
@@ -667,9 +668,10 @@ public class MainMenu : MonoBehaviour
     }
 
     [RPC]
-    public virtual void RecieveBanInfo(string name, string ip)
+    public virtual void RecieveBanInfo(string name, string ip, NetworkMessageInfo info)
     {
-        if (Network.isServer)
+        // Only the named player's own answer bans it.
+        if (Network.isServer && System.Array.IndexOf(Global.players, name) == Global.StringToInt(info.sender.ToString()) + 1)
         {
             chatScript.SendChat(Language.banning + " " + name + " @ " + ip);
             Global.Ban(name, ip);
