@@ -283,6 +283,8 @@ using System.Collections;
 		PlayerClothing currentClothing = (PlayerClothing)characterObject.GetComponent(typeof(PlayerClothing));
 		// Always rebuilds from all three slots, so changing one part keeps the other two.
 		currentClothing.ApplyClothing(0, chosenClothing[0], chosenClothing[1], chosenClothing[2]);
+		// The fresh prefab has the default voice; an opened character's voice is put back.
+		if(chosenVoice != string.Empty) ((PlayerAudio)characterObject.GetComponent(typeof(PlayerAudio))).voicePack = chosenVoice;
 	}
 		
 	public virtual void GetInput(){

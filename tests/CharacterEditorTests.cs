@@ -29,4 +29,22 @@ public class CharacterEditorTests
 		Global.activeCharacter = ""; Global.GetActiveCharacter();
 		Assert.Equal("Cockpit01", Global.ReadCharacter(Global.activeCharacter)[0]);
 	}
+
+	[Fact]
+	public void AnOpenedCharacterKeepsItsVoiceWhenAPartChanges()
+	{
+		Game.Home();
+		Directory.CreateDirectory("Characters");
+		File.WriteAllLines("Characters/ace.txt", new[] { "cockpit=Cockpit02", "fuselage=Fuselage01", "accessory=", "engine=Male02" });
+		try
+		{
+			Game.Do("click Character"); Game.Do("click Yes", 3);
+			Game.Do("click Open"); Game.Do("click ace");
+			Game.Do("click Fuselage"); Game.Do("click Fuselage02");
+			Game.Do("click Save"); Game.Do("click ace"); Game.Do("click " + (GUI.last.Count - 2));
+			Assert.Equal(new[] { "cockpit=Cockpit02", "fuselage=Fuselage02", "accessory=", "engine=Male02" }, File.ReadAllLines("Characters/ace.txt"));
+			Game.Do("click Exit", 3);
+		}
+		finally { File.Delete("Characters/ace.txt"); Global.activeCharacter = ""; Global.SetActiveCharacter(); }
+	}
 }
