@@ -252,6 +252,7 @@ public class Spectator : MonoBehaviour
 		left = 0;
 		up = 0;
 		down = 0;
+		move = Vector3.zero;
 		//mouse
 		mouseX = 0;
 		mouseY = 0;

@@ -69,6 +69,20 @@ public class RoundTests : IDisposable
 	}
 
 	[Fact]
+	public void ASpectatorStopsWhenTheMenuOpensWhileAKeyIsHeld()
+	{
+		Host(26612, 5);
+		Game.Do("click Spectate", 1);
+		var me = Global.ReturnMyPlayer().transform;
+		Game.Do("hold W 2");
+		Game.Do("key Escape", 2);
+		Assert.True(Game.Shows("SPECTATE"));
+		var at = me.position;
+		Game.Do("wait 1", 1);
+		Assert.True(Vector3.Distance(at, me.position) < 0.5f, at + " to " + me.position);
+	}
+
+	[Fact]
 	public void CapturesAndKillsAddToOneTeamScoreAndEachLimitEndsTheRound()
 	{
 		var level = Host(26611, 2, 1, 2);
