@@ -100,7 +100,8 @@ public class Ambient : MonoBehaviour{
 
 		//Force sources to sit at their tolerances. 
 		sources[next].volume = targetVolume;
-		// Silences the old source but keeps it playing, so it can be faded back up later.
-		sources[active].volume = 0;
+		// Silences the old source but keeps it playing, so it can be faded back up later; a
+		// single source is both, and stays up.
+		if(active != next) sources[active].volume = 0;
 	}
 }
