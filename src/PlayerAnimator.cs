@@ -53,7 +53,7 @@ public class PlayerAnimator : MonoBehaviour {
 			position = transform.position;
 			// Negated yaw change in radians per second; a 90° turn within one 0.067 s step gives
 			// about -23.6.
-			currentRotationSpeed = Mathf.DeltaAngle(transform.eulerAngles.y, rotation) * -Mathf.Deg2Rad / rate;
+			currentRotationSpeed = Mathf.DeltaAngle(rotation, transform.eulerAngles.y) * -Mathf.Deg2Rad / rate;
 			rotation = transform.eulerAngles.y;
 			myCameraPitch = myPlayerScript.cameraPitch;
 			myCameraSmoothing = myPlayerScript.cameraSmoothing;
