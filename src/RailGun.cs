@@ -11,8 +11,7 @@ public class RailGun : Weapon
 		spread = 0.005f;
 		damageType = 1;
 		maxAmmo = 5;
-		// Starting ammo of 8 is above the maxAmmo of 5.
-		ammo = 8;
+		ammo = 5;
 		icon = "icon_weapon_railgun";
 		useSounds[0] = "railgun_fire";
 		useAnimations[0] = "railgun_fire";
