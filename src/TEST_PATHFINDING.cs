@@ -63,6 +63,9 @@ public class TEST_PATHFINDING : MonoBehaviour
                         {
                             adjacent[i].parent = current.position;
                             adjacent[i].Cost(goal.position);
+                            // Node is a struct: the cheaper route is written back to the stored node.
+                            var stored = open.FindIndex(x => x.position == adjacent[i].position);
+                            if (adjacent[i].g < open[stored].g) open[stored] = adjacent[i];
                         }
                     }
                 }
@@ -71,6 +74,7 @@ public class TEST_PATHFINDING : MonoBehaviour
             if (Vector3.Distance(current.position, goalNode.position) <= size)
             {
                 path.Add(goalNode.position);
+                path.Add(current.position);
                 var blah = current;
                 var n = 0;
                 // Walks parent links back from the current node, at most one step per closed node;
