@@ -38,9 +38,9 @@ public class TEST_PARABOLIC : MonoBehaviour
             // under gravity -9.81 the peak comes near t = 0.36.
             var yPos = 0.5f * Physics.gravity.y * Mathf.Pow(time, 2f) + yVelocity * time + startPos.y;
             var zPos = zVelocity * time + startPos.z;
-            // Rotates the local forward arc into world space by this object's rotation; note that
-            // startPos x and z are rotated too.
-            var xzPos = transform.TransformDirection(new Vector3(xPos, (float)0, zPos));
+            // Rotates the local forward arc into world space by this object's rotation, about
+            // startPos: only the offset from it is rotated.
+            var xzPos = transform.TransformDirection(new Vector3(xPos - startPos.x, (float)0, zPos - startPos.z)) + startPos;
             var totalPosition = new Vector3(xzPos.x, yPos, xzPos.z);
             projectile.transform.LookAt((Vector3)totalPosition);
             projectile.transform.position = (Vector3)totalPosition;
