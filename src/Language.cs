@@ -349,10 +349,8 @@ public class Language : MonoBehaviour {
 
             foreach(string line in lines)
             {
-                // The split is on every '=', and only the first two pieces are used. For "a=b=c"
-                // the value becomes "b" and the text after the second '=' is lost, so translated
-                // strings cannot contain '='.
-                string[] split = line.Split(new []{"="[0]});
+                // The split is on the first '=' only, so for "a=b=c" the value is "b=c".
+                string[] split = line.Split(new []{"="[0]}, 2);
                 // Lines with no '=' are skipped, which covers blank lines and plain notes. A line
                 // such as "=x" still passes this check and ends up looking for a field with an
                 // empty name.

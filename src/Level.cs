@@ -336,7 +336,7 @@ public class Level : MonoBehaviour
 		//Construct two strings from gameplay time variables, which will be common across all connected peers.
 		TimeSpan stringTime = TimeSpan.FromSeconds((timeLimit * 60) - levelTime);
 		levelTimeString = string.Format("{0:D2}:{1:D2}:{2:D2}", stringTime.Hours, stringTime.Minutes, stringTime.Seconds);
-		respawnSecs = (int)(stringTime.Seconds % respawnTime);
+		respawnSecs = (int)(stringTime.TotalSeconds % respawnTime);
 		respawnTimeString = respawnSecs.ToString();
 	}
 	

@@ -396,13 +396,13 @@ public class Player : MonoBehaviour {
 		jumpUp = Input.GetButtonUp("A_X360Win");
 		dropDown = Input.GetButtonDown("Y_X360Win");
 		fire1Down = Input.GetAxis("RightTrigger_X360Win") > 0.2f && !lastFire1Down;
-		lastFire1Down = fire1Down;
+		lastFire1Down = Input.GetAxis("RightTrigger_X360Win") > 0.2f;
 		fire1Up = Input.GetAxis("RightTrigger_X360Win") <= 0.2f && !lastfire1Up;
-		lastfire1Up = fire1Up;
+		lastfire1Up = Input.GetAxis("RightTrigger_X360Win") <= 0.2f;
 		fire2Down = Input.GetAxis("LeftTrigger_X360Win") > 0.2f && !lastFire2Down;
-		lastFire2Down = fire2Down;
+		lastFire2Down = Input.GetAxis("LeftTrigger_X360Win") > 0.2f;
 		fire2Up = Input.GetAxis("LeftTrigger_X360Win") <= 0.2f && !lastfire2Up;
-		lastfire2Up = fire2Up;
+		lastfire2Up = Input.GetAxis("LeftTrigger_X360Win") <= 0.2f;
 		fire3Down = Input.GetButtonDown("X_X360Win");
 		fire3Up = Input.GetButtonUp("X_X360Win");
 		panLeftDown = Input.GetButtonDown("LeftBumper_X360Win");
