@@ -80,6 +80,7 @@ public class RoundTests : IDisposable
 		var at = me.position;
 		Game.Do("wait 1", 1);
 		Assert.True(Vector3.Distance(at, me.position) < 0.5f, at + " to " + me.position);
+		Game.Do("key Escape"); // the menu closed again, as the other tests leave it
 	}
 
 	[Fact]
