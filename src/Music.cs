@@ -49,8 +49,8 @@ public class Music : MonoBehaviour
 				if(obj) {
 					obj.audio.volume = SettingsInfo.musicVolume;
 					obj.audio.clip = music;
-					// Playback starts on the audio clock at time 2 rather than immediately.
-					obj.audio.PlayScheduled(2);
+					// Playback starts two seconds from now on the audio clock.
+					obj.audio.PlayScheduled(AudioSettings.dspTime + 2);
 				} else {
 					Debug.Log("No music player found in scene.");
 				}

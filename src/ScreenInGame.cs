@@ -215,8 +215,10 @@ public class ScreenInGame : MonoBehaviour
 		GUI.Label(alliesNameRect, myAlliesScore.ToString(), "MediumWhite");
 
 		//messages
-		if (Level.gameEnded)
+		if (Level.gameEnded) {
 			GUI.Label(messageRect, message, messageStyle);
+			GUI.Label(topFlyerNameRect, topFlyerName, topFlyerStyle);
+		}
 
 		//spectator
 		GUILayout.BeginArea(spectatorRect, skin.box);

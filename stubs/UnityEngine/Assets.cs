@@ -231,6 +231,7 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		internal override void Awakened() { if (playOnAwake && clip != null) Play(); }
 	}
+	public static class AudioSettings { public static double dspTime { get { return Time.realtimeSinceStartup; } } }
 	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
 	public class AudioListener : Behaviour { public static float volume { get; set; } = 1; public static bool pause { get; set; } }
 
