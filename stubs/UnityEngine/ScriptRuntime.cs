@@ -1,78 +1,9 @@
-// Stands in for the script runtime that Unity ships with UnityScript (Boo.Lang.dll, UnityScript.Lang.dll):
-// the helpers that UnityScript-converted code calls, with the Boo/UnityScript semantics.
+// Stands in for UnityScript.Lang.dll, the part of the script runtime that Unity ships with UnityScript
+// (its Boo.Lang.dll comes from the Boo.Lang package): the helpers that UnityScript-converted code calls.
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Reflection;
 using System.Text.RegularExpressions;
-
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
-		static bool IsNumeric(object o) { var c = Type.GetTypeCode(o.GetType()); return c >= TypeCode.SByte && c <= TypeCode.Decimal && !o.GetType().IsEnum; }
-		static bool IsFloating(object o) { return o is float || o is double; }
-
-		public static bool EqualityOperator(object a, object b)
-		{
-			if (a == b) return true;
-			if (a == null || b == null) return (a ?? b).Equals(null);
-			if (IsNumeric(a) && IsNumeric(b))
-				return IsFloating(a) || IsFloating(b) ? Convert.ToDouble(a) == Convert.ToDouble(b) : Convert.ToDecimal(a) == Convert.ToDecimal(b);
-			if (a is Array x && b is Array y) return op_Equality(x, y);
-			return a.Equals(b) || b.Equals(a);
-		}
-
-		public static bool op_Equality(Array a, Array b)
-		{
-			if (a == b) return true;
-			if (a == null || b == null || a.Length != b.Length) return false;
-			for (int i = 0; i < a.Length; i++) if (!EqualityOperator(a.GetValue(i), b.GetValue(i))) return false;
-			return true;
-		}
-
-		public static bool ToBool(object o)
-		{
-			switch (o)
-			{
-				case null: return false;
-				case bool b: return b;
-				case string s: return s.Length > 0;
-				case UnityEngine.Object u: return u;
-			}
-			return IsNumeric(o) ? Convert.ToDouble(o) != 0 : true;
-		}
-
-		public static object Coerce(object value, Type to)
-		{
-			if (value == null || to.IsInstanceOfType(value)) return value;
-			if (IsNumeric(value))
-			{
-				if (to.IsEnum) return Enum.ToObject(to, value);
-				var c = Type.GetTypeCode(to);
-				if (c >= TypeCode.SByte && c <= TypeCode.Decimal) return Convert.ChangeType(value, to, CultureInfo.InvariantCulture);
-			}
-			var from = value.GetType();
-			foreach (var name in new[] { "op_Implicit", "op_Explicit" })
-				foreach (var t in new[] { from, to })
-					foreach (var m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
-						if (m.Name == name && to.IsAssignableFrom(m.ReturnType) && m.GetParameters()[0].ParameterType.IsAssignableFrom(from))
-							return m.Invoke(null, new[] { value });
-			return value;
-		}
-
-		public static Array AddArrays(Type elementType, Array a, Array b)
-		{
-			var r = Array.CreateInstance(elementType, a.Length + b.Length);
-			Array.Copy(a, 0, r, 0, a.Length);
-			Array.Copy(b, 0, r, a.Length, b.Length);
-			return r;
-		}
-
-		public static string op_Addition(string a, string b) { return a + b; }
-		public static string op_Addition(string a, object b) { return a + Convert.ToString(b, CultureInfo.InvariantCulture); }
-	}
-}
 
 namespace UnityScript.Lang
 {
