@@ -87,8 +87,8 @@ public class GameFlag : MonoBehaviour
 			anemometer.Rotate(0f, 0f, 10f, Space.Self);
 			// Sway swings between -0.5 and 0.5 degrees per fixed step, so the rotator rocks back
 			// and forth instead of turning.
-			float num = Mathf.Sin(Time.time - 30f) * 0.5f;
-			rotator.Rotate(0f, 0f, num, Space.Self);
+			float sway = Mathf.Sin(Time.time - 30f) * 0.5f;
+			rotator.Rotate(0f, 0f, sway, Space.Self);
 			yield return new WaitForFixedUpdate();
 		}
 	}
@@ -100,41 +100,41 @@ public class GameFlag : MonoBehaviour
 	/// </summary>
 	public virtual void Get(Collider other)
 	{
-		bool flag;
+		bool canTake;
 		if (carrier == NetworkViewID.unassigned && (bool)other.attachedRigidbody && ((bool)(Player)other.attachedRigidbody.GetComponent(typeof(Player)) && !((Player)other.attachedRigidbody.GetComponent(typeof(Player))).dead))
 		{
-			flag = true;
+			canTake = true;
 			if (!(Time.time - lastGetTime >= 0.5f))
 			{
-				flag = false;
+				canTake = false;
 			}
 			if (((Player)other.attachedRigidbody.GetComponent(typeof(Player))).teamNumber == team && !(Vector3.Distance(transform.position, startPos) > 0.1f))
 			{
-				flag = false;
+				canTake = false;
 			}
 			if (lastCarrier == other.attachedRigidbody.networkView.viewID && !(Time.time - lastDropTime >= dropInterval))
 			{
-				flag = false;
+				canTake = false;
 			}
-			if (!flag)
+			if (!canTake)
 			{
 				return;
 			}
 			// A player may carry only one flag; every level flag is scanned for this player as
 			// carrier.
-			bool flag2 = default(bool);
-			GameObject[] array = Level.flags;
-			int num = 0;
-			int num2 = array.Length;
-			while (num < num2)
+			bool alreadyCarrying = default(bool);
+			GameObject[] flags = Level.flags;
+			int i = 0;
+			int count = flags.Length;
+			while (i < count)
 			{
-				if (((GameFlag)array[num].GetComponent(typeof(GameFlag))).carrier == other.attachedRigidbody.networkView.viewID)
+				if (((GameFlag)flags[i].GetComponent(typeof(GameFlag))).carrier == other.attachedRigidbody.networkView.viewID)
 				{
-					flag2 = true;
+					alreadyCarrying = true;
 				}
-				num++;
+				i++;
 			}
-			if (!flag2)
+			if (!alreadyCarrying)
 			{
 				lastGetTime = Time.time;
 				// Kinematic, no gravity, so the flag follows the carrier instead of falling.
@@ -166,12 +166,12 @@ public class GameFlag : MonoBehaviour
 	{
 		if (Network.isServer)
 		{
-			GameObject gameObject = NetworkView.Find(carrier).gameObject;
+			GameObject carrierObject = NetworkView.Find(carrier).gameObject;
 			// The trigger is off while DropFlag runs and on again right after, so the flag cannot
 			// be re-taken during its own drop.
 			DisableCollider();
-			Vector3 position = gameObject.transform.position + new Vector3(0f, 0.5f, 0f);
-			Quaternion rotation = Quaternion.Euler(0f, gameObject.transform.eulerAngles.y, 0f);
+			Vector3 position = carrierObject.transform.position + new Vector3(0f, 0.5f, 0f);
+			Quaternion rotation = Quaternion.Euler(0f, carrierObject.transform.eulerAngles.y, 0f);
 			lastDropTime = Time.time;
 			Global.ReturnLevelScript().networkView.RPC("DropFlag", RPCMode.All, myId, position, rotation, playerVelocity);
 			EnableCollider();
@@ -192,13 +192,12 @@ public class GameFlag : MonoBehaviour
 	public virtual void DisableComponents()
 	{
 		Renderer[] renderers = Global.GetRenderers(gameObject);
-		Renderer[] array = renderers;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = renderers.Length;
+		while (i < count)
 		{
-			array[num].enabled = false;
-			num++;
+			renderers[i].enabled = false;
+			i++;
 		}
 		flagAudio.gameObject.SetActive(false);
 		flagLight.SetActive(false);
@@ -211,13 +210,12 @@ public class GameFlag : MonoBehaviour
 		flagAudio.gameObject.SetActive(true);
 		flagLight.SetActive(true);
 		Renderer[] renderers = Global.GetRenderers(gameObject);
-		Renderer[] array = renderers;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = renderers.Length;
+		while (i < count)
 		{
-			array[num].enabled = true;
-			num++;
+			renderers[i].enabled = true;
+			i++;
 		}
 	}
 
@@ -268,8 +266,8 @@ public class GameFlag : MonoBehaviour
 		// lies within 0.4 units of the pivot.
 		if (!(Time.time - lastCollideTime <= 0.5f))
 		{
-			float num = Vector3.Distance(collision.contacts[0].point, transform.position);
-			if (!(num > 0.4f))
+			float distance = Vector3.Distance(collision.contacts[0].point, transform.position);
+			if (!(distance > 0.4f))
 			{
 				FlagAudio(2);
 			}
@@ -330,11 +328,11 @@ public class GameFlag : MonoBehaviour
 			indicator.LookAt(position);
 			// Example: at 20 units the quad scale is 1.8 and alpha is clamp01(10 - 4) = 1; at 8
 			// units or closer alpha is 0.
-			float num2 = distance * 0.09f;
-			quad.localScale = new Vector3(num2, num2, num2);
-			float a = Mathf.Clamp01(distance * 0.5f - 4f);
+			float scale = distance * 0.09f;
+			quad.localScale = new Vector3(scale, scale, scale);
+			float alpha = Mathf.Clamp01(distance * 0.5f - 4f);
 			Color color = quad.GetComponent<Renderer>().material.color;
-			color.a = a;
+			color.a = alpha;
 			quad.GetComponent<Renderer>().material.color = color;
 			yield return null;
 		}
