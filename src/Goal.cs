@@ -36,57 +36,56 @@ public class Goal : MonoBehaviour
 		{
 			GameFlag gameFlag = (GameFlag)other.attachedRigidbody.GetComponent(typeof(GameFlag));
 			Player player = null;
-			string num = string.Empty;
-			string text = string.Empty;
+			string scorerTeam = string.Empty;
+			string scorerName = string.Empty;
 			if (gameFlag.carrier != NetworkViewID.unassigned)
 			{
 				player = (Player)NetworkView.Find(gameFlag.carrier).GetComponent(typeof(Player));
-				num = player.teamNumber.ToString();
-				text = player.playerName;
+				scorerTeam = player.teamNumber.ToString();
+				scorerName = player.playerName;
 			}
 			else if (gameFlag.lastCarrier != NetworkViewID.unassigned && (bool)NetworkView.Find(gameFlag.lastCarrier))
 			{
 				player = (Player)NetworkView.Find(gameFlag.lastCarrier).GetComponent(typeof(Player));
-				num = player.teamNumber.ToString();
-				text = player.playerName;
+				scorerTeam = player.teamNumber.ToString();
+				scorerName = player.playerName;
 			}
 			else
 			{
-				num = team.ToString();
-				text = "Someone";
+				scorerTeam = team.ToString();
+				scorerName = "Someone";
 			}
 			// Example: team 1 carrying team 2's flag into a team 1 goal gives "121", a capture.
-			string text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(num, gameFlag.team.ToString()), team.ToString());
-			string text3 = text2;
-			if (text3 == "121")
+			string outcome = RuntimeServices.op_Addition(RuntimeServices.op_Addition(scorerTeam, gameFlag.team.ToString()), team.ToString());
+			if (outcome == "121")
 			{
 				// The new score sent is the team's current score plus Level.flagValue.
-				Global.ReturnLevelScript().networkView.RPC("CaptureFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, text, Level.alliesScore + Level.flagValue);
+				Global.ReturnLevelScript().networkView.RPC("CaptureFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, scorerName, Level.alliesScore + Level.flagValue);
 				CarrierHasFlag(player, false);
 			}
-			else if (text3 == "111")
+			else if (outcome == "111")
 			{
-				Global.ReturnLevelScript().networkView.RPC("ReturnFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, text);
+				Global.ReturnLevelScript().networkView.RPC("ReturnFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, scorerName);
 				CarrierHasFlag(player, false);
 			}
-			else if (text3 == "102")
+			else if (outcome == "102")
 			{
-				Global.ReturnLevelScript().networkView.RPC("ScoreFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, team, text, Level.alliesScore + Level.flagValue);
+				Global.ReturnLevelScript().networkView.RPC("ScoreFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, team, scorerName, Level.alliesScore + Level.flagValue);
 				CarrierHasFlag(player, false);
 			}
-			else if (text3 == "222")
+			else if (outcome == "222")
 			{
-				Global.ReturnLevelScript().networkView.RPC("ReturnFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, text);
+				Global.ReturnLevelScript().networkView.RPC("ReturnFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, scorerName);
 				CarrierHasFlag(player, false);
 			}
-			else if (text3 == "212")
+			else if (outcome == "212")
 			{
-				Global.ReturnLevelScript().networkView.RPC("CaptureFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, text, Level.axisScore + Level.flagValue);
+				Global.ReturnLevelScript().networkView.RPC("CaptureFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, scorerName, Level.axisScore + Level.flagValue);
 				CarrierHasFlag(player, false);
 			}
-			else if (text3 == "201")
+			else if (outcome == "201")
 			{
-				Global.ReturnLevelScript().networkView.RPC("ScoreFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, team, text, Level.axisScore + Level.flagValue);
+				Global.ReturnLevelScript().networkView.RPC("ScoreFlag", RPCMode.All, gameFlag.myId, gameFlag.startPos, gameFlag.startRot, team, scorerName, Level.axisScore + Level.flagValue);
 				CarrierHasFlag(player, false);
 			}
 			else
@@ -134,11 +133,11 @@ public class Goal : MonoBehaviour
 			float distance = Vector3.Distance(position, quad.position);
 			indicator.LookAt(position);
 			quad.Rotate(0f, 0f, 40f * Time.deltaTime, Space.Self);
-			float num2 = distance * 0.09f;
-			quad.localScale = new Vector3(num2, num2, num2);
-			float a = Mathf.Clamp01(distance * 0.5f - 4f);
+			float scale = distance * 0.09f;
+			quad.localScale = new Vector3(scale, scale, scale);
+			float alpha = Mathf.Clamp01(distance * 0.5f - 4f);
 			Color color = quad.GetComponent<Renderer>().material.color;
-			color.a = a;
+			color.a = alpha;
 			quad.GetComponent<Renderer>().material.color = color;
 			yield return null;
 		}
