@@ -32,8 +32,8 @@ public class PickupItem : MonoBehaviour
 	public virtual void Update()
 	{
 		enabledObject.transform.Rotate(0f, 5f * Time.deltaTime, 0f, Space.World);
-		float num = Mathf.Sin(Time.time - 0.1f) * 0.1f;
-		enabledObject.transform.Translate(0f, num * Time.deltaTime, 0f, Space.Self);
+		float bob = Mathf.Sin(Time.time - 0.1f) * 0.1f;
+		enabledObject.transform.Translate(0f, bob * Time.deltaTime, 0f, Space.Self);
 	}
 
 	public virtual void Get(Collider other)
@@ -79,12 +79,12 @@ public class PickupItem : MonoBehaviour
 	{
 		// Bob offsets are reset so the next cycle starts at height 0 rather than adding to the old
 		// drift.
-		Vector3 localPosition = enabledObject.transform.localPosition;
-		localPosition.y = 0f;
-		enabledObject.transform.localPosition = localPosition;
-		Vector3 localPosition2 = disabledObject.transform.localPosition;
-		localPosition2.y = 0f;
-		disabledObject.transform.localPosition = localPosition2;
+		Vector3 enabledPosition = enabledObject.transform.localPosition;
+		enabledPosition.y = 0f;
+		enabledObject.transform.localPosition = enabledPosition;
+		Vector3 disabledPosition = disabledObject.transform.localPosition;
+		disabledPosition.y = 0f;
+		disabledObject.transform.localPosition = disabledPosition;
 		enabledObject.SetActive(false);
 		disabledObject.SetActive(true);
 		disabledParticle.Play();
@@ -93,12 +93,12 @@ public class PickupItem : MonoBehaviour
 
 	public virtual void EnableComponents()
 	{
-		Vector3 localPosition = enabledObject.transform.localPosition;
-		localPosition.y = 0f;
-		enabledObject.transform.localPosition = localPosition;
-		Vector3 localPosition2 = disabledObject.transform.localPosition;
-		localPosition2.y = 0f;
-		disabledObject.transform.localPosition = localPosition2;
+		Vector3 enabledPosition = enabledObject.transform.localPosition;
+		enabledPosition.y = 0f;
+		enabledObject.transform.localPosition = enabledPosition;
+		Vector3 disabledPosition = disabledObject.transform.localPosition;
+		disabledPosition.y = 0f;
+		disabledObject.transform.localPosition = disabledPosition;
 		enabled = true;
 		disabledParticle.Stop();
 		enabledObject.SetActive(true);
