@@ -112,10 +112,10 @@ public class MovingPlatform : MonoBehaviour
 	public virtual void SetGhost(GameObject ghost)
 	{
 		Material[] materials = Global.GetMaterials(ghost);
-		Shader[] array = new Shader[materials.Length];
+		Shader[] savedShaders = new Shader[materials.Length];
 		for (int i = 0; i < materials.Length; i++)
 		{
-			array[i] = materials[i].shader;
+			savedShaders[i] = materials[i].shader;
 			materials[i].shader = ghostShader;
 		}
 	}
