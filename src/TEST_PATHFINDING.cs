@@ -43,7 +43,7 @@ public class TEST_PATHFINDING : MonoBehaviour
             closed.Add(current);
             var adjacent = GetAdjacent(current);
             var lowestG = float.PositiveInfinity;
-            for (var i = 0; i < ((System.Array)adjacent).Length; i++)
+            for (var i = 0; i < adjacent.Length; i++)
             {
                 if (!Contains(closed, adjacent[i]))
                 {
@@ -75,14 +75,14 @@ public class TEST_PATHFINDING : MonoBehaviour
             {
                 path.Add(goalNode.position);
                 path.Add(current.position);
-                var blah = current;
+                var traced = current;
                 var n = 0;
                 // Walks parent links back from the current node, at most one step per closed node;
                 // FindNode returns null when no closed node matches.
                 while (n < closed.Count)
                 {
-                    blah = FindNode(closed, blah.parent);
-                    path.Add(blah.position);
+                    traced = FindNode(closed, traced.parent);
+                    path.Add(traced.position);
                     n++;
                 }
                 var p = 0;
@@ -120,30 +120,30 @@ public class TEST_PATHFINDING : MonoBehaviour
     /// </summary>
     public virtual bool Contains(List<Node> list, Node node)
     {
-        var a = default(bool);
-        for (var b = 0; b < list.Count; b++)
+        var found = default(bool);
+        for (var i = 0; i < list.Count; i++)
         {
-            if (list[b].position == node.position)
+            if (list[i].position == node.position)
             {
-                a = true;
+                found = true;
                 break;
             }
         }
-        return a;
+        return found;
     }
 
     public virtual Node FindNode(List<Node> list, Vector3 position)
     {
-        var a = default(Node);
-        for (var b = 0; b < list.Count; b++)
+        var found = default(Node);
+        for (var i = 0; i < list.Count; i++)
         {
-            if (list[b].position == position)
+            if (list[i].position == position)
             {
-                a = list[b];
+                found = list[i];
                 break;
             }
         }
-        return a;
+        return found;
     }
 
     /// <summary>
@@ -152,16 +152,16 @@ public class TEST_PATHFINDING : MonoBehaviour
     /// </summary>
     public virtual Node[] GetAdjacent(Node node)
     {
-        var a = new Node[8];
-        a[0] = new Node(node.position + new Vector3(-size, (float)0, size), node.position);
-        a[1] = new Node(node.position + new Vector3((float)0, (float)0, size), node.position);
-        a[2] = new Node(node.position + new Vector3(size, (float)0, size), node.position);
-        a[3] = new Node(node.position + new Vector3(-size, (float)0, (float)0), node.position);
-        a[4] = new Node(node.position + new Vector3(size, (float)0, (float)0), node.position);
-        a[5] = new Node(node.position + new Vector3(-size, (float)0, -size), node.position);
-        a[6] = new Node(node.position + new Vector3((float)0, (float)0, -size), node.position);
-        a[7] = new Node(node.position + new Vector3(size, (float)0, -size), node.position);
-        return a;
+        var adjacent = new Node[8];
+        adjacent[0] = new Node(node.position + new Vector3(-size, 0f, size), node.position);
+        adjacent[1] = new Node(node.position + new Vector3(0f, 0f, size), node.position);
+        adjacent[2] = new Node(node.position + new Vector3(size, 0f, size), node.position);
+        adjacent[3] = new Node(node.position + new Vector3(-size, 0f, 0f), node.position);
+        adjacent[4] = new Node(node.position + new Vector3(size, 0f, 0f), node.position);
+        adjacent[5] = new Node(node.position + new Vector3(-size, 0f, -size), node.position);
+        adjacent[6] = new Node(node.position + new Vector3(0f, 0f, -size), node.position);
+        adjacent[7] = new Node(node.position + new Vector3(size, 0f, -size), node.position);
+        return adjacent;
     }
 
     /// <summary>
