@@ -28,7 +28,7 @@ public class TEST_PARABOLIC : MonoBehaviour
         var startPos = transform.position;
         var yVelocity = velocity * Mathf.Sin(angle * Mathf.Deg2Rad);
         var zVelocity = velocity * Mathf.Cos(angle * Mathf.Deg2Rad);
-        projectile.transform.position = (Vector3)startPos;
+        projectile.transform.position = startPos;
         float time = 0;
         projectile.SetActive(true);
         while (time < lifetime)
@@ -40,10 +40,10 @@ public class TEST_PARABOLIC : MonoBehaviour
             var zPos = zVelocity * time + startPos.z;
             // Rotates the local forward arc into world space by this object's rotation, about
             // startPos: only the offset from it is rotated.
-            var xzPos = transform.TransformDirection(new Vector3(xPos - startPos.x, (float)0, zPos - startPos.z)) + startPos;
+            var xzPos = transform.TransformDirection(new Vector3(xPos - startPos.x, 0f, zPos - startPos.z)) + startPos;
             var totalPosition = new Vector3(xzPos.x, yPos, xzPos.z);
-            projectile.transform.LookAt((Vector3)totalPosition);
-            projectile.transform.position = (Vector3)totalPosition;
+            projectile.transform.LookAt(totalPosition);
+            projectile.transform.position = totalPosition;
             // Time advances by the frame delta, so the arc runs at the same speed at any frame
             // rate.
             time += Time.deltaTime;
