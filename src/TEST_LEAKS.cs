@@ -21,11 +21,11 @@ public class TEST_LEAKS : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
         }
         var mats = FindObjectsOfType(typeof(Material)) as Material[];
-        var matsNames = new string[((Array)mats).Length];
+        var matsNames = new string[mats.Length];
         var m = 0;
-        while (m < ((Array)mats).Length)
+        while (m < mats.Length)
         {
-            matsNames[m] = ((object)mats[m]).ToString();
+            matsNames[m] = mats[m].ToString();
             m++;
         }
         // The file name is the map name plus a per-session counter, so reloading the same map
