@@ -33,9 +33,9 @@ public class Music : MonoBehaviour
 			// music untouched rather than stopping it.
 			if(track > 0)
 			{ // there's music to play!
-				GameObject obj = GameObject.FindWithTag("Music");
-				if(obj)
-					obj.audio.Stop();
+				GameObject musicPlayer = GameObject.FindWithTag("Music");
+				if(musicPlayer)
+					musicPlayer.audio.Stop();
 				
 				// The previous clip is unloaded before the new one is loaded, so only one
 				// soundtrack piece stays in memory.
@@ -46,11 +46,11 @@ public class Music : MonoBehaviour
 				music = (AudioClip)Resources.Load("Audio/Music/" + tracks[track],
 				                                  typeof(AudioClip));
 				
-				if(obj) {
-					obj.audio.volume = SettingsInfo.musicVolume;
-					obj.audio.clip = music;
+				if(musicPlayer) {
+					musicPlayer.audio.volume = SettingsInfo.musicVolume;
+					musicPlayer.audio.clip = music;
 					// Playback starts two seconds from now on the audio clock.
-					obj.audio.PlayScheduled(AudioSettings.dspTime + 2);
+					musicPlayer.audio.PlayScheduled(AudioSettings.dspTime + 2);
 				} else {
 					Debug.Log("No music player found in scene.");
 				}
@@ -60,9 +60,9 @@ public class Music : MonoBehaviour
 	
 	public static void StopTrack()
 	{
-		GameObject obj = GameObject.FindWithTag("Music");
-		if(obj) {
-			obj.audio.Stop();
+		GameObject musicPlayer = GameObject.FindWithTag("Music");
+		if(musicPlayer) {
+			musicPlayer.audio.Stop();
 		}
 		
 		// The static field still points at the unloaded clip afterwards.
@@ -74,17 +74,17 @@ public class Music : MonoBehaviour
 	
 	public static void SetVolume(float newVolume)
 	{
-		GameObject obj = GameObject.FindWithTag("Music");
-		if(obj) {
-			obj.audio.volume = newVolume;
+		GameObject musicPlayer = GameObject.FindWithTag("Music");
+		if(musicPlayer) {
+			musicPlayer.audio.volume = newVolume;
 		}
 	}
 	
 	public static void Mute(bool muted)
 	{
-		GameObject obj = GameObject.FindWithTag("Music");
-		if(obj) {
-			obj.audio.mute = muted;
+		GameObject musicPlayer = GameObject.FindWithTag("Music");
+		if(musicPlayer) {
+			musicPlayer.audio.mute = muted;
 		}
 	}
 	
