@@ -46,10 +46,10 @@ public class ScreenCredits : MonoBehaviour {
 	/// <summary>
 	/// Flexible space on both sides centers the label on its row.
 	/// </summary>
-	public void Center (string @string) {
+	public void Center (string text) {
 		GUILayout.BeginHorizontal();
 		GUILayout.FlexibleSpace();
-		GUILayout.Label(@string);
+		GUILayout.Label(text);
 		GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();
 	}
