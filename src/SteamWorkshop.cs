@@ -83,7 +83,7 @@ public class SteamWorkshop : MonoBehaviour
 		
 		AppID GameID = Steamworks.SteamInterface.AppID;
 		
-		WorkshopFileType Consumable = WorkshopFileType.Community;
+		WorkshopFileType fileType = WorkshopFileType.Community;
 		
 		//4.	Load currently published maps so we can decide if it is an update or a new file
 		StartCoroutine("ReadPublished");
@@ -150,7 +150,7 @@ public class SteamWorkshop : MonoBehaviour
 		} else {
 			// The cloud files written above must exist under these names before the workshop entry
 			// can reference them.
-			cloud.PublishWorkshopFile(mapName + ".txt", mapName + "_preview.png", GameID, mapTitle, mapDescription, fileVisibility, tagsForNow, Consumable);
+			cloud.PublishWorkshopFile(mapName + ".txt", mapName + "_preview.png", GameID, mapTitle, mapDescription, fileVisibility, tagsForNow, fileType);
 			cloud.CloudPublishFileResult += PublishFileResult;
 			
 			float publishFileTimer = 0f;
