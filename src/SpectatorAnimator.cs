@@ -15,7 +15,7 @@ public class SpectatorAnimator : MonoBehaviour
 	{
 		LayerWeight(0, 1.0f);
 		LayerWeight(1, 1.0f);
-		(spectatorAnimator).Play("Idle", 0);
+		spectatorAnimator.Play("Idle", 0);
 		StartCoroutine("AnimatorLoop");
 	}
 	
