@@ -40,7 +40,7 @@ public class PlayerClothing : MonoBehaviour
 	
 	public void CreateParts(int teamNumber)
 	{
-		for (var i = 0; i < (@partsObjects.Length - 1); i++)
+		for (var i = 0; i < partsObjects.Length - 1; i++)
 		{
 			// The previous part in this slot is removed before a new one is built, so re-dressing
 			// does not stack pieces.
@@ -64,8 +64,8 @@ public class PlayerClothing : MonoBehaviour
 				}
 				else
 				{
-					Renderer myPart2 = (Renderer)partsObjects[i].GetComponentInChildren(typeof(Renderer));
-					myPart2.material = partsObjects[i].GetComponent<Clothing>().clothingMaterials[teamNumber];
+					Renderer myPartRenderer = (Renderer)partsObjects[i].GetComponentInChildren(typeof(Renderer));
+					myPartRenderer.material = partsObjects[i].GetComponent<Clothing>().clothingMaterials[teamNumber];
 					if (type == ClothingType.Hat)
 					{
 						// ParentPart makes its own copy, which is why the temporary instance can
