@@ -250,7 +250,7 @@ public class PlayerAnimator : MonoBehaviour {
 
 		// Checks the shared playForever field, so a forever play started during this fade halts
 		// it.
-		while(!(playForever) && weight > Mathf.Clamp01(targetLayerWeight[layer])) {
+		while(!playForever && weight > Mathf.Clamp01(targetLayerWeight[layer])) {
 			weight -= Time.deltaTime / myPlayFadeTime;
 			weight = Mathf.Clamp01(weight);
 			playerAnimator.SetLayerWeight(layer, weight);
