@@ -16,9 +16,9 @@ public class SpectatorSerialized : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		if (!(((networkView))).isMine)
+		if (!networkView.isMine)
 		{
-			(((this as SpectatorSerialized))) .StartCoroutine("ReceiveLoop");
+			StartCoroutine("ReceiveLoop");
 		}
 	}
 	
@@ -28,13 +28,13 @@ public class SpectatorSerialized : MonoBehaviour
 	/// </summary>
 	public virtual void OnSerializeNetworkView(BitStream stream, NetworkMessageInfo info)
 	{
-		if ((stream.isWriting))
+		if (stream.isWriting)
 		{
 			// Only the owner fills the fields from its own state before writing.
-			if (((networkView)).isMine)
+			if (networkView.isMine)
 			{
-				position = (((transform))).position;
-				rotation = (((transform))).eulerAngles.y;
+				position = transform.position;
+				rotation = transform.eulerAngles.y;
 				cameraPitch = mySpectatorScript.cameraPitch;
 			}
 			//write
@@ -44,15 +44,15 @@ public class SpectatorSerialized : MonoBehaviour
 		}
 		else
 		{
-			if (!(((networkView))).isMine)
+			if (!networkView.isMine)
 			{
 				//previous position
-				lastPosition = (((position)));
+				lastPosition = position;
 				//read position and rotation
 				stream.Serialize(ref position);
 				stream.Serialize(ref rotation);
 				stream.Serialize(ref cameraPitch);
-				targetVelocity = (((position))) - (((lastPosition)));
+				targetVelocity = position - lastPosition;
 			}
 		}
 	}
@@ -62,19 +62,19 @@ public class SpectatorSerialized : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator ReceiveLoop()
 	{
-		var rate = (((Network.sendRate))) ;
+		var rate = Network.sendRate;
 		//wait until we're ready to go
-		float startTimer = (0);
+		float startTimer = 0;
 		// During the first half second the copy snaps to each update and keeps velocity at zero,
 		// so it starts where it was first received instead of sliding in from the origin.
 		while (startTimer < 0.5f)
 		{
-			startTimer += (((((Time.deltaTime))))) ;
-			(((transform))).position = (((position)));
-			lastPosition = (((position)));
-			currentVelocity = (((new Vector3(0.0f,0.0f,0.0f))));
-			targetVelocity = (((new Vector3(0.0f,0.0f,0.0f))));
-			(((transform))).eulerAngles = (((new Vector3((((transform))).eulerAngles.x,rotation,(((transform))).eulerAngles.z))));
+			startTimer += Time.deltaTime;
+			transform.position = position;
+			lastPosition = position;
+			currentVelocity = new Vector3(0.0f,0.0f,0.0f);
+			targetVelocity = new Vector3(0.0f,0.0f,0.0f);
+			transform.eulerAngles = new Vector3(transform.eulerAngles.x,rotation,transform.eulerAngles.z);
 			yield return null;
 		}
 		
@@ -82,12 +82,12 @@ public class SpectatorSerialized : MonoBehaviour
 		{
 			// Scaling by send rate makes each lerp cover about one update interval; at 15 sends
 			// per second and 60 frames per second it is 0.25. Above 1 it overshoots.
-			var smoothing = (((((Time.deltaTime))))*(((rate)))) ;
-			(((this as SpectatorSerialized))) .currentVelocity = (((Vector3.Lerp((((this as SpectatorSerialized))) .currentVelocity, (((this as SpectatorSerialized))) .targetVelocity, (((smoothing))))))) ;
-			(((transform))).position = (((Vector3.Lerp((((transform))).position, (((position))) + (((this as SpectatorSerialized))) .currentVelocity, (((smoothing)))))));
-			(((transform))).eulerAngles = (((new Vector3((((transform))).eulerAngles.x,(Mathf.LerpAngle((((transform))).eulerAngles.y, (((rotation))), (((smoothing))))),(((((transform))).eulerAngles.z)))))) ;
+			var smoothing = Time.deltaTime*rate;
+			currentVelocity = Vector3.Lerp(currentVelocity, targetVelocity, smoothing);
+			transform.position = Vector3.Lerp(transform.position, position + currentVelocity, smoothing);
+			transform.eulerAngles = new Vector3(transform.eulerAngles.x,Mathf.LerpAngle(transform.eulerAngles.y, rotation, smoothing),transform.eulerAngles.z);
 			//camera y movement
-			mySpectatorScript.cameraPitch = (((Mathf.LerpAngle(mySpectatorScript.cameraPitch, cameraPitch, (((smoothing)))))));
+			mySpectatorScript.cameraPitch = Mathf.LerpAngle(mySpectatorScript.cameraPitch, cameraPitch, smoothing);
 			yield return null;
 		}
 	}
@@ -98,12 +98,12 @@ public class SpectatorSerialized : MonoBehaviour
 	/// </summary>
 	public virtual void Teleport(Vector3 telePos, Quaternion teleRot)
 	{
-		(((transform))).position = (((telePos)));
-		position = (((telePos)));
-		lastPosition = (((telePos)));
-		currentVelocity = (((new Vector3(0,0,0))));
-		targetVelocity = (((new Vector3(0,0,0))));
-		(((transform))).rotation = (((teleRot)));
-		rotation = (((teleRot))).eulerAngles.y;
+		transform.position = telePos;
+		position = telePos;
+		lastPosition = telePos;
+		currentVelocity = new Vector3(0,0,0);
+		targetVelocity = new Vector3(0,0,0);
+		transform.rotation = teleRot;
+		rotation = teleRot.eulerAngles.y;
 	}
 }
