@@ -48,26 +48,26 @@ public class Spectator : MonoBehaviour
 	public virtual void Start()
 	{
 		//audio
-		(((speaker))).velocityUpdateMode = AudioVelocityUpdateMode.Dynamic;
+		speaker.velocityUpdateMode = AudioVelocityUpdateMode.Dynamic;
 		//physics
-		((((rigidbody))) as Rigidbody).maxAngularVelocity = 10.0f;
+		rigidbody.maxAngularVelocity = 10.0f;
 		
 		//check ownership
-		if (!(((networkView))).isMine)
+		if (!networkView.isMine)
 		{
 			//physics
-			((((rigidbody))) as Rigidbody).useGravity = false;
-			((((rigidbody))) as Rigidbody).isKinematic = true;
+			rigidbody.useGravity = false;
+			rigidbody.isKinematic = true;
 			//audio
-			(((speaker))).Play();
+			speaker.Play();
 			//scripts
-			(((this as Spectator))) .enabled = false;
+			enabled = false;
 		}
 		else
 		{
 		
 			//hide renderer
-			(((spectatorRenderer))).enabled = false;
+			spectatorRenderer.enabled = false;
 			//initialize
 			InitializeSettings();
 			//broadcast name
@@ -77,24 +77,24 @@ public class Spectator : MonoBehaviour
 		}
 		
 		//headless or dedicated
-		if (((Global.isDedicatedServer))||((Global.headless)))
+		if (Global.isDedicatedServer||Global.headless)
 		{
-			(((spectatorRenderer))).enabled = false;
+			spectatorRenderer.enabled = false;
 		}
 	}
 	
 	public virtual void PlayerStart()
 	{
-		if ((((networkView))).isMine)
+		if (networkView.isMine)
 		{
 			// Stop before starting so a repeated PlayerStart never leaves two copies of each loop
 			// running.
 			StopCoroutine("GetInput");
 			StopCoroutine("Movement");
 			StopCoroutine("PlayerCamera");
-            (((this as Spectator))) .ResetInput();
-			((((rigidbody))).velocity) = new Vector3(0,0,0);
-			((((rigidbody))).angularVelocity) = new Vector3(0,0,0);
+            ResetInput();
+			rigidbody.velocity = new Vector3(0,0,0);
+			rigidbody.angularVelocity = new Vector3(0,0,0);
 			// Started by string name so the StopCoroutine calls by the same name can stop them.
 			StartCoroutine("GetInput");
 			StartCoroutine("Movement");
@@ -107,11 +107,11 @@ public class Spectator : MonoBehaviour
 	{
 		// Only the owner sends, so each viewer announces just its own name; ForceBroadcast lets
 		// others ask for it again.
-		if ((((networkView))).isMine)
+		if (networkView.isMine)
 		{
-			((((networkView))) as NetworkView).RPC("SetName", RPCMode.All, new object[]
+			networkView.RPC("SetName", RPCMode.All, new object[]
 				{
-					(((PlayerInfo.playerName)))
+					PlayerInfo.playerName
 				});
 		}
 	}
@@ -127,21 +127,21 @@ public class Spectator : MonoBehaviour
 		while(true)
 		{
 			//directional keys
-			forward = (((Input.GetKey(((SettingsInfo.forwardKey).code)))) ? 1.0f : 0);
-			backward = (((Input.GetKey(((SettingsInfo.backwardKey).code)))) ? 1.0f : 0);
-			left = (((Input.GetKey(((SettingsInfo.leftKey).code)))) ? 1.0f : 0);
-			right = (((Input.GetKey(((SettingsInfo.rightKey).code)))) ? 1.0f : 0);
-			up = (((Input.GetKey(((SettingsInfo.upKey).code)))) ? 1.0f : 0);
-			down = (((Input.GetKey(((SettingsInfo.downKey).code)))) ? 1.0f : 0);
+			forward = Input.GetKey(SettingsInfo.forwardKey.code) ? 1.0f : 0;
+			backward = Input.GetKey(SettingsInfo.backwardKey.code) ? 1.0f : 0;
+			left = Input.GetKey(SettingsInfo.leftKey.code) ? 1.0f : 0;
+			right = Input.GetKey(SettingsInfo.rightKey.code) ? 1.0f : 0;
+			up = Input.GetKey(SettingsInfo.upKey.code) ? 1.0f : 0;
+			down = Input.GetKey(SettingsInfo.downKey.code) ? 1.0f : 0;
 			//action keys
-			fire1Down = (((Input.GetKeyDown((((SettingsInfo.fire1Key).code))))));
-			fire1Up = (((Input.GetKeyUp((((SettingsInfo.fire1Key).code))))));
-			fire2Down = (((Input.GetKeyDown((((SettingsInfo.fire2Key).code))))));
-			fire2Up = (((Input.GetKeyUp((((SettingsInfo.fire2Key).code))))));
+			fire1Down = Input.GetKeyDown(SettingsInfo.fire1Key.code);
+			fire1Up = Input.GetKeyUp(SettingsInfo.fire1Key.code);
+			fire2Down = Input.GetKeyDown(SettingsInfo.fire2Key.code);
+			fire2Up = Input.GetKeyUp(SettingsInfo.fire2Key.code);
 			// GetKeyDown is true for a single frame, so one press changes speed once, however long
 			// it is held.
-			fasterDown = ((((((Input.GetKeyDown(KeyCode.Equals))) || (((Input.GetKeyDown(KeyCode.Plus))))) || (((Input.GetKeyDown(KeyCode.KeypadPlus)))))));
-			slowerDown = ((((((Input.GetKeyDown(KeyCode.Minus))) || (((Input.GetKeyDown(KeyCode.Underscore))))) || (((Input.GetKeyDown(KeyCode.KeypadMinus)))))));
+			fasterDown = Input.GetKeyDown(KeyCode.Equals) || Input.GetKeyDown(KeyCode.Plus) || Input.GetKeyDown(KeyCode.KeypadPlus);
+			slowerDown = Input.GetKeyDown(KeyCode.Minus) || Input.GetKeyDown(KeyCode.Underscore) || Input.GetKeyDown(KeyCode.KeypadMinus);
 			//acceleration adjust
 			if (fasterDown)
 			{
@@ -156,12 +156,12 @@ public class Spectator : MonoBehaviour
 				accelForce = Mathf.Clamp(accelForce, 4.0f, 28.0f);
 			}
 			//mouse
-			mouseX = (((Input.GetAxis("Mouse X"))))*sensitivity;
-			mouseY = (((Input.GetAxis("Mouse Y"))))*sensitivity;
+			mouseX = Input.GetAxis("Mouse X")*sensitivity;
+			mouseY = Input.GetAxis("Mouse Y")*sensitivity;
 			//input conpensation
-			move = (((Vector3.Normalize(new Vector3(right-left,up-down,forward-backward)))));
+			move = Vector3.Normalize(new Vector3(right-left,up-down,forward-backward));
 			//add right torque
-			((((rigidbody))) as Rigidbody).AddRelativeTorque(0, (((((mouseX))*3))), 0, ForceMode.Acceleration);
+			rigidbody.AddRelativeTorque(0, mouseX*3, 0, ForceMode.Acceleration);
 			//loop
 			yield return null;
 		}
@@ -175,12 +175,12 @@ public class Spectator : MonoBehaviour
 		while(true)
 		{
 			//add acceleration
-			((((rigidbody))) as Rigidbody).AddRelativeForce(((((move))*accelForce)), ForceMode.Acceleration);
+			rigidbody.AddRelativeForce(move*accelForce, ForceMode.Acceleration);
 			//add inverted brake force
-			var brake = (new Vector3((((rigidbody))).velocity.x,(((rigidbody))).velocity.y,(((rigidbody))).velocity.z)) * -brakeForce;
-			((((rigidbody))) as Rigidbody).AddForce(brake, ForceMode.Acceleration);
+			var brake = new Vector3(rigidbody.velocity.x,rigidbody.velocity.y,rigidbody.velocity.z) * -brakeForce;
+			rigidbody.AddForce(brake, ForceMode.Acceleration);
 			//local velocity
-			localVelocity = ((((transform))) as Transform).InverseTransformDirection((((rigidbody))).velocity);
+			localVelocity = transform.InverseTransformDirection(rigidbody.velocity);
 			//new physics frame
 			yield return new WaitForFixedUpdate();
 		}
@@ -199,18 +199,18 @@ public class Spectator : MonoBehaviour
 		while(true)
 		{
 			//pitch
-			(((cameraPitch))) -= ((((mouseY))))*0.1f;
+			cameraPitch -= mouseY*0.1f;
 			//ceiling
-			(((cameraPitch))) = Mathf.Clamp((((cameraPitch))), -70, 70);
+			cameraPitch = Mathf.Clamp(cameraPitch, -70, 70);
 			//rotations
-			(((cameraTarget as Transform))) .localRotation = Quaternion.Slerp((((cameraTarget as Transform))) .localRotation, Quaternion.Euler(((cameraPitch)), 0, (((localVelocity))).x + (((((rigidbody))))).angularVelocity.y*2), (((((Time.deltaTime))))*10));
-			(((playerCamera))) .position = (((cameraTarget as Transform))) .position;
-			(((playerCamera))) .rotation = (((cameraTarget as Transform))) .rotation;
+			cameraTarget.localRotation = Quaternion.Slerp(cameraTarget.localRotation, Quaternion.Euler(cameraPitch, 0, localVelocity.x + rigidbody.angularVelocity.y*2), Time.deltaTime*10);
+			playerCamera.position = cameraTarget.position;
+			playerCamera.rotation = cameraTarget.rotation;
 			//pan
-			(((playerCamera))) .position -= ((((cameraTarget as Transform))) .forward)*(((cameraDistance)));
-			(((playerCamera))) .position += ((((cameraTarget as Transform))) .up)*(((cameraHeight)));
+			playerCamera.position -= cameraTarget.forward*cameraDistance;
+			playerCamera.position += cameraTarget.up*cameraHeight;
 			//fov
-			(((playerCamera))) .camera.fieldOfView = fieldOfView;
+			playerCamera.camera.fieldOfView = fieldOfView;
 			//loop for
 			yield return null;
 		}
@@ -222,7 +222,7 @@ public class Spectator : MonoBehaviour
 	/// </summary>
 	public virtual void DisableInput()
 	{
-		if ((((networkView))).isMine)
+		if (networkView.isMine)
 		{
 			ResetInput();
 			StopCoroutine("GetInput");
@@ -231,7 +231,7 @@ public class Spectator : MonoBehaviour
 	
 	public virtual void EnableInput()
 	{
-		if ((((networkView))).isMine)
+		if (networkView.isMine)
 		{
 			// Stopping before starting keeps exactly one input loop even if input was already on.
 			StopCoroutine("GetInput");
@@ -267,7 +267,7 @@ public class Spectator : MonoBehaviour
 	/// </summary>
 	public virtual void InitializeSettings()
 	{
-		(((speaker))).mute = !(((SettingsInfo.engineSound)));
+		speaker.mute = !SettingsInfo.engineSound;
 		fieldOfView = SettingsInfo.fieldOfView;
 		sensitivity = SettingsInfo.sensitivity;
 	}
