@@ -11,12 +11,12 @@ public class PlayerDebug : MonoBehaviour
 	public void Awake()
 	{
 		// Destroy script if not in editor or dev mode
-		if ((!Application.isEditor && !Global.development))
+		if (!Application.isEditor && !Global.development)
 		{
 			UnityEngine.Object.Destroy(this);
 		}
 		// Disable script on clients, for robots and for players not owned by the server
-		if (!Network.isServer || (playerScript && playerScript.robot) || ((Network.isServer && !networkView.isMine)))
+		if (!Network.isServer || (playerScript && playerScript.robot) || (Network.isServer && !networkView.isMine))
 		{
 			enabled = false;
 		}
