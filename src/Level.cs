@@ -26,12 +26,12 @@ public class Level : MonoBehaviour
 	static public int axisTotal;
 	[NonSerialized]
 	[HideInInspector]
-	static public string levelTimeString = "".Clone() as string;
+	static public string levelTimeString = "";
 	[NonSerialized]
 	[HideInInspector]
-	static public string respawnTimeString = "".Clone() as string;
+	static public string respawnTimeString = "";
 	[NonSerialized]
-	static public string serverMapName = "".Clone() as string;
+	static public string serverMapName = "";
 	
 	[NonSerialized]
 	[HideInInspector]
@@ -619,7 +619,7 @@ public class Level : MonoBehaviour
 	
 	public void SaveMap()
 	{
-		string formattedMap = "".Clone() as string;
+		string formattedMap = "";
 		if (Network.isServer) { formattedMap = Global.FormatMapName(Global.currentMapName); }
 		else { formattedMap = Global.FormatMapName(serverMapName); }
 		
@@ -782,7 +782,7 @@ public class Level : MonoBehaviour
 				if (myEndType == 1)		{ alliesTotal++; }
 				else if (myEndType == 2){ axisTotal++; }
 				
-				string topFlyerName = "".Clone() as string;
+				string topFlyerName = "";
 				int topFlyerTeam = 0;
 				
 				//Call the end game screen and other shared logic.
@@ -989,7 +989,7 @@ public class Level : MonoBehaviour
 			int myTeam = Global.ReturnMyTeam();
 			int flagTeam = ((GameFlag)flags[flagId].GetComponent(typeof(GameFlag))).team;
 			
-			if (playerName.Trim() == "".Clone() as string)
+			if (playerName.Trim() == "")
 			{ chatScript.GameMessage("The "+ Global.ReturnTeamName(flagTeam).ToUpper() +" flag was returned!", flagTeam); }
 			else
 			{ chatScript.GameMessage(playerName +" returned the "+ Global.ReturnTeamName(flagTeam).ToUpper() +" flag!", flagTeam); }
