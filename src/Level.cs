@@ -1146,13 +1146,11 @@ public class Level : MonoBehaviour
 			flagTransform.position = flagPos;
 			flagTransform.rotation = flagRot;
 			//Reset euler angles for flag mesh (ZX) to keep it upright.
-			int eulerZero = 0;
 			Vector3 newAngles = flagTransform.eulerAngles;
-			newAngles.x = eulerZero;
+			newAngles.x = 0;
 			flagTransform.eulerAngles = newAngles;
-			eulerZero = 0;
 			newAngles = flagTransform.eulerAngles;
-			newAngles.z = eulerZero;
+			newAngles.z = 0;
 			flagTransform.eulerAngles = newAngles;
 			flagTransform.localScale = Vector3.one;
 		}
