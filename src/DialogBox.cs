@@ -81,13 +81,13 @@ public  class DialogBox : MonoBehaviour
 		GUI.skin = this.skin;
 
 		// The full-screen outer area draws the box style behind the dialog.
-		Rect myRect = new Rect(0, 0, Screen.width, Screen.height);
+		Rect screenRect = new Rect(0, 0, Screen.width, Screen.height);
 		// A 300x230 panel placed 150 left and 105 up from the centre, so it sits 10 pixels below
 		// true centre; at 1920x1080 it starts at (810, 435).
-		Rect myRect2 = new Rect((Screen.width * 0.5f) - 150, (Screen.height * 0.5f) - 105, 300, 230);
+		Rect dialogRect = new Rect((Screen.width * 0.5f) - 150, (Screen.height * 0.5f) - 105, 300, 230);
 
-		GUILayout.BeginArea(myRect, this.skin.box);
-		GUILayout.BeginArea(myRect2, this.skin.customStyles[4]);
+		GUILayout.BeginArea(screenRect, this.skin.box);
+		GUILayout.BeginArea(dialogRect, this.skin.customStyles[4]);
 
 		switch (this.type) 
 		{
@@ -376,7 +376,7 @@ public  class DialogBox : MonoBehaviour
 			}
 			else
 			{
-				ChatBox chat = ((ChatBox)this.GetComponent(typeof(ChatBox)));
+				ChatBox chat = (ChatBox)this.GetComponent(typeof(ChatBox));
 
 				// The leave message must be sent before QuitGame, while the connection still
 				// exists to carry the RPC.
