@@ -26,12 +26,12 @@ public  class DialogBox : MonoBehaviour
 	public  Key selectedKey;
 
 	[HideInInspector]
-	public  string[]/*!*/  characters;
+	public  string[]  characters;
 
 	private  Vector2 characterScroll;
 
 	[HideInInspector]
-	public  string[]/*!*/  languages;
+	public  string[]  languages;
 
 	private  Vector2 languageScroll;
 
