@@ -196,12 +196,12 @@ public class ChatBox : MonoBehaviour
                             if (teamID == 0 || teamID == 1 || teamID == 2)
                                 teamColor = teamColors[teamID];
                             
-        					string h = string.Empty;
+        					string hostTag = string.Empty;
                             
                             if (Network.isServer)
-                                h = "<color=#ff00ffff> (Host)</color>";
+                                hostTag = "<color=#ff00ffff> (Host)</color>";
                             
-                            networkView.RPC("SendChat", RPCMode.All, "<color=#" + teamColor + ">" + PlayerInfo.playerName + h + "</color>: " + chatInput);
+                            networkView.RPC("SendChat", RPCMode.All, "<color=#" + teamColor + ">" + PlayerInfo.playerName + hostTag + "</color>: " + chatInput);
                         }
         				else
         					SendChat(chatInput);
