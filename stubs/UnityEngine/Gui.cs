@@ -157,11 +157,11 @@ namespace UnityEngine
 		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 		public static bool Button(object content, params GUILayoutOption[] options) { return GUI.Clicked("Button", content); }
 		public static bool Button(object content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Clicked("Button", content); }
-		public static void Label(object content, params GUILayoutOption[] options) { GUI.Label(default(Rect), GUI_Text(content)); }
-		public static void Label(object content, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(default(Rect), GUI_Text(content)); }
-		static GUIContent GUI_Text(object content) { return content as GUIContent ?? (content is Texture t ? new GUIContent(t) : new GUIContent(content?.ToString() ?? "")); }
-		public static void Box(object content, params GUILayoutOption[] options) { GUI.Box(default(Rect), GUI_Text(content).text); }
-		public static void Box(object content, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(default(Rect), GUI_Text(content).text); }
+		public static void Label(object content, params GUILayoutOption[] options) { GUI.Label(default(Rect), Content(content)); }
+		public static void Label(object content, GUIStyle style, params GUILayoutOption[] options) { GUI.Label(default(Rect), Content(content)); }
+		static GUIContent Content(object content) { return content as GUIContent ?? (content is Texture t ? new GUIContent(t) : new GUIContent(content?.ToString() ?? "")); }
+		public static void Box(object content, params GUILayoutOption[] options) { GUI.Box(default(Rect), Content(content).text); }
+		public static void Box(object content, GUIStyle style, params GUILayoutOption[] options) { GUI.Box(default(Rect), Content(content).text); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Field("TextField", text); }
 		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field("TextField", text, maxLength); }
 		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Field("TextField", text); }
