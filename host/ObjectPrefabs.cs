@@ -63,18 +63,18 @@ public static partial class Prefabs
 				Part(p, "Mesh", h / 2, new Vector3(1, h, 1), true, shape);
 			});
 
-		const string E = "Prefabs/Objects/Effects/", G = "Prefabs/Objects/Gameplay/";
-		Prefab(E + "AmbientSound", "PrefabEffect", p =>
+		const string effects = "Prefabs/Objects/Effects/", gameplay = "Prefabs/Objects/Gameplay/";
+		Prefab(effects + "AmbientSound", "PrefabEffect", p =>
 		{
 			var s = p.GetComponent<AmbientSound>();
 			s.sound = (AudioClip)Resources.Load("Audio/Ambient/wind01"); s.renderObject = Marker(p);
 		}, typeof(AmbientSound));
-		Prefab(E + "Smoke", "PrefabEffect", p => p.GetComponent<ParticleEffect>().editorObject = Marker(p), typeof(ParticleSystem), typeof(ParticleEffect));
-		Prefab(E + "Text", "PrefabEffect", null, typeof(TextMesh), typeof(TextEffect));
+		Prefab(effects + "Smoke", "PrefabEffect", p => p.GetComponent<ParticleEffect>().editorObject = Marker(p), typeof(ParticleSystem), typeof(ParticleEffect));
+		Prefab(effects + "Text", "PrefabEffect", null, typeof(TextMesh), typeof(TextEffect));
 
 		// Spawn points: FindSpawnPoint looks for the active child tagged with the team's spawn tag.
 		foreach (var spawn in new[] { "SpawnAllies", "SpawnAxis", "SpawnSpectator" })
-			Prefab(G + spawn, "PrefabGameplay", p =>
+			Prefab(gameplay + spawn, "PrefabGameplay", p =>
 			{
 				Part(p, "Spawn", 0, Vector3.one, true).tag = spawn;
 				p.GetComponent<Respawn>().renderObject = Marker(p);
@@ -82,7 +82,7 @@ public static partial class Prefabs
 		// Flags (team 0 is neutral): the first collider is the pickup trigger, on only on the server;
 		// worldCollider is solid while the dropped flag falls.
 		foreach (var (name, team) in new[] { ("FlagNeutral", 0), ("FlagAllies", 1), ("FlagAxis", 2) })
-			Prefab(G + name, "PrefabGameplay", p =>
+			Prefab(gameplay + name, "PrefabGameplay", p =>
 			{
 				p.layer = 2;
 				var f = p.GetComponent<GameFlag>();
@@ -99,7 +99,7 @@ public static partial class Prefabs
 				f.indicator = Indicator(p, out f.quad);
 			}, typeof(GameFlag));
 		foreach (var (name, team) in new[] { ("GoalAllies", 1), ("GoalAxis", 2) })
-			Prefab(G + name, "PrefabGameplay", p =>
+			Prefab(gameplay + name, "PrefabGameplay", p =>
 			{
 				p.layer = 2;
 				var g = p.GetComponent<Goal>();
@@ -112,7 +112,7 @@ public static partial class Prefabs
 		// secondary slot, as robots get theirs: the main gun stays, and Ammo refills it), 2 upgrade, 3 supply.
 		// The item bobs at height 0.
 		foreach (var (name, type) in new[] { ("PickupWeapon", 1), ("PickupUpgrade", 2), ("PickupSupply", 3) })
-			Prefab(G + name, "PrefabGameplay", p =>
+			Prefab(gameplay + name, "PrefabGameplay", p =>
 			{
 				p.layer = 2;
 				var i = p.GetComponent<PickupItem>();
@@ -123,7 +123,7 @@ public static partial class Prefabs
 				i.disabledObject = Part(p, "Empty", 0, new Vector3(1, 0.2f, 1), false, shape.Append(typeof(ParticleSystem)).ToArray());
 				i.disabledParticle = i.disabledObject.particleSystem;
 			}, typeof(PickupItem));
-		Prefab(G + "Resupply", "PrefabGameplay", p =>
+		Prefab(gameplay + "Resupply", "PrefabGameplay", p =>
 		{
 			p.layer = 2;
 			Box(p, 1.5f, new Vector3(4, 3, 4), true);
@@ -132,13 +132,13 @@ public static partial class Prefabs
 		// Catapults: a player's ground cast hits the solid pad and reads its Catapult. The pad is lower than the
 		// player's hover height (its collider starts 0.4 above its feet), so that a player walks onto it.
 		foreach (var (name, team) in new[] { ("CatapultAllies", 1), ("CatapultAxis", 2) })
-			Prefab(G + name, "PrefabGameplay", p =>
+			Prefab(gameplay + name, "PrefabGameplay", p =>
 			{
 				p.GetComponent<Catapult>().team = team;
 				Box(p, 0.15f, new Vector3(3, 0.3f, 3), false);
 				Part(p, "Pad", 0.15f, new Vector3(3, 0.3f, 3), true, shape);
 			}, typeof(Catapult));
-		Prefab(G + "MovingPlatform", "PrefabGameplay", p =>
+		Prefab(gameplay + "MovingPlatform", "PrefabGameplay", p =>
 		{
 			var m = p.GetComponent<MovingPlatform>();
 			m.ghostShader = Shader.Find("Ghost");
