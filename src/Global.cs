@@ -261,7 +261,7 @@ public partial class Global : MonoBehaviour
 	/// </summary>
 	public static void SetPlayer(int index, string name)
 	{
-		if (((System.Array)Global.players).Length > index + 1)
+		if (Global.players.Length > index + 1)
 		{
 			Global.players[index + 1] = name;
 		}
@@ -391,9 +391,9 @@ public partial class Global : MonoBehaviour
 	/// </summary>
 	public static void SetHighestResolution()
 	{
-		if (((System.Array)Screen.resolutions).Length > 0)
+		if (Screen.resolutions.Length > 0)
 		{
-			int resIndex = (int)Mathf.Clamp((float)(((System.Array)Screen.resolutions).Length - 1), 0, float.PositiveInfinity);
+			int resIndex = (int)Mathf.Clamp((float)(Screen.resolutions.Length - 1), 0, float.PositiveInfinity);
 			SettingsInfo.resolution = Screen.resolutions[resIndex];
 		}
 	}
@@ -732,7 +732,7 @@ public partial class Global : MonoBehaviour
 	public static void FilterMapCycle()
 	{
 		var mapCycleList = new UnityScript.Lang.Array((System.Collections.IEnumerable)Global.mapCycle);
-		for (int i = 0; i < ((System.Array)Global.mapCycle).Length; i++)
+		for (int i = 0; i < Global.mapCycle.Length; i++)
 		{
 			string levelPath = Global.directoryRoot + "Maps/" + Global.mapCycle[i] + ".txt";
 			if (!System.IO.File.Exists(levelPath))
@@ -780,7 +780,7 @@ public partial class Global : MonoBehaviour
 		var bannedList = new UnityScript.Lang.Array((System.Collections.IEnumerable)Global.banned);
 		for (int i = 0; i < bannedList.length; i++)
 		{
-			var split = ((object)(bannedList[i])).ToString().Split(" "[0]);
+			var split = bannedList[i].ToString().Split(" "[0]);
 			if (split[0] == name)
 			{
 				// Steps back so the entry that moved into slot i is checked too.
@@ -942,7 +942,7 @@ public partial class Global : MonoBehaviour
 		MasterServer.dedicatedServer = ServerInfo.dedicated;
 		// The cycle is saved and play starts at its first map. With an empty cycle, mapToLoad is
 		// left as it was.
-		if (((System.Array)Global.mapCycle).Length > 0)
+		if (Global.mapCycle.Length > 0)
 		{
 			Global.WriteMapCycle();
 			Global.mapNumber = 0;
@@ -1002,8 +1002,8 @@ public partial class Global : MonoBehaviour
 	/// </summary>
 	public static void ParseHostList()
 	{
-		Global.hosts = new HostInfo[((System.Array)Global.hostList).Length];
-		if (((System.Array)Global.hosts).Length > 0)
+		Global.hosts = new HostInfo[Global.hostList.Length];
+		if (Global.hosts.Length > 0)
 		{
 			for (int hostIndex = 0; hostIndex < Global.hosts.Length; hostIndex++)
 			{
@@ -1075,7 +1075,7 @@ public partial class Global : MonoBehaviour
 		char[] charArray = myString.ToCharArray();
 		float stringWidth = 0;
 		int c;
-		for (c = 0; c < ((System.Array)charArray).Length; c++)
+		for (c = 0; c < charArray.Length; c++)
 		{
 			if ((short)charArray[c] == "_"[0])
 			{
@@ -1331,9 +1331,9 @@ public partial class Global : MonoBehaviour
 			spawnPoints = GameObject.FindGameObjectsWithTag("SpawnSpectator");
 		}
 		Vector3[] spawnArray = new Vector3[]{Vector3.zero, Vector3.zero};
-		if (((System.Array)spawnPoints).Length > 0)
+		if (spawnPoints.Length > 0)
 		{
-			int randSpawn = Random.Range(0, ((System.Array)spawnPoints).Length);
+			int randSpawn = Random.Range(0, spawnPoints.Length);
 			spawnArray[0] = spawnPoints[randSpawn].transform.position;
 			spawnArray[1] = spawnPoints[randSpawn].transform.eulerAngles;
 		}
@@ -1416,7 +1416,7 @@ public partial class Global : MonoBehaviour
 		var playersAll = Global.ReturnHumanPlayers();
 		var aiList = new UnityScript.Lang.Array();
 		int i;
-		for (i = 0; i < ((System.Array)playersAll).Length; i++)
+		for (i = 0; i < playersAll.Length; i++)
 		{
 			if (((Player)(playersAll[i].GetComponent(typeof(Player)))).robot)
 			{
@@ -1440,7 +1440,7 @@ public partial class Global : MonoBehaviour
 	public static string[] ReturnAxisPlayerNames()
 	{
 		var players = Global.ReturnAxisPlayers();
-		string[] playerNames = new string[((System.Array)players).Length];
+		string[] playerNames = new string[players.Length];
 		for (int playerIndex = 0; playerIndex < players.Length; playerIndex++)
 		{
 			playerNames[playerIndex] = ((Player)(players[playerIndex].GetComponent(typeof(Player)))).playerName;
@@ -1456,7 +1456,7 @@ public partial class Global : MonoBehaviour
 	public static string[] ReturnAlliesPlayerNames()
 	{
 		var players = Global.ReturnAlliesPlayers();
-		string[] playerNames = new string[((System.Array)players).Length];
+		string[] playerNames = new string[players.Length];
 		for (int playerIndex = 0; playerIndex < players.Length; playerIndex++)
 		{
 			playerNames[playerIndex] = ((Player)(players[playerIndex].GetComponent(typeof(Player)))).playerName;
@@ -1472,7 +1472,7 @@ public partial class Global : MonoBehaviour
 	public static string[] ReturnSpectatorPlayerNames()
 	{
 		var players = Global.ReturnSpectatorPlayers();
-		string[] playerNames = new string[((System.Array)players).Length];
+		string[] playerNames = new string[players.Length];
 		for (int playerIndex = 0; playerIndex < players.Length; playerIndex++)
 		{
 			playerNames[playerIndex] = ((Spectator)(players[playerIndex].GetComponent(typeof(Spectator)))).playerName;
@@ -1489,7 +1489,7 @@ public partial class Global : MonoBehaviour
 		var playerCountB = GameObject.FindGameObjectsWithTag("Axis");
 		var playerCountC = GameObject.FindGameObjectsWithTag("Generic");
 		var playerCountD = GameObject.FindGameObjectsWithTag("Spectator");
-		return new int[]{((System.Array)playerCountA).Length, ((System.Array)playerCountB).Length, ((System.Array)playerCountC).Length, ((System.Array)playerCountD).Length};
+		return new int[]{playerCountA.Length, playerCountB.Length, playerCountC.Length, playerCountD.Length};
 	}
 
 	/// <summary>
@@ -1554,15 +1554,15 @@ public partial class Global : MonoBehaviour
 		string itemName = "";
 		if (myType == 0 || myType == 1)
 		{
-			itemName = Global.weaponItems[Random.Range(0, ((System.Array)Global.weaponItems).Length)];
+			itemName = Global.weaponItems[Random.Range(0, Global.weaponItems.Length)];
 		}
 		else if (myType == 2)
 		{
-			itemName = Global.upgradeItems[Random.Range(0, ((System.Array)Global.upgradeItems).Length)];
+			itemName = Global.upgradeItems[Random.Range(0, Global.upgradeItems.Length)];
 		}
 		else if (myType == 3)
 		{
-			itemName = Global.supplyItems[Random.Range(0, ((System.Array)Global.supplyItems).Length)];
+			itemName = Global.supplyItems[Random.Range(0, Global.supplyItems.Length)];
 		}
 		return itemName;
 	}
@@ -1585,11 +1585,11 @@ public partial class Global : MonoBehaviour
 		Global.loadingIsDone = false;
 		Global.importingIsDone = false;
 		float loadStartTime = Time.time;
-		((System.Collections.CollectionBase)Global.effectAmbientSoundArray).Clear();
-		((System.Collections.CollectionBase)Global.gameplayFlagArray).Clear();
-		((System.Collections.CollectionBase)Global.gameplayPickupArray).Clear();
-		((System.Collections.CollectionBase)Global.gameplayGoalArray).Clear();
-		((System.Collections.CollectionBase)Global.gameplayCatapultArray).Clear();
+		Global.effectAmbientSoundArray.Clear();
+		Global.gameplayFlagArray.Clear();
+		Global.gameplayPickupArray.Clear();
+		Global.gameplayGoalArray.Clear();
+		Global.gameplayCatapultArray.Clear();
 		// Parents and gameplay lists are dropped before the unload below, so they no longer hold
 		// references to the previous map's objects.
 		Global.propsParent = null;
@@ -1645,7 +1645,7 @@ public partial class Global : MonoBehaviour
 			Global.plantsParent = GameObject.FindWithTag("Plants").transform;
 			Global.effectsParent = GameObject.FindWithTag("Effects").transform;
 			Global.gameplayParent = GameObject.FindWithTag("Gameplay").transform;
-			for (int i = 0; i < ((System.Array)levelLines).Length; i++)
+			for (int i = 0; i < levelLines.Length; i++)
 			{
 				levelLines[i] = levelLines[i].Trim();
 				if (levelLines[i].Length > 0)
@@ -1669,7 +1669,7 @@ public partial class Global : MonoBehaviour
 			Level.goals = Global.gameplayGoalArray.ToBuiltin(typeof(GameObject)) as GameObject[];
 			Level.catapults = Global.gameplayCatapultArray.ToBuiltin(typeof(GameObject)) as GameObject[];
 			// killValue is 0 when the map has at least one flag and 1 otherwise.
-			if (((System.Array)Level.flags).Length > 0)
+			if (Level.flags.Length > 0)
 			{
 				Level.killValue = 0;
 			}
@@ -1678,11 +1678,11 @@ public partial class Global : MonoBehaviour
 				Level.killValue = 1;
 			}
 			Global.PostFX();
-			((System.Collections.CollectionBase)Global.effectAmbientSoundArray).Clear();
-			((System.Collections.CollectionBase)Global.gameplayFlagArray).Clear();
-			((System.Collections.CollectionBase)Global.gameplayPickupArray).Clear();
-			((System.Collections.CollectionBase)Global.gameplayGoalArray).Clear();
-			((System.Collections.CollectionBase)Global.gameplayCatapultArray).Clear();
+			Global.effectAmbientSoundArray.Clear();
+			Global.gameplayFlagArray.Clear();
+			Global.gameplayPickupArray.Clear();
+			Global.gameplayGoalArray.Clear();
+			Global.gameplayCatapultArray.Clear();
 			// In the level editor, brushes are left unmerged and currentMapName is not changed.
 			if (Application.loadedLevelName != "leveleditor")
 			{
@@ -1755,7 +1755,7 @@ public partial class Global : MonoBehaviour
 		var myTransList = new UnityScript.Lang.Array();
 		int subCount = 0;
 		int i;
-		for (i = 0; i < ((System.Array)myBrushes).Length; i++)
+		for (i = 0; i < myBrushes.Length; i++)
 		{
 			int j = 0;
 			for (; j < myBrushes[i].mesh.subMeshCount; j++)
@@ -1779,12 +1779,12 @@ public partial class Global : MonoBehaviour
 		var meshesArray = (Mesh[])myMeshes.ToBuiltin(typeof(Mesh));
 		var matArray = (Material[])myMatList.ToBuiltin(typeof(Material));
 		var transArray = (Transform[])myTransList.ToBuiltin(typeof(Transform));
-		for (int iMat = 0; iMat < ((System.Array)myMaterials).Length; iMat++)
+		for (int iMat = 0; iMat < myMaterials.Length; iMat++)
 		{
 			int vertTotal = 0;
 			var myMeshList = new UnityScript.Lang.Array();
 			var myTransformList = new UnityScript.Lang.Array();
-			for (i = 0; i < ((System.Array)matArray).Length; i++)
+			for (i = 0; i < matArray.Length; i++)
 			{
 				if (matArray[i] == myMaterials[iMat])
 				{
@@ -1815,26 +1815,26 @@ public partial class Global : MonoBehaviour
 				// average rounded up, the last takes what is left and the others take it rounded
 				// down. With 10 submeshes in 3 groups, the average of 3.33 gives 4, 3 and 3; with
 				// 8, the average of 2.67 gives 3, 2 and 3.
-				float myAvg = UnityScript.Lang.UnityBuiltins.parseFloat(((System.Array)meshArray).Length) / UnityScript.Lang.UnityBuiltins.parseFloat(numMeshes);
+				float myAvg = UnityScript.Lang.UnityBuiltins.parseFloat(meshArray.Length) / UnityScript.Lang.UnityBuiltins.parseFloat(numMeshes);
 				if (iNew == 0)
 				{
 					combine = new CombineInstance[Mathf.CeilToInt(myAvg)];
 				}
 				else if (iNew == numMeshes - 1)
 				{
-					combine = new CombineInstance[((System.Array)meshArray).Length - currentMesh];
+					combine = new CombineInstance[meshArray.Length - currentMesh];
 				}
 				else
 				{
 					combine = new CombineInstance[Mathf.FloorToInt(myAvg)];
 				}
-				for (int iCombine = 0; iCombine < ((System.Array)combine).Length; iCombine++)
+				for (int iCombine = 0; iCombine < combine.Length; iCombine++)
 				{
 					combine[iCombine].mesh = meshArray[iCombine + currentMesh];
 					combine[iCombine].transform = transformArray[iCombine + currentMesh].localToWorldMatrix;
 				}
 				((MeshFilter)(newCenter.GetComponent(typeof(MeshFilter)))).mesh.CombineMeshes(combine, true, true);
-				currentMesh += ((System.Array)combine).Length;
+				currentMesh += combine.Length;
 			}
 		}
 	}
@@ -1848,13 +1848,13 @@ public partial class Global : MonoBehaviour
 	{
 		var newMesh = new Mesh();
 		int[] subTriangles = oldMesh.GetTriangles(subIndex);
-		int vertTotal = ((System.Array)subTriangles).Length;
+		int vertTotal = subTriangles.Length;
 		// The triangle index count is an upper bound on the number of distinct vertices, so the
 		// arrays are sized by it. Slots past targetIndex stay as zero vectors and remain in the
 		// mesh, unreferenced.
 		Vector3[] subVertices = new Vector3[vertTotal];
 		Vector2[] subUvs = new Vector2[vertTotal];
-		int[] lookup = new int[((System.Array)oldMesh.vertices).Length];
+		int[] lookup = new int[oldMesh.vertices.Length];
 		int targetIndex = 0;
 		Vector3[] oldVertices = oldMesh.vertices;
 		Vector2[] oldUvs = oldMesh.uv;
@@ -1875,7 +1875,7 @@ public partial class Global : MonoBehaviour
 			}
 		}
 		int[] newTriangles = new int[vertTotal];
-		int nTotal = ((System.Array)newTriangles).Length;
+		int nTotal = newTriangles.Length;
 		for (int i = 0; i < nTotal; i++)
 		{
 			// The offset is removed again here, so the example above becomes 0,1,2,2,1,3.
@@ -1972,7 +1972,7 @@ public partial class Global : MonoBehaviour
 	/// </summary>
 	public static void SunProperties(string[] lineSplit)
 	{
-		if ((bool)GameObject.FindWithTag("Sun") && ((System.Array)lineSplit).Length >= 12)
+		if ((bool)GameObject.FindWithTag("Sun") && lineSplit.Length >= 12)
 		{
 			var sunTransform = GameObject.FindWithTag("Sun").transform;
 			var sunLight = (Light)(sunTransform.GetComponent(typeof(Light)));
@@ -2028,7 +2028,7 @@ public partial class Global : MonoBehaviour
 		{
 			return;
 		}
-		if (((System.Array)lineSplit).Length >= 5)
+		if (lineSplit.Length >= 5)
 		{
 			Color fogColor = RenderSettings.fogColor;
 			fogColor.r = Global.StringToFloat(lineSplit[1]);
@@ -2055,7 +2055,7 @@ public partial class Global : MonoBehaviour
 		{
 			return;
 		}
-		if (((System.Array)lineSplit).Length >= 4)
+		if (lineSplit.Length >= 4)
 		{
 			Color ambientColor = RenderSettings.ambientLight;
 			ambientColor.r = Global.StringToFloat(lineSplit[1]);
@@ -2079,7 +2079,7 @@ public partial class Global : MonoBehaviour
 		{
 			return;
 		}
-		if (((System.Array)lineSplit).Length >= 2)
+		if (lineSplit.Length >= 2)
 		{
 			// An unknown skybox name loads null, which leaves the scene without a skybox.
 			Material skyboxMat = (Material)Resources.Load("Materials/Skyboxes/" + lineSplit[1], typeof(Material));
@@ -2097,7 +2097,7 @@ public partial class Global : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)GameObject.FindWithTag("Music") && ((System.Array)lineSplit).Length >= 2)
+		if ((bool)GameObject.FindWithTag("Music") && lineSplit.Length >= 2)
 		{
 			var musicScript = (Music)(GameObject.FindWithTag("Music").GetComponent(typeof(Music)));
 			int levelMusic = Global.StringToInt(lineSplit[1]);
@@ -2115,7 +2115,7 @@ public partial class Global : MonoBehaviour
 		// y z, scale. The scale token at index 8 is not used, and props and plants are always set
 		// to unit scale.
 		var objectPrefab = (GameObject)Resources.Load("Prefabs/Objects/Props/" + lineSplit[1], typeof(GameObject));
-		if ((bool)objectPrefab && ((System.Array)lineSplit).Length >= 9)
+		if ((bool)objectPrefab && lineSplit.Length >= 9)
 		{
 			Vector3 objectPosition = new Vector3(Global.StringToFloat(lineSplit[2]), Global.StringToFloat(lineSplit[3]), Global.StringToFloat(lineSplit[4]));
 			Vector3 objectAngle = new Vector3(Global.StringToFloat(lineSplit[5]), Global.StringToFloat(lineSplit[6]), Global.StringToFloat(lineSplit[7]));
@@ -2146,7 +2146,7 @@ public partial class Global : MonoBehaviour
 			}
 		}
 		var objectPrefab = (GameObject)Resources.Load("Prefabs/Objects/Plants/" + lineSplit[1], typeof(GameObject));
-		if ((bool)objectPrefab && ((System.Array)lineSplit).Length >= 9)
+		if ((bool)objectPrefab && lineSplit.Length >= 9)
 		{
 			Vector3 objectPosition = new Vector3(Global.StringToFloat(lineSplit[2]), Global.StringToFloat(lineSplit[3]), Global.StringToFloat(lineSplit[4]));
 			Vector3 objectAngle = new Vector3(Global.StringToFloat(lineSplit[5]), Global.StringToFloat(lineSplit[6]), Global.StringToFloat(lineSplit[7]));
@@ -2172,7 +2172,7 @@ public partial class Global : MonoBehaviour
 			return;
 		}
 		var objectPrefab = (GameObject)Resources.Load("Prefabs/Objects/Effects/" + lineSplit[1], typeof(GameObject));
-		if ((bool)objectPrefab && ((System.Array)lineSplit).Length >= 9)
+		if ((bool)objectPrefab && lineSplit.Length >= 9)
 		{
 			Vector3 objectPosition = new Vector3(Global.StringToFloat(lineSplit[2]), Global.StringToFloat(lineSplit[3]), Global.StringToFloat(lineSplit[4]));
 			Vector3 objectAngle = new Vector3(Global.StringToFloat(lineSplit[5]), Global.StringToFloat(lineSplit[6]), Global.StringToFloat(lineSplit[7]));
@@ -2183,7 +2183,7 @@ public partial class Global : MonoBehaviour
 			// Resources/Audio/Ambient. A text effect takes size, style and text, with '_' standing
 			// for spaces. An ambient effect joins the ambient list even if its clip is not found,
 			// and then keeps the prefab's sound.
-			if (((System.Array)lineSplit).Length >= 10 && (bool)(AmbientSound)(newObject.GetComponent(typeof(AmbientSound))))
+			if (lineSplit.Length >= 10 && (bool)(AmbientSound)(newObject.GetComponent(typeof(AmbientSound))))
 			{
 				Global.effectAmbientSoundArray.Add(newObject);
 				var newClip = (AudioClip)Resources.Load("Audio/Ambient/" + lineSplit[9], typeof(AudioClip));
@@ -2192,7 +2192,7 @@ public partial class Global : MonoBehaviour
 					((AmbientSound)(newObject.GetComponent(typeof(AmbientSound)))).sound = newClip;
 				}
 			}
-			else if (((System.Array)lineSplit).Length >= 12 && (bool)(TextEffect)(newObject.GetComponent(typeof(TextEffect))))
+			else if (lineSplit.Length >= 12 && (bool)(TextEffect)(newObject.GetComponent(typeof(TextEffect))))
 			{
 				int set1 = Global.StringToInt(lineSplit[9]);
 				int set2 = Global.StringToInt(lineSplit[10]);
@@ -2214,7 +2214,7 @@ public partial class Global : MonoBehaviour
 	public static void SpawnGameplay(string[] lineSplit)
 	{
 		var objectPrefab = (GameObject)Resources.Load("Prefabs/Objects/Gameplay/" + lineSplit[1], typeof(GameObject));
-		if ((bool)objectPrefab && ((System.Array)lineSplit).Length >= 9)
+		if ((bool)objectPrefab && lineSplit.Length >= 9)
 		{
 			Vector3 objectPosition = new Vector3(Global.StringToFloat(lineSplit[2]), Global.StringToFloat(lineSplit[3]), Global.StringToFloat(lineSplit[4]));
 			Vector3 objectAngle = new Vector3(Global.StringToFloat(lineSplit[5]), Global.StringToFloat(lineSplit[6]), Global.StringToFloat(lineSplit[7]));
@@ -2248,7 +2248,7 @@ public partial class Global : MonoBehaviour
 			// phase, 13–15 start position, 16–18 start angles, 19–21 end position, 22–24 end
 			// angles, 25–30 brush up, down, left, right, back, front, and 31–33 materials.
 			// WriteGameplay writes them in the same order.
-			if ((bool)(MovingPlatform)(newObject.GetComponent(typeof(MovingPlatform))) && ((System.Array)lineSplit).Length >= 34)
+			if ((bool)(MovingPlatform)(newObject.GetComponent(typeof(MovingPlatform))) && lineSplit.Length >= 34)
 			{
 				var platformComponent = (MovingPlatform)(newObject.GetComponent(typeof(MovingPlatform)));
 				string platformTag = lineSplit[9];
@@ -2301,7 +2301,7 @@ public partial class Global : MonoBehaviour
 						if (!Global.isDedicatedServer && !Global.headless)
 						{
 							brushMats = new Material[]{(Material)Resources.Load("Materials/Surfaces/" + brushMat1, typeof(Material)), (Material)Resources.Load("Materials/Surfaces/" + brushMat2, typeof(Material)), (Material)Resources.Load("Materials/Surfaces/" + brushMat3, typeof(Material))};
-							for (int i = 0; i < ((System.Array)brushMats).Length; i++)
+							for (int i = 0; i < brushMats.Length; i++)
 							{
 								if (!(bool)(brushMats[i]))
 								{
@@ -2341,7 +2341,7 @@ public partial class Global : MonoBehaviour
 		var objectPrefab = (GameObject)Resources.Load("Prefabs/Objects/Brushes/" + lineSplit[1], typeof(GameObject));
 		// Brush lines need 18 tokens: 1 name, 2–4 position, 5–7 angles, 8 scale (unused), 9–14
 		// extents up, down, left, right, back, front, and 15–17 materials.
-		if ((bool)objectPrefab && ((System.Array)lineSplit).Length >= 18)
+		if ((bool)objectPrefab && lineSplit.Length >= 18)
 		{
 			Vector3 objectPosition = new Vector3(Global.StringToFloat(lineSplit[2]), Global.StringToFloat(lineSplit[3]), Global.StringToFloat(lineSplit[4]));
 			Vector3 objectAngle = new Vector3(Global.StringToFloat(lineSplit[5]), Global.StringToFloat(lineSplit[6]), Global.StringToFloat(lineSplit[7]));
@@ -2352,7 +2352,7 @@ public partial class Global : MonoBehaviour
 			if (!Global.isDedicatedServer && !Global.headless)
 			{
 				mats = new Material[]{(Material)Resources.Load("Materials/Surfaces/" + lineSplit[15], typeof(Material)), (Material)Resources.Load("Materials/Surfaces/" + lineSplit[16], typeof(Material)), (Material)Resources.Load("Materials/Surfaces/" + lineSplit[17], typeof(Material))};
-				for (int i = 0; i < ((System.Array)mats).Length; i++)
+				for (int i = 0; i < mats.Length; i++)
 				{
 					if (!(bool)(mats[i]))
 					{
@@ -2452,7 +2452,7 @@ public partial class Global : MonoBehaviour
 	/// </summary>
 	public static string[] RemoveDuplicateLines(string[] stringArray, int i)
 	{
-		for (int j = 0; j < ((System.Array)stringArray).Length; j++)
+		for (int j = 0; j < stringArray.Length; j++)
 		{
 			if (j != i && stringArray[i] == stringArray[j])
 			{
@@ -2477,9 +2477,9 @@ public partial class Global : MonoBehaviour
 	public static string[] WriteProps()
 	{
 		var sceneObjects = GameObject.FindGameObjectsWithTag("PrefabProp");
-		string[] myLines = new string[((System.Array)sceneObjects).Length];
+		string[] myLines = new string[sceneObjects.Length];
 		int i;
-		for (i = 0; i < ((System.Array)sceneObjects).Length; i++)
+		for (i = 0; i < sceneObjects.Length; i++)
 		{
 			var myTransform = sceneObjects[i].transform;
 			// Renames the scene object itself, stripping "(Clone)", so the saved name is the
@@ -2497,9 +2497,9 @@ public partial class Global : MonoBehaviour
 	public static string[] WritePlants()
 	{
 		var sceneObjects = GameObject.FindGameObjectsWithTag("PrefabPlant");
-		string[] myLines = new string[((System.Array)sceneObjects).Length];
+		string[] myLines = new string[sceneObjects.Length];
 		int i;
-		for (i = 0; i < ((System.Array)sceneObjects).Length; i++)
+		for (i = 0; i < sceneObjects.Length; i++)
 		{
 			var myTransform = sceneObjects[i].transform;
 			myTransform.gameObject.name = Global.FormatObjectName(myTransform.gameObject.name);
@@ -2512,9 +2512,9 @@ public partial class Global : MonoBehaviour
 	public static string[] WriteEffects()
 	{
 		var sceneObjects = GameObject.FindGameObjectsWithTag("PrefabEffect");
-		string[] myLines = new string[((System.Array)sceneObjects).Length];
+		string[] myLines = new string[sceneObjects.Length];
 		int i;
-		for (i = 0; i < ((System.Array)sceneObjects).Length; i++)
+		for (i = 0; i < sceneObjects.Length; i++)
 		{
 			string effectStuff = "None";
 			string myClip;
@@ -2549,9 +2549,9 @@ public partial class Global : MonoBehaviour
 	public static string[] WriteGameplay()
 	{
 		var sceneObjects = GameObject.FindGameObjectsWithTag("PrefabGameplay");
-		string[] myLines = new string[((System.Array)sceneObjects).Length];
+		string[] myLines = new string[sceneObjects.Length];
 		int i;
-		for (i = 0; i < ((System.Array)sceneObjects).Length; i++)
+		for (i = 0; i < sceneObjects.Length; i++)
 		{
 			string myStuff = "None";
 			if ((bool)(MovingPlatform)(sceneObjects[i].GetComponent(typeof(MovingPlatform))))
@@ -2584,9 +2584,9 @@ public partial class Global : MonoBehaviour
 					brushFront = myBrush.front;
 					var myRenderer = (Renderer)(myPlatform.platform.GetComponent(typeof(Renderer)));
 					int iMat;
-					for (iMat = 0; iMat < ((System.Array)brushMats).Length; iMat++)
+					for (iMat = 0; iMat < brushMats.Length; iMat++)
 					{
-						if (((System.Array)myRenderer.sharedMaterials).Length > iMat)
+						if (myRenderer.sharedMaterials.Length > iMat)
 						{
 							brushMats[iMat] = Global.FormatObjectName(myRenderer.sharedMaterials[iMat].name);
 						}
@@ -2614,18 +2614,18 @@ public partial class Global : MonoBehaviour
 	public static string[] WriteBrushes()
 	{
 		var sceneObjects = GameObject.FindGameObjectsWithTag("PrefabBrush");
-		string[] myLines = new string[((System.Array)sceneObjects).Length];
+		string[] myLines = new string[sceneObjects.Length];
 		int i;
-		for (i = 0; i < ((System.Array)sceneObjects).Length; i++)
+		for (i = 0; i < sceneObjects.Length; i++)
 		{
 			var myTransform = sceneObjects[i].transform;
 			var myBrush = (Brush)(myTransform.GetComponent(typeof(Brush)));
 			var myRenderer = (Renderer)(myTransform.GetComponent(typeof(Renderer)));
 			string[] mats = new string[3];
 			int j;
-			for (j = 0; j < ((System.Array)mats).Length; j++)
+			for (j = 0; j < mats.Length; j++)
 			{
-				if (((System.Array)myRenderer.sharedMaterials).Length > j)
+				if (myRenderer.sharedMaterials.Length > j)
 				{
 					mats[j] = Global.FormatObjectName(myRenderer.sharedMaterials[j].name);
 				}
@@ -2663,8 +2663,8 @@ public partial class Global : MonoBehaviour
 	{
 		var characters = Global.GetCharacters();
 		string characterName = "";
-		int randomCharacter = Random.Range(0, ((System.Array)characters).Length);
-		if (((System.Array)characters).Length > 0)
+		int randomCharacter = Random.Range(0, characters.Length);
+		if (characters.Length > 0)
 		{
 			characterName = characters[randomCharacter];
 		}
@@ -2699,7 +2699,7 @@ public partial class Global : MonoBehaviour
 				{
 					line = line.Trim();
 					string[] lineSplit = line.Split("="[0]);
-					if (((System.Array)lineSplit).Length >= 2)
+					if (lineSplit.Length >= 2)
 					{
 						if (lineSplit[0] == "cockpit")
 						{
@@ -2832,11 +2832,11 @@ public partial class Global : MonoBehaviour
 		meshFilters = go.GetComponentsInChildren<MeshFilter>();
 		Vector3 center = Vector3.zero;
 		Vector3 offsetSize = Vector3.zero;
-		if (((System.Array)meshFilters).Length > 0)
+		if (meshFilters.Length > 0)
 		{
-			float[] XList = new float[((System.Array)meshFilters).Length];
-			float[] YList = new float[((System.Array)meshFilters).Length];
-			float[] ZList = new float[((System.Array)meshFilters).Length];
+			float[] XList = new float[meshFilters.Length];
+			float[] YList = new float[meshFilters.Length];
+			float[] ZList = new float[meshFilters.Length];
 			for (int filterIndex = 0; filterIndex < meshFilters.Length; filterIndex++)
 			{
 				if ((bool)(meshFilters[filterIndex].sharedMesh))
@@ -2851,7 +2851,7 @@ public partial class Global : MonoBehaviour
 			float offsetY = Mathf.Max(YList);
 			float offsetZ = Mathf.Max(ZList);
 			offsetSize = new Vector3(offsetX, offsetY, offsetZ);
-			center /= ((System.Array)meshFilters).Length;
+			center /= meshFilters.Length;
 		}
 		return new Vector3[]{center, offsetSize};
 	}
@@ -2865,11 +2865,11 @@ public partial class Global : MonoBehaviour
 		rends = go.GetComponentsInChildren<Renderer>();
 		Vector3 center = Vector3.zero;
 		Vector3 offsetScale = Vector3.zero;
-		if (((System.Array)rends).Length > 0)
+		if (rends.Length > 0)
 		{
-			float[] XList = new float[((System.Array)rends).Length];
-			float[] YList = new float[((System.Array)rends).Length];
-			float[] ZList = new float[((System.Array)rends).Length];
+			float[] XList = new float[rends.Length];
+			float[] YList = new float[rends.Length];
+			float[] ZList = new float[rends.Length];
 			for (int rendIndex = 0; rendIndex < rends.Length; rendIndex++)
 			{
 				XList[rendIndex] = rends[rendIndex].bounds.size.x;
@@ -2881,7 +2881,7 @@ public partial class Global : MonoBehaviour
 			float offsetY = Mathf.Max(YList);
 			float offsetZ = Mathf.Max(ZList);
 			offsetScale = new Vector3(offsetX, offsetY, offsetZ);
-			center /= ((System.Array)rends).Length;
+			center /= rends.Length;
 		}
 		return new Vector3[]{center, offsetScale};
 	}
@@ -2895,11 +2895,11 @@ public partial class Global : MonoBehaviour
 		colliders = go.GetComponentsInChildren<Collider>();
 		Vector3 center = Vector3.zero;
 		Vector3 offsetSize = Vector3.zero;
-		if (((System.Array)colliders).Length > 0)
+		if (colliders.Length > 0)
 		{
-			float[] XList = new float[((System.Array)colliders).Length];
-			float[] YList = new float[((System.Array)colliders).Length];
-			float[] ZList = new float[((System.Array)colliders).Length];
+			float[] XList = new float[colliders.Length];
+			float[] YList = new float[colliders.Length];
+			float[] ZList = new float[colliders.Length];
 			for (int colliderIndex = 0; colliderIndex < colliders.Length; colliderIndex++)
 			{
 				XList[colliderIndex] = colliders[colliderIndex].bounds.size.x;
@@ -2911,7 +2911,7 @@ public partial class Global : MonoBehaviour
 			float offsetY = Mathf.Max(YList);
 			float offsetZ = Mathf.Max(ZList);
 			offsetSize = new Vector3(offsetX, offsetY, offsetZ);
-			center /= ((System.Array)colliders).Length;
+			center /= colliders.Length;
 		}
 		return new Vector3[]{center, offsetSize};
 	}
@@ -2957,7 +2957,7 @@ public partial class Global : MonoBehaviour
 	public static Shader[] GetShaders(GameObject go)
 	{
 		var materials = Global.GetMaterials(go);
-		Shader[] shaders = new Shader[((System.Array)materials).Length];
+		Shader[] shaders = new Shader[materials.Length];
 		for (int shaderIndex = 0; shaderIndex < shaders.Length; shaderIndex++)
 		{
 			shaders[shaderIndex] = materials[shaderIndex].shader;
@@ -3001,10 +3001,10 @@ public partial class Global : MonoBehaviour
 			c.enabled = true;
 			c.isTrigger = false;
 		}
-		if (((System.Array)colliders).Length <= 0)
+		if (colliders.Length <= 0)
 		{
 			var meshFilters = Global.GetMeshFilters(prefab);
-			if (((System.Array)meshFilters).Length > 0)
+			if (meshFilters.Length > 0)
 			{
 				for (int filterIndex = 0; filterIndex < meshFilters.Length; filterIndex++)
 				{
@@ -3120,7 +3120,7 @@ public partial class Global : MonoBehaviour
 			tempName = tempName.Replace("_", " ").Replace("-", " ").Trim();
 			var myChars = tempName.ToCharArray();
 			int j = 0;
-			for (; j < ((System.Array)myChars).Length; j++)
+			for (; j < myChars.Length; j++)
 			{
 				string thisChar = myChars[j].ToString();
 				if ((j >= 1 && (short)myChars[j - 1] == " "[0]) || j == 0)
@@ -3135,7 +3135,7 @@ public partial class Global : MonoBehaviour
 
 	public static string RandomPlayerName()
 	{
-		return Global.playerNameList[Random.Range(0, ((System.Array)Global.playerNameList).Length)];
+		return Global.playerNameList[Random.Range(0, Global.playerNameList.Length)];
 	}
 
 	/// <summary>
@@ -3229,8 +3229,8 @@ public partial class Global : MonoBehaviour
 	{
 		var mapList = Global.GetMaps();
 		string map = "";
-		int randomMap = Random.Range(0, ((System.Array)mapList).Length);
-		if (((System.Array)mapList).Length > 0)
+		int randomMap = Random.Range(0, mapList.Length);
+		if (mapList.Length > 0)
 		{
 			map = mapList[randomMap];
 		}
@@ -3296,7 +3296,7 @@ public partial class Global : MonoBehaviour
 	public static int Next(int index, string[] array)
 	{
 		index = index + 1;
-		index = (int)Mathf.Repeat((float)index, (float)((System.Array)array).Length);
+		index = (int)Mathf.Repeat((float)index, (float)array.Length);
 		return index;
 	}
 
