@@ -1077,19 +1077,19 @@ public partial class Global : MonoBehaviour
 		int c;
 		for (c = 0; c < charArray.Length; c++)
 		{
-			if ((short)charArray[c] == "_"[0])
+			if (charArray[c] == "_"[0])
 			{
 				stringWidth += 10;
 			}
-			else if (char.IsSymbol((char)(short)charArray[c]))
+			else if (char.IsSymbol(charArray[c]))
 			{
 				stringWidth += 10;
 			}
-			else if (char.IsWhiteSpace((char)(short)charArray[c]) || char.IsSeparator((char)(short)charArray[c]) || char.IsPunctuation((char)(short)charArray[c]))
+			else if (char.IsWhiteSpace(charArray[c]) || char.IsSeparator(charArray[c]) || char.IsPunctuation(charArray[c]))
 			{
 				stringWidth += 4;
 			}
-			else if (char.IsNumber((char)(short)charArray[c]) || char.IsUpper((char)(short)charArray[c]))
+			else if (char.IsNumber(charArray[c]) || char.IsUpper(charArray[c]))
 			{
 				stringWidth += 12;
 			}
@@ -3123,7 +3123,7 @@ public partial class Global : MonoBehaviour
 			for (; j < myChars.Length; j++)
 			{
 				string thisChar = myChars[j].ToString();
-				if ((j >= 1 && (short)myChars[j - 1] == " "[0]) || j == 0)
+				if ((j >= 1 && myChars[j - 1] == " "[0]) || j == 0)
 				{
 					thisChar = thisChar.ToUpper();
 				}
