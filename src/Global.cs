@@ -1858,19 +1858,19 @@ public partial class Global : MonoBehaviour
 		int targetIndex = 0;
 		Vector3[] oldVertices = oldMesh.vertices;
 		Vector2[] oldUvs = oldMesh.uv;
-		int newTriangle;
-		newTriangle = default(int);
+		int oldIndex;
+		oldIndex = default(int);
 		for (int i = 0; i < vertTotal; i++)
 		{
-			newTriangle = subTriangles[i];
+			oldIndex = subTriangles[i];
 			// lookup holds the new index plus one, so 0, the default of a fresh int array, means
 			// the old vertex has not been copied yet. For indices 4,5,6,6,5,7 it records 4→1, 5→2,
 			// 6→3 and 7→4.
-			if (lookup[newTriangle] == 0)
+			if (lookup[oldIndex] == 0)
 			{
-				subVertices[targetIndex] = oldVertices[newTriangle];
-				subUvs[targetIndex] = oldUvs[newTriangle];
-				lookup[newTriangle] = targetIndex + 1;
+				subVertices[targetIndex] = oldVertices[oldIndex];
+				subUvs[targetIndex] = oldUvs[oldIndex];
+				lookup[oldIndex] = targetIndex + 1;
 				targetIndex++;
 			}
 		}
@@ -2194,11 +2194,11 @@ public partial class Global : MonoBehaviour
 			}
 			else if (lineSplit.Length >= 12 && (bool)(TextEffect)(newObject.GetComponent(typeof(TextEffect))))
 			{
-				int set1 = Global.StringToInt(lineSplit[9]);
-				int set2 = Global.StringToInt(lineSplit[10]);
-				string set3 = lineSplit[11];
-				set3 = set3.Replace("_", " ");
-				((TextEffect)(newObject.GetComponent(typeof(TextEffect)))).SetText(set1, set2, set3);
+				int fontSize = Global.StringToInt(lineSplit[9]);
+				int fontStyle = Global.StringToInt(lineSplit[10]);
+				string text = lineSplit[11];
+				text = text.Replace("_", " ");
+				((TextEffect)(newObject.GetComponent(typeof(TextEffect)))).SetText(fontSize, fontStyle, text);
 			}
 			if (Application.loadedLevelName == "leveleditor")
 			{
@@ -2567,12 +2567,12 @@ public partial class Global : MonoBehaviour
 				string[] brushMats = new string[]{"None", "None", "None"};
 				// Platform tags map to the kind word SpawnGameplay expects: PlatformProp becomes
 				// Prop and PlatformBrush becomes Brush.
-				string myString = myPlatform.platform.tag;
-				if (myString == "PlatformProp")
+				string platformTag = myPlatform.platform.tag;
+				if (platformTag == "PlatformProp")
 				{
 					myTag = "Prop";
 				}
-				else if (myString == "PlatformBrush")
+				else if (platformTag == "PlatformBrush")
 				{
 					myTag = "Brush";
 					var myBrush = (Brush)(myPlatform.platform.GetComponent(typeof(Brush)));
