@@ -440,18 +440,18 @@ public class LevelEditor : MonoBehaviour
 			// scene input is skipped so dragging a slider does not also move the selection.
 			if (this.hotControl == 0)
 			{
-				bool flag = this.fire2;
-				if (!flag)
+				bool hideCursor = this.fire2;
+				if (!hideCursor)
 				{
-					flag = this.fire1;
-					if (flag)
+					hideCursor = this.fire1;
+					if (hideCursor)
 					{
-						flag = this.canManipulate;
+						hideCursor = this.canManipulate;
 					}
 				}
 				// The cursor is hidden while looking around or while dragging an object that was
 				// clicked in the scene.
-				Screen.showCursor = !flag;
+				Screen.showCursor = !hideCursor;
 				this.GetInput();
 				if (this.fire1Down)
 				{
@@ -475,12 +475,12 @@ public class LevelEditor : MonoBehaviour
 				else if (this.fire1Up && this.brush)
 				{
 					int i = 0;
-					float[] arr = this.brushParameters;
-					for (int n = arr.Length; i < n; i++)
+					float[] parameters = this.brushParameters;
+					for (int count = parameters.Length; i < count; i++)
 					{
 						// On release each face offset is snapped to snapSize before the final
 						// build. Example: with snapSize 0.5, an offset of 1.3 becomes 1.5.
-						arr[i] = (float)(Mathf.Round(arr[i] / this.snapSize) * this.snapSize);
+						parameters[i] = (float)(Mathf.Round(parameters[i] / this.snapSize) * this.snapSize);
 					}
 					this.CreateBrush(true);
 					this.Arrows();
@@ -606,20 +606,20 @@ public class LevelEditor : MonoBehaviour
 		// follow brushParameters: 0 up, 1 down, 2 left, 3 right, 4 back, 5 front. Example: a
 		// 2-unit cube with up 1 and down 0.5 is 3.5 tall.
 		Vector3 newSize = new Vector3(originalSize.x + this.brushParameters[2] + this.brushParameters[3], originalSize.y + this.brushParameters[0] + this.brushParameters[1], originalSize.z + this.brushParameters[4] + this.brushParameters[5]);
-		int was;
+		int accepted;
 		// A size is accepted only between 0.9 and 5000.1 on every axis. The extra 0.1 leaves room
 		// for float error on sizes that are whole or snapped.
 		if (newSize.x < 0.9f || newSize.y < 0.9f || !(newSize.z >= 0.9f))
 		{
-			was = 0;
+			accepted = 0;
 		}
 		else if (newSize.x > 5000.1f || newSize.y > 5000.1f || !(newSize.z <= 5000.1f))
 		{
-			was = 0;
+			accepted = 0;
 		}
 		else if (brushScript.brushType == BrushType.Grass && (newSize.x > 128.1f || !(newSize.z <= 128.1f)))
 		{
-			was = 0;
+			accepted = 0;
 		}
 		else
 		{
@@ -633,9 +633,9 @@ public class LevelEditor : MonoBehaviour
 			{
 				brushScript.Create(this.brushParameters, null, false);
 			}
-			was = 1;
+			accepted = 1;
 		}
-		return was != 0;
+		return accepted != 0;
 	}
 
 	public virtual IEnumerator SlowLoop()
@@ -685,12 +685,12 @@ public class LevelEditor : MonoBehaviour
 			if (this.ambientSoundScript && !RuntimeServices.EqualityOperator(this.ambientSoundScript.sound, this.ambientSoundsList[this.ambientChoice]))
 			{
 				AmbientSound ambientSound = this.ambientSoundScript;
-				object obj = this.ambientSoundsList[this.ambientChoice];
-				if (!(obj is AudioClip))
+				object sound = this.ambientSoundsList[this.ambientChoice];
+				if (!(sound is AudioClip))
 				{
-					obj = RuntimeServices.Coerce(obj, typeof(AudioClip));
+					sound = RuntimeServices.Coerce(sound, typeof(AudioClip));
 				}
-				ambientSound.sound = (AudioClip)obj;
+				ambientSound.sound = (AudioClip)sound;
 			}
 			if (this.musicList != null && this.musicScript.levelTrack != this.musicChoice)
 			{
@@ -1144,8 +1144,8 @@ public class LevelEditor : MonoBehaviour
 									// Removing a platform spawns the original prefab, matched by
 									// name, at the platform's start point. The platform itself is
 									// destroyed afterwards.
-									GameObject go2 = this.SpawnPrefab(prefabs[p], this.platformScript.startPoint.position, this.platformScript.startPoint.rotation);
-									this.Snap(go2.transform);
+									GameObject restored = this.SpawnPrefab(prefabs[p], this.platformScript.startPoint.position, this.platformScript.startPoint.rotation);
+									this.Snap(restored.transform);
 									if ((Brush)this.platformScript.platform.GetComponent(typeof(Brush)))
 									{
 										Brush brushScript = (Brush)this.platformScript.platform.GetComponent(typeof(Brush));
@@ -1166,7 +1166,7 @@ public class LevelEditor : MonoBehaviour
 											// platform renderer.
 											newMaterials[k] = (Material)Resources.Load("Materials/Surfaces/" + Global.FormatObjectName(this.platformScript.platform.renderer.materials[k].name), typeof(Material));
 										}
-										((Brush)go2.GetComponent(typeof(Brush))).Create(newBrushParameters, newMaterials, true);
+										((Brush)restored.GetComponent(typeof(Brush))).Create(newBrushParameters, newMaterials, true);
 									}
 								}
 								p++;
@@ -1177,14 +1177,14 @@ public class LevelEditor : MonoBehaviour
 					}
 					else if (this.showPlatformButton && GUILayout.Button(Language.movingPlatform, new GUILayoutOption[0]))
 					{
-						GameObject obj2 = (GameObject)Resources.Load("Prefabs/Objects/Gameplay/MovingPlatform", typeof(GameObject));
+						GameObject platformPrefab = (GameObject)Resources.Load("Prefabs/Objects/Gameplay/MovingPlatform", typeof(GameObject));
 						GameObject spawned = null;
 						string tag = this.selected.tag;
 						if (tag != null)
 						{
 							if (RuntimeServices.EqualityOperator(tag, "PrefabProp"))
 							{
-								spawned = this.SpawnPrefab(obj2, this.selected.position, this.selected.rotation);
+								spawned = this.SpawnPrefab(platformPrefab, this.selected.position, this.selected.rotation);
 								this.Snap(spawned.transform);
 								((MovingPlatform)spawned.GetComponent(typeof(MovingPlatform))).SetPlatform(this.selected.gameObject, null, null);
 								UnityEngine.Object.Destroy(this.selected.gameObject);
@@ -1192,7 +1192,7 @@ public class LevelEditor : MonoBehaviour
 							}
 							else if (RuntimeServices.EqualityOperator(tag, "PrefabBrush"))
 							{
-								spawned = this.SpawnPrefab(obj2, this.selected.position, this.selected.rotation);
+								spawned = this.SpawnPrefab(platformPrefab, this.selected.position, this.selected.rotation);
 								this.Snap(spawned.transform);
 								((MovingPlatform)spawned.GetComponent(typeof(MovingPlatform))).SetPlatform(this.selected.gameObject, this.brushParameters, this.brushMaterials);
 								UnityEngine.Object.Destroy(this.selected.gameObject);
@@ -1503,10 +1503,10 @@ public class LevelEditor : MonoBehaviour
 			brushCenter = this.selected.renderer.bounds.center;
 			Bounds brushRefBounds = ((Brush)this.brush.GetComponent(typeof(Brush))).referenceMesh.bounds;
 			float changeAmount = default(float);
-			bool parsedX = Global.TryStringToFloat(this.inputSizeX);
-			bool parsedY = Global.TryStringToFloat(this.inputSizeY);
-			bool parsedZ = Global.TryStringToFloat(this.inputSizeZ);
-			if (parsedX)
+			bool parsedSizeX = Global.TryStringToFloat(this.inputSizeX);
+			bool parsedSizeY = Global.TryStringToFloat(this.inputSizeY);
+			bool parsedSizeZ = Global.TryStringToFloat(this.inputSizeZ);
+			if (parsedSizeX)
 			{
 				float inputValue = Global.StringToFloat(this.inputSizeX);
 				// The typed value is the full width, so the change is measured against the
@@ -1519,20 +1519,20 @@ public class LevelEditor : MonoBehaviour
 				this.brushParameters[2] = this.brushParameters[2] + (float)Mathf.FloorToInt(changeAmount / 2f);
 				this.brushParameters[3] = this.brushParameters[3] + (float)Mathf.CeilToInt(changeAmount / 2f);
 			}
-			if (parsedY)
+			if (parsedSizeY)
 			{
-				float inputValue2 = Global.StringToFloat(this.inputSizeY);
+				float inputValue = Global.StringToFloat(this.inputSizeY);
 				// Same split for height, but the top gets the Ceil half and the bottom the Floor
 				// half. An odd change therefore grows the brush upward: +3 gives up +2, down +1.
-				changeAmount = inputValue2 - (this.brushParameters[0] + this.brushParameters[1] + brushRefBounds.size.y);
+				changeAmount = inputValue - (this.brushParameters[0] + this.brushParameters[1] + brushRefBounds.size.y);
 				changeAmount = (float)Mathf.Round(changeAmount);
 				this.brushParameters[0] = this.brushParameters[0] + (float)Mathf.CeilToInt(changeAmount / 2f);
 				this.brushParameters[1] = this.brushParameters[1] + (float)Mathf.FloorToInt(changeAmount / 2f);
 			}
-			if (parsedZ)
+			if (parsedSizeZ)
 			{
-				float inputValue3 = Global.StringToFloat(this.inputSizeZ);
-				changeAmount = inputValue3 - (this.brushParameters[4] + this.brushParameters[5] + brushRefBounds.size.z);
+				float inputValue = Global.StringToFloat(this.inputSizeZ);
+				changeAmount = inputValue - (this.brushParameters[4] + this.brushParameters[5] + brushRefBounds.size.z);
 				changeAmount = (float)Mathf.Round(changeAmount);
 				this.brushParameters[4] = this.brushParameters[4] + (float)Mathf.FloorToInt(changeAmount / 2f);
 				this.brushParameters[5] = this.brushParameters[5] + (float)Mathf.CeilToInt(changeAmount / 2f);
@@ -1545,14 +1545,14 @@ public class LevelEditor : MonoBehaviour
 			}
 			this.Arrows();
 		}
-		bool parsedX2 = Global.TryStringToFloat(this.inputRotX);
-		bool parsedY2 = Global.TryStringToFloat(this.inputRotY);
-		bool parsedZ2 = Global.TryStringToFloat(this.inputRotZ);
-		if (parsedX2)
+		bool parsedRotX = Global.TryStringToFloat(this.inputRotX);
+		bool parsedRotY = Global.TryStringToFloat(this.inputRotY);
+		bool parsedRotZ = Global.TryStringToFloat(this.inputRotZ);
+		if (parsedRotX)
 		{
-			float inputValue4 = Global.StringToFloat(this.inputRotX);
+			float inputValue = Global.StringToFloat(this.inputRotX);
 			Vector3 eulerAngles = this.selected.eulerAngles;
-			eulerAngles.x = inputValue4;
+			eulerAngles.x = inputValue;
 			this.selected.eulerAngles = eulerAngles;
 			if (this.brush)
 			{
@@ -1564,11 +1564,11 @@ public class LevelEditor : MonoBehaviour
 				this.selected.position = position;
 			}
 		}
-		if (parsedY2)
+		if (parsedRotY)
 		{
-			float inputValue5 = Global.StringToFloat(this.inputRotY);
+			float inputValue = Global.StringToFloat(this.inputRotY);
 			Vector3 eulerAngles = this.selected.eulerAngles;
-			eulerAngles.y = inputValue5;
+			eulerAngles.y = inputValue;
 			this.selected.eulerAngles = eulerAngles;
 			if (this.brush)
 			{
@@ -1578,11 +1578,11 @@ public class LevelEditor : MonoBehaviour
 				this.selected.position = position;
 			}
 		}
-		if (parsedZ2)
+		if (parsedRotZ)
 		{
-			float inputValue6 = Global.StringToFloat(this.inputRotZ);
+			float inputValue = Global.StringToFloat(this.inputRotZ);
 			Vector3 eulerAngles = this.selected.eulerAngles;
-			eulerAngles.z = inputValue6;
+			eulerAngles.z = inputValue;
 			this.selected.eulerAngles = eulerAngles;
 			if (this.brush)
 			{
@@ -1592,28 +1592,28 @@ public class LevelEditor : MonoBehaviour
 				this.selected.position = position;
 			}
 		}
-		bool parsedX3 = Global.TryStringToFloat(this.inputPosX);
-		bool parsedY3 = Global.TryStringToFloat(this.inputPosY);
-		bool parsedZ3 = Global.TryStringToFloat(this.inputPosZ);
-		if (parsedX3)
+		bool parsedPosX = Global.TryStringToFloat(this.inputPosX);
+		bool parsedPosY = Global.TryStringToFloat(this.inputPosY);
+		bool parsedPosZ = Global.TryStringToFloat(this.inputPosZ);
+		if (parsedPosX)
 		{
-			float inputValue7 = Global.StringToFloat(this.inputPosX);
+			float inputValue = Global.StringToFloat(this.inputPosX);
 			Vector3 position = this.selected.position;
-			position.x = centerOffset.x + inputValue7;
+			position.x = centerOffset.x + inputValue;
 			this.selected.position = position;
 		}
-		if (parsedY3)
+		if (parsedPosY)
 		{
-			float inputValue8 = Global.StringToFloat(this.inputPosY);
+			float inputValue = Global.StringToFloat(this.inputPosY);
 			Vector3 position = this.selected.position;
-			position.y = centerOffset.y + inputValue8;
+			position.y = centerOffset.y + inputValue;
 			this.selected.position = position;
 		}
-		if (parsedZ3)
+		if (parsedPosZ)
 		{
-			float inputValue9 = Global.StringToFloat(this.inputPosZ);
+			float inputValue = Global.StringToFloat(this.inputPosZ);
 			Vector3 position = this.selected.position;
-			position.z = centerOffset.z + inputValue9;
+			position.z = centerOffset.z + inputValue;
 			this.selected.position = position;
 		}
 		// The order is size, then rotation, then position, then a final snap. Position comes last
@@ -1640,10 +1640,10 @@ public class LevelEditor : MonoBehaviour
 		{
 			// For brushes the shown position is the world bounds centre. The size comes from
 			// brushBounds, which Arrows filled from the mesh.
-			Bounds brushBounds = this.brush.renderer.bounds;
-			this.inputPosX = brushBounds.center.x.ToString("f1");
-			this.inputPosY = brushBounds.center.y.ToString("f1");
-			this.inputPosZ = brushBounds.center.z.ToString("f1");
+			Bounds rendererBounds = this.brush.renderer.bounds;
+			this.inputPosX = rendererBounds.center.x.ToString("f1");
+			this.inputPosY = rendererBounds.center.y.ToString("f1");
+			this.inputPosZ = rendererBounds.center.z.ToString("f1");
 			this.inputRotX = this.selected.eulerAngles.x.ToString("f1");
 			this.inputRotY = this.selected.eulerAngles.y.ToString("f1");
 			this.inputRotZ = this.selected.eulerAngles.z.ToString("f1");
@@ -1672,43 +1672,43 @@ public class LevelEditor : MonoBehaviour
 		yield return null;
 		UnityScript.Lang.Array allPrefabsArray = new UnityScript.Lang.Array();
 		int i = 0;
-		object[] array = this.brushesList;
-		int num = array.Length;
-		while (i < num)
+		object[] brushes = this.brushesList;
+		int brushCount = brushes.Length;
+		while (i < brushCount)
 		{
-			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(array[i], typeof(GameObject)));
+			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(brushes[i], typeof(GameObject)));
 			i++;
 		}
 		int j = 0;
-		object[] array2 = this.propsList;
-		int num2 = array2.Length;
-		while (j < num2)
+		object[] props = this.propsList;
+		int propCount = props.Length;
+		while (j < propCount)
 		{
-			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(array2[j], typeof(GameObject)));
+			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(props[j], typeof(GameObject)));
 			j++;
 		}
 		int k = 0;
-		object[] array3 = this.plantsList;
-		int num3 = array3.Length;
-		while (k < num3)
+		object[] plants = this.plantsList;
+		int plantCount = plants.Length;
+		while (k < plantCount)
 		{
-			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(array3[k], typeof(GameObject)));
+			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(plants[k], typeof(GameObject)));
 			k++;
 		}
 		int l = 0;
-		object[] array4 = this.effectsList;
-		int num4 = array4.Length;
-		while (l < num4)
+		object[] effects = this.effectsList;
+		int effectCount = effects.Length;
+		while (l < effectCount)
 		{
-			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(array4[l], typeof(GameObject)));
+			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(effects[l], typeof(GameObject)));
 			l++;
 		}
 		int m = 0;
-		object[] array5 = this.gameplayList;
-		int num5 = array5.Length;
-		while (m < num5)
+		object[] gameplay = this.gameplayList;
+		int gameplayCount = gameplay.Length;
+		while (m < gameplayCount)
 		{
-			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(array5[m], typeof(GameObject)));
+			allPrefabsArray.Add((GameObject)RuntimeServices.Coerce(gameplay[m], typeof(GameObject)));
 			m++;
 		}
 		this.allPrefabs = (GameObject[])allPrefabsArray.ToBuiltin(typeof(GameObject));
@@ -1772,7 +1772,7 @@ public class LevelEditor : MonoBehaviour
 
 	public virtual void SetParent(GameObject go)
 	{
-		Transform transform = null;
+		Transform parent = null;
 		string tag = go.tag;
 		if (tag != null)
 		{
@@ -1782,41 +1782,41 @@ public class LevelEditor : MonoBehaviour
 				// back to props and are logged.
 				if (!(MeshGrass)go.GetComponent(typeof(MeshGrass)))
 				{
-					transform = this.brushesParent.transform;
+					parent = this.brushesParent.transform;
 				}
 				else
 				{
-					transform = this.plantsParent.transform;
+					parent = this.plantsParent.transform;
 				}
 			}
 			else if (RuntimeServices.EqualityOperator(tag, "PrefabProp"))
 			{
-				transform = this.propsParent.transform;
+				parent = this.propsParent.transform;
 			}
 			else if (RuntimeServices.EqualityOperator(tag, "PrefabPlant"))
 			{
-				transform = this.plantsParent.transform;
+				parent = this.plantsParent.transform;
 			}
 			else if (RuntimeServices.EqualityOperator(tag, "PrefabEffect"))
 			{
-				transform = this.effectsParent.transform;
+				parent = this.effectsParent.transform;
 			}
 			else if (RuntimeServices.EqualityOperator(tag, "PrefabGameplay"))
 			{
-				transform = this.gameplayParent.transform;
+				parent = this.gameplayParent.transform;
 			}
 			else
 			{
-				transform = this.propsParent.transform;
+				parent = this.propsParent.transform;
 				Debug.Log("Parent not found for " + go.name);
 			}
 		}
 		else
 		{
-			transform = this.propsParent.transform;
+			parent = this.propsParent.transform;
 			Debug.Log("Parent not found for " + go.name);
 		}
-		go.transform.parent = transform;
+		go.transform.parent = parent;
 	}
 
 	public virtual GameObject SpawnPrefab(GameObject prefab, Vector3 pos, Quaternion rot)
