@@ -401,14 +401,14 @@ public class LevelEditor : MonoBehaviour
 		this.sunModel.transform.localRotation = Quaternion.identity;
 		// If no skybox matches the current one, the choice stays at 0. MediumLoop then applies
 		// that skybox.
-		for (int i = 0; i < ((Array)this.skyboxesList).Length; i++)
+		for (int i = 0; i < this.skyboxesList.Length; i++)
 		{
 			if (RuntimeServices.EqualityOperator(RenderSettings.skybox, this.skyboxesList[i]))
 			{
 				this.skyBoxChoice = i;
 			}
 		}
-		for (int j = 0; j < ((Array)this.musicList).Length; j++)
+		for (int j = 0; j < this.musicList.Length; j++)
 		{
 			if (this.musicScript.levelTrack == j)
 			{
@@ -737,7 +737,7 @@ public class LevelEditor : MonoBehaviour
 
 	public virtual void ArrowScale()
 	{
-		for (int i = 0; i < ((Array)this.arrows).Length; i++)
+		for (int i = 0; i < this.arrows.Length; i++)
 		{
 			if (this.arrows[i])
 			{
@@ -863,10 +863,10 @@ public class LevelEditor : MonoBehaviour
 			GUILayout.BeginArea(this.sidebarRect, this.skin.box);
 			GUILayout.BeginVertical(new GUILayoutOption[0]);
 			this.prefabScroll = GUILayout.BeginScrollView(this.prefabScroll, false, true, new GUILayoutOption[0]);
-			if (this.currentList != null && ((Array)this.currentList).Length > 0)
+			if (this.currentList != null && this.currentList.Length > 0)
 			{
 				int i = 0;
-				while (i < ((Array)this.currentList).Length)
+				while (i < this.currentList.Length)
 				{
 					this.BuildPrefabListItem(this.currentList[i]);
 					i++;
@@ -1010,7 +1010,7 @@ public class LevelEditor : MonoBehaviour
 						if (this.ambientSoundScript)
 						{
 							GUILayout.Label(Language.sound + " " + this.ambientSoundScript.sound.name, new GUILayoutOption[0]);
-							this.ambientChoice = (int)GUILayout.HorizontalSlider((float)this.ambientChoice, 0f, (float)(((Array)this.ambientSoundsList).Length - 1), new GUILayoutOption[0]);
+							this.ambientChoice = (int)GUILayout.HorizontalSlider((float)this.ambientChoice, 0f, (float)(this.ambientSoundsList.Length - 1), new GUILayoutOption[0]);
 						}
 					}
 					else
@@ -1055,10 +1055,10 @@ public class LevelEditor : MonoBehaviour
 						}
 						if (!this.specialBrush)
 						{
-							for (int j = 0; j < ((Array)this.brush.renderer.sharedMaterials).Length; j++)
+							for (int j = 0; j < this.brush.renderer.sharedMaterials.Length; j++)
 							{
 								GUILayout.Label(this.matSelections[j] + ": " + this.brushMaterials[j].name, new GUILayoutOption[0]);
-								this.matSelections[j] = (int)GUILayout.HorizontalSlider((float)this.matSelections[j], 0f, (float)(((Array)this.surfacesList).Length - 1), new GUILayoutOption[0]);
+								this.matSelections[j] = (int)GUILayout.HorizontalSlider((float)this.matSelections[j], 0f, (float)(this.surfacesList.Length - 1), new GUILayoutOption[0]);
 								object surface = this.surfacesList[this.matSelections[j]];
 								if (!(surface is Material))
 								{
@@ -1280,12 +1280,12 @@ public class LevelEditor : MonoBehaviour
 				if (this.skyboxesList != null)
 				{
 					GUILayout.Label(Language.skybox + " " + this.skyBoxChoice, new GUILayoutOption[0]);
-					this.skyBoxChoice = (int)GUILayout.HorizontalSlider((float)this.skyBoxChoice, 0f, (float)(((Array)this.skyboxesList).Length - 1), new GUILayoutOption[0]);
+					this.skyBoxChoice = (int)GUILayout.HorizontalSlider((float)this.skyBoxChoice, 0f, (float)(this.skyboxesList.Length - 1), new GUILayoutOption[0]);
 				}
 				if (this.musicList != null)
 				{
 					GUILayout.Label(Language.music + " " + this.musicChoice, new GUILayoutOption[0]);
-					this.musicChoice = (int)GUILayout.HorizontalSlider((float)this.musicChoice, 0f, (float)(((Array)this.musicList).Length - 1), new GUILayoutOption[0]);
+					this.musicChoice = (int)GUILayout.HorizontalSlider((float)this.musicChoice, 0f, (float)(this.musicList.Length - 1), new GUILayoutOption[0]);
 				}
 				GUILayout.EndVertical();
 				GUILayout.EndArea();
@@ -1350,7 +1350,7 @@ public class LevelEditor : MonoBehaviour
 				GUILayout.BeginVertical(new GUILayoutOption[0]);
 				GUILayout.Label(Language.editorSave, new GUILayoutOption[0]);
 				this.saveOpenScroll = GUILayout.BeginScrollView(this.saveOpenScroll, false, true, new GUILayoutOption[0]);
-				for (int l = 0; l < ((Array)this.allMaps).Length; l++)
+				for (int l = 0; l < this.allMaps.Length; l++)
 				{
 					this.BuildMapListSaveItem(this.allMaps[l]);
 				}
@@ -1387,7 +1387,7 @@ public class LevelEditor : MonoBehaviour
 				GUILayout.BeginVertical(new GUILayoutOption[0]);
 				GUILayout.Label(Language.editorOpen, new GUILayoutOption[0]);
 				this.saveOpenScroll = GUILayout.BeginScrollView(this.saveOpenScroll, false, true, new GUILayoutOption[0]);
-				for (int m = 0; m < ((Array)this.allMaps).Length; m++)
+				for (int m = 0; m < this.allMaps.Length; m++)
 				{
 					this.BuildMapListOpenItem(this.allMaps[m]);
 				}
@@ -1412,7 +1412,7 @@ public class LevelEditor : MonoBehaviour
 				GUILayout.BeginVertical(new GUILayoutOption[0]);
 				GUILayout.Label("<b><color=#ff2222>" + Language.editorDelete.ToUpper() + "!</color></b>", new GUILayoutOption[0]);
 				this.saveOpenScroll = GUILayout.BeginScrollView(this.saveOpenScroll, false, true, new GUILayoutOption[0]);
-				for (int n = 0; n < ((Array)this.allMaps).Length; n++)
+				for (int n = 0; n < this.allMaps.Length; n++)
 				{
 					this.BuildMapListDeleteItem(this.allMaps[n]);
 				}
@@ -1858,7 +1858,7 @@ public class LevelEditor : MonoBehaviour
 		GameObject[] newNodes = (nodes.ToBuiltin(typeof(GameObject)) as GameObject[]);
 		Global.ReturnAmbientScript().nodes = newNodes;
 		// Playback stops once the last node is gone.
-		if (((Array)newNodes).Length <= 0)
+		if (newNodes.Length <= 0)
 		{
 			Global.ReturnAmbientScript().Stop();
 		}
@@ -2022,7 +2022,7 @@ public class LevelEditor : MonoBehaviour
 		}
 		else
 		{
-			for (int i = 0; i < ((Array)this.arrows).Length; i++)
+			for (int i = 0; i < this.arrows.Length; i++)
 			{
 				if (hit.collider.gameObject == this.arrows[i])
 				{
@@ -2067,8 +2067,8 @@ public class LevelEditor : MonoBehaviour
 				{
 					this.specialBrush = true;
 				}
-				this.matSelections = new int[((Array)this.brushMaterials).Length];
-				for (int j = 0; j < ((Array)this.brushMaterials).Length; j++)
+				this.matSelections = new int[this.brushMaterials.Length];
+				for (int j = 0; j < this.brushMaterials.Length; j++)
 				{
 					// IndexOf gives -1 when a brush material is not in surfacesList, as happens
 					// for entries filtered out in LoadMaterials.
@@ -2094,7 +2094,7 @@ public class LevelEditor : MonoBehaviour
 			if ((AmbientSound)this.selected.GetComponent(typeof(AmbientSound)))
 			{
 				this.ambientSoundScript = (AmbientSound)this.selected.GetComponent(typeof(AmbientSound));
-				for (int k = 0; k < ((Array)this.ambientSoundsList).Length; k++)
+				for (int k = 0; k < this.ambientSoundsList.Length; k++)
 				{
 					if (RuntimeServices.EqualityOperator(this.ambientSoundScript.sound, this.ambientSoundsList[k]))
 					{
@@ -2242,8 +2242,8 @@ public class LevelEditor : MonoBehaviour
 		if (!(Brush)this.selected.GetComponent(typeof(Brush)))
 		{
 			this.selectedMaterials = Global.GetMaterials(this.selected.gameObject);
-			this.selectedShaders = new Shader[((Array)this.selectedMaterials).Length];
-			for (int i = 0; i < ((Array)this.selectedMaterials).Length; i++)
+			this.selectedShaders = new Shader[this.selectedMaterials.Length];
+			for (int i = 0; i < this.selectedMaterials.Length; i++)
 			{
 				this.selectedShaders[i] = this.selectedMaterials[i].shader;
 				this.selectedMaterials[i].shader = this.selectionShader;
@@ -2255,7 +2255,7 @@ public class LevelEditor : MonoBehaviour
 	{
 		if (this.selectedMaterials != null)
 		{
-			for (int i = 0; i < ((Array)this.selectedMaterials).Length; i++)
+			for (int i = 0; i < this.selectedMaterials.Length; i++)
 			{
 				this.selectedMaterials[i].shader = this.selectedShaders[i];
 			}
@@ -2293,7 +2293,7 @@ public class LevelEditor : MonoBehaviour
 	{
 		bool targetBehavior = true;
 		int outputBehavior = default(int);
-		for (int i = 0; i < ((Array)this.manipMode).Length; i++)
+		for (int i = 0; i < this.manipMode.Length; i++)
 		{
 			if (this.manipMode[i] == targetBehavior)
 			{
@@ -2305,11 +2305,11 @@ public class LevelEditor : MonoBehaviour
 
 	public virtual void ChangeMode(int mode)
 	{
-		for (int i = 0; i < ((Array)this.manipMode).Length; i++)
+		for (int i = 0; i < this.manipMode.Length; i++)
 		{
 			// Exactly one mode stays true. The value is clamped, so the mode keys stop at the ends
 			// instead of wrapping. Example: -1 selects 0 and 2 selects 1.
-			this.manipMode[i] = (i == Mathf.Clamp(mode, 0, ((Array)this.manipMode).Length - 1));
+			this.manipMode[i] = (i == Mathf.Clamp(mode, 0, this.manipMode.Length - 1));
 		}
 	}
 
