@@ -308,7 +308,7 @@ public class LevelEditor : MonoBehaviour
 		this.saveOpenScroll = Vector2.zero;
 		this.moveSpeed = 10f;
 		this.helpTextNames = "Move Camera: " + "\n" + "Select/Move: " + "\n" + "Move Alternate A: " + "\n" + "Move Alternate B: " + "\n" + "Deselect: " + "\n" + "Copy: " + "\n" + "Delete: " + "\n" + "Reset Camera: " + "\n" + "Reset Transform: " + "\n" + "Zoom to Object: ";
-		this.helpTextKeys = (object)SettingsInfo.fire2Key.code + " + " + SettingsInfo.forwardKey.code + SettingsInfo.leftKey.code + SettingsInfo.backwardKey.code + SettingsInfo.rightKey.code + "\n" + SettingsInfo.fire1Key.code + "\n" + SettingsInfo.fire1Key.code + " + " + SettingsInfo.manipulateKey.code + "\n" + SettingsInfo.fire1Key.code + " + " + SettingsInfo.manipulateAltKey.code + "\n" + SettingsInfo.fire3Key.code + "\n" + SettingsInfo.copyKey.code + "\n" + SettingsInfo.deleteKey.code + "\n" + SettingsInfo.fire2Key.code + " + " + SettingsInfo.resetKey.code + "\n" + SettingsInfo.fire1Key.code + " + " + SettingsInfo.resetKey.code + "\n" + SettingsInfo.zoomKey.code;
+		this.helpTextKeys = SettingsInfo.fire2Key.code + " + " + SettingsInfo.forwardKey.code + SettingsInfo.leftKey.code + SettingsInfo.backwardKey.code + SettingsInfo.rightKey.code + "\n" + SettingsInfo.fire1Key.code + "\n" + SettingsInfo.fire1Key.code + " + " + SettingsInfo.manipulateKey.code + "\n" + SettingsInfo.fire1Key.code + " + " + SettingsInfo.manipulateAltKey.code + "\n" + SettingsInfo.fire3Key.code + "\n" + SettingsInfo.copyKey.code + "\n" + SettingsInfo.deleteKey.code + "\n" + SettingsInfo.fire2Key.code + " + " + SettingsInfo.resetKey.code + "\n" + SettingsInfo.fire1Key.code + " + " + SettingsInfo.resetKey.code + "\n" + SettingsInfo.zoomKey.code;
 		this.workshopLevelName = string.Empty;
 		this.workshopLevelTitle = string.Empty;
 		this.workshopLevelDescription = string.Empty;
@@ -480,7 +480,7 @@ public class LevelEditor : MonoBehaviour
 					{
 						// On release each face offset is snapped to snapSize before the final
 						// build. Example: with snapSize 0.5, an offset of 1.3 becomes 1.5.
-						parameters[i] = (float)(Mathf.Round(parameters[i] / this.snapSize) * this.snapSize);
+						parameters[i] = Mathf.Round(parameters[i] / this.snapSize) * this.snapSize;
 					}
 					this.CreateBrush(true);
 					this.Arrows();
@@ -684,13 +684,12 @@ public class LevelEditor : MonoBehaviour
 			}
 			if (this.ambientSoundScript && !RuntimeServices.EqualityOperator(this.ambientSoundScript.sound, this.ambientSoundsList[this.ambientChoice]))
 			{
-				AmbientSound ambientSound = this.ambientSoundScript;
 				object sound = this.ambientSoundsList[this.ambientChoice];
 				if (!(sound is AudioClip))
 				{
 					sound = RuntimeServices.Coerce(sound, typeof(AudioClip));
 				}
-				ambientSound.sound = (AudioClip)sound;
+				this.ambientSoundScript.sound = (AudioClip)sound;
 			}
 			if (this.musicList != null && this.musicScript.levelTrack != this.musicChoice)
 			{
@@ -1515,7 +1514,7 @@ public class LevelEditor : MonoBehaviour
 				// give 4; typing 7 gives a change of 3, so left gets Floor(1.5)=1 and right gets
 				// Ceil(1.5)=2. A change of -3 gives left -2 and right -1.
 				changeAmount = inputValue - (this.brushParameters[2] + this.brushParameters[3] + brushRefBounds.size.x);
-				changeAmount = (float)Mathf.Round(changeAmount);
+				changeAmount = Mathf.Round(changeAmount);
 				this.brushParameters[2] = this.brushParameters[2] + (float)Mathf.FloorToInt(changeAmount / 2f);
 				this.brushParameters[3] = this.brushParameters[3] + (float)Mathf.CeilToInt(changeAmount / 2f);
 			}
@@ -1525,7 +1524,7 @@ public class LevelEditor : MonoBehaviour
 				// Same split for height, but the top gets the Ceil half and the bottom the Floor
 				// half. An odd change therefore grows the brush upward: +3 gives up +2, down +1.
 				changeAmount = inputValue - (this.brushParameters[0] + this.brushParameters[1] + brushRefBounds.size.y);
-				changeAmount = (float)Mathf.Round(changeAmount);
+				changeAmount = Mathf.Round(changeAmount);
 				this.brushParameters[0] = this.brushParameters[0] + (float)Mathf.CeilToInt(changeAmount / 2f);
 				this.brushParameters[1] = this.brushParameters[1] + (float)Mathf.FloorToInt(changeAmount / 2f);
 			}
@@ -1533,7 +1532,7 @@ public class LevelEditor : MonoBehaviour
 			{
 				float inputValue = Global.StringToFloat(this.inputSizeZ);
 				changeAmount = inputValue - (this.brushParameters[4] + this.brushParameters[5] + brushRefBounds.size.z);
-				changeAmount = (float)Mathf.Round(changeAmount);
+				changeAmount = Mathf.Round(changeAmount);
 				this.brushParameters[4] = this.brushParameters[4] + (float)Mathf.FloorToInt(changeAmount / 2f);
 				this.brushParameters[5] = this.brushParameters[5] + (float)Mathf.CeilToInt(changeAmount / 2f);
 			}
@@ -2008,7 +2007,7 @@ public class LevelEditor : MonoBehaviour
 	public virtual void Select()
 	{
 		RaycastHit hit = default(RaycastHit);
-		Ray ray = Camera.main.ScreenPointToRay(new Vector3((float)Input.mousePosition.x, (float)Input.mousePosition.y, 0f));
+		Ray ray = Camera.main.ScreenPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0f));
 		// The abstract layer, which holds the resize arrows, is tested first. Hitting an arrow
 		// keeps the current selection and starts a drag; any other press deselects and then tries
 		// to select what was clicked.
@@ -2388,9 +2387,9 @@ public class LevelEditor : MonoBehaviour
 					this.setRot += rotate;
 					// Rotation also adds up unsnapped in setRot and is shown snapped to snapAngle.
 					// Example: 12.4 degrees on y with snapAngle 5 shows 10.
-					float xAxis = (float)Mathf.Round(this.setRot.x / this.snapAngle) * this.snapAngle;
-					float yAxis = (float)Mathf.Round(this.setRot.y / this.snapAngle) * this.snapAngle;
-					float zAxis = (float)Mathf.Round(this.setRot.z / this.snapAngle) * this.snapAngle;
+					float xAxis = Mathf.Round(this.setRot.x / this.snapAngle) * this.snapAngle;
+					float yAxis = Mathf.Round(this.setRot.y / this.snapAngle) * this.snapAngle;
+					float zAxis = Mathf.Round(this.setRot.z / this.snapAngle) * this.snapAngle;
 					this.selected.rotation = Quaternion.Euler(xAxis, yAxis, zAxis);
 					if (this.brush)
 					{
