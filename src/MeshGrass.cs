@@ -18,7 +18,7 @@ public class MeshGrass : MonoBehaviour
 	/// </summary>
 	public virtual void Grow(float width, float height)
 	{
-		var offset = 0.15f;
+		var cutoff = 0.15f;
 		// The seed mixes patch area with the world position, so patches of equal size at different
 		// places get different noise.
 		var seed = (int)(width * height + (UnityBuiltins.parseInt(Mathf.Abs(transform.position.x)) % 6139 + UnityBuiltins.parseInt(Mathf.Abs(transform.position.z)) % 7123)) * 9;
@@ -26,7 +26,7 @@ public class MeshGrass : MonoBehaviour
 		Mow();
 		width = Mathf.Clamp(Mathf.Abs(width), 1, 256);
 		height = Mathf.Clamp(Mathf.Abs(height), 1, 256);
-		offset = Mathf.Clamp01(offset);
+		cutoff = Mathf.Clamp01(cutoff);
 
 		// Keeps the combined mesh under 65535 vertices: texels times grassMesh vertices stays
 		// below that limit, and density is capped at 2 texels per unit. Example: a 10 by 10 patch
@@ -37,7 +37,7 @@ public class MeshGrass : MonoBehaviour
 		surfaceObject.renderer.enabled = true;
 		surfaceObject.transform.localScale = new Vector3(width, height, 1);
 		surfaceObject.transform.localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
-		surfaceObject.renderer.material.SetFloat("_Cutoff", offset);
+		surfaceObject.renderer.material.SetFloat("_Cutoff", cutoff);
 
 		// One texel per grass slot; width 10 at divisor 2 gives a 20-texel-wide texture.
 		perlinTexture = new Texture2D((int)(width * divisor), (int)(height * divisor));
@@ -64,7 +64,7 @@ public class MeshGrass : MonoBehaviour
 
 		for(var y = 0; y < perlinTexture.height; y ++){
 			for(var x = 0; x < perlinTexture.width; x ++){
-				var index2 = y * perlinTexture.width + x;
+				var pixelIndex = y * perlinTexture.width + x;
 				var xCoord = (float)x / perlinTexture.width;
 				var yCoord = (float)y / perlinTexture.height;
 				var value = Mathf.PerlinNoise(seed + xCoord * increment, seed + yCoord * increment2);
@@ -72,10 +72,10 @@ public class MeshGrass : MonoBehaviour
 				// half-width and 0 at the border.
 				value *= Mathf.Clamp01(diminish - Mathf.Abs(x - mid) / mid * diminish);
 				value *= Mathf.Clamp01(diminish2 - Mathf.Abs(y - mid2) / mid2 * diminish2);
-				pixels[index2] = new Color(value, value, value);
+				pixels[pixelIndex] = new Color(value, value, value);
 				// Blades grow only where the faded noise passes the same cutoff the surface shader
 				// uses, so the mesh matches the visible texture.
-				if(value > offset){
+				if(value > cutoff){
 					var scl = new Vector3(1, UnityEngine.Random.Range(0.5f, 1.5f), 1);
 					var pos = new Vector3(xCoord * width + xOffset + UnityEngine.Random.Range(-offsetRange, offsetRange), scl.y / 2, yCoord * height + yOffset + UnityEngine.Random.Range(-offsetRange, offsetRange));
 					// Small random tilt and a full random turn keep repeated blades from lining
