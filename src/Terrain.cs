@@ -19,7 +19,7 @@ public class Terrain : MonoBehaviour
 		gameObject.AddComponent(typeof(MeshFilter));
 		gameObject.AddComponent(typeof(MeshRenderer));
 		renderer.sharedMaterial = terrainMaterial;
-		var Cube = ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh;
+		var mesh = ((MeshFilter)GetComponent(typeof(MeshFilter))).mesh;
 		// Grid resolution is half the requested size, held within 4 to 255 vertices per side; the
 		// default 112 by 62 gives 56 by 31.
 		width = (int)Mathf.Clamp(UnityBuiltins.parseFloat(width) / 2.0f, 4, 255);
@@ -43,8 +43,8 @@ public class Terrain : MonoBehaviour
 			}
 		}
 
-		Cube.vertices = vertices;
-		Cube.uv = UVs;
+		mesh.vertices = vertices;
+		mesh.uv = UVs;
 		var triangles = new int[(length - 1) * (width - 1) * 6];
 		var index = 0;
 
@@ -61,13 +61,13 @@ public class Terrain : MonoBehaviour
         triangles[index ++] = j * width + ii + 1;
 			}
 		}
-		Cube.triangles = triangles;
-		Cube.RecalculateNormals();
+		mesh.triangles = triangles;
+		mesh.RecalculateNormals();
     // The collider gets its own mesh copied from the render mesh, so it has the same shape.
     var newMesh = new Mesh();
     newMesh.name = "meshcollider";
-    newMesh.vertices = Cube.vertices;
-    newMesh.triangles = Cube.triangles;
+    newMesh.vertices = mesh.vertices;
+    newMesh.triangles = mesh.triangles;
     ((MeshCollider)GetComponent(typeof(MeshCollider))).sharedMesh = newMesh;
 	}
 }
