@@ -14,11 +14,11 @@ public class CameraMenu : MonoBehaviour{
 	public Transform nextRoot; //The empty that we'll be following after a transition is over. 
 	
 	public virtual void Start(){
-		// Until Blah runs, the root is the camera itself, so it shakes around its own moving
+		// Until SwitchToNextRoot runs, the root is the camera itself, so it shakes around its own moving
 		// position.
 		cameraRoot = Camera.main.transform;
-		//Calls the function Blah after 3 seconds.
-		Invoke("Blah", 3f);
+		//Calls the function SwitchToNextRoot after 3 seconds.
+		Invoke("SwitchToNextRoot", 3f);
 	}
 	
 	public virtual void Update(){
@@ -32,7 +32,7 @@ public class CameraMenu : MonoBehaviour{
 	}
 
 	//Switches the camera over to the next root.
-	public virtual void Blah(){
+	public virtual void SwitchToNextRoot(){
 		cameraRoot = nextRoot;
 	}
 }

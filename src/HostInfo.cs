@@ -41,13 +41,12 @@ public class HostInfo{
 		else if(ping < 300) myPingColor = "ffff00ff";
 		
 		//Are we some sort of speshul server.
-		string favoriteColor = "00";
+		string passwordColor = "00";
 		string dedicatedColor = "00";
-		// The first column's alpha follows hasPassword, not favorite.
-		if(hasPassword) favoriteColor = "ff";
+		if(hasPassword) passwordColor = "ff";
 		if(dedicated) dedicatedColor = "ff";
 		//Now build the string. 
-		string hostStringFav = "<color=#ffffff" + favoriteColor + ">" + Global.StringPad("•", 20) + "</color>";
+		string hostStringPassword = "<color=#ffffff" + passwordColor + ">" + Global.StringPad("•", 20) + "</color>";
 		string hostStringDed = "<color=#ffffff" + dedicatedColor + ">" + Global.StringPad("•", 20) + "</color>";
 		// The numbers passed to StringPad set each column's width, so changing one shifts every
 		// column after it.
@@ -57,6 +56,6 @@ public class HostInfo{
 		string hostStringMap = Global.StringPad(currentMap, 400);
 		string hostStringVersion = Global.StringPad(version, 80);
 	
-		hostString = hostStringFav + hostStringDed + hostStringPing + hostStringPlayers + hostStringName + hostStringMap + hostStringVersion;
+		hostString = hostStringPassword + hostStringDed + hostStringPing + hostStringPlayers + hostStringName + hostStringMap + hostStringVersion;
 	}
 }

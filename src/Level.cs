@@ -388,13 +388,13 @@ public class Level : MonoBehaviour
 	{
 		if (Network.isServer)
 		{
-			GameObject[] headers = Global.ReturnPlayers();
-			for (int i=0; i<headers.Length; i++) { 
-				if (headers[i].networkView.isMine) {
-					if ((Player)headers[i].GetComponent(typeof(Player)))		{ ((Player)headers[i].GetComponent(typeof(Player))).ForceBroadcast(); }
-					else if ((Spectator)headers[i].GetComponent(typeof(Spectator))) { ((Spectator)headers[i].GetComponent(typeof(Spectator))).ForceBroadcast(); }
+			GameObject[] players = Global.ReturnPlayers();
+			for (int i=0; i<players.Length; i++) { 
+				if (players[i].networkView.isMine) {
+					if ((Player)players[i].GetComponent(typeof(Player)))		{ ((Player)players[i].GetComponent(typeof(Player))).ForceBroadcast(); }
+					else if ((Spectator)players[i].GetComponent(typeof(Spectator))) { ((Spectator)players[i].GetComponent(typeof(Spectator))).ForceBroadcast(); }
 				} else {
-					headers[i].networkView.RPC("ForceBroadcast", headers[i].networkView.owner, new object[0]); 
+					players[i].networkView.RPC("ForceBroadcast", players[i].networkView.owner, new object[0]); 
 				}
 			}
 		}
@@ -449,21 +449,19 @@ public class Level : MonoBehaviour
 	//Timed respawning loop, via server.
 	public void RespawnLoop()
 	{
-		bool isDead = true;
-		
 		if (gameEnded == false)
 		{
-			GameObject[] headers = Global.ReturnHumanPlayers();
-			Player health = null;
-			for (int i=0; i<headers.Length; i++)
+			GameObject[] players = Global.ReturnHumanPlayers();
+			Player player = null;
+			for (int i=0; i<players.Length; i++)
 			{
-				health = (Player)headers[i].GetComponent(typeof(Player));
-				if (health.canRespawn == isDead)
+				player = (Player)players[i].GetComponent(typeof(Player));
+				if (player.canRespawn)
 				{
-					if (headers[i].networkView.isMine) {
-						health.ForceRequestRespawn();
+					if (players[i].networkView.isMine) {
+						player.ForceRequestRespawn();
 					} else {
-						headers[i].networkView.RPC("ForceRequestRespawn", headers[i].networkView.owner, new object[0]);
+						players[i].networkView.RPC("ForceRequestRespawn", players[i].networkView.owner, new object[0]);
 					}
 				}
 			}

@@ -43,7 +43,7 @@ public class PlayerAnimator : MonoBehaviour {
 	/// replicated updates; sendRate 15 gives a 1/15 ≈ 0.067 s step.
 	/// </summary>
 	public virtual IEnumerator GetVelocity() {
-		float rate= 1/float.Parse(Network.sendRate.ToString());
+		float rate= 1/Network.sendRate;
 		
 
 		while(true) {			
@@ -70,7 +70,6 @@ public class PlayerAnimator : MonoBehaviour {
 	/// per second.
 	/// </summary>
 	public virtual IEnumerator AnimatorLoop() {
-		bool a=true;
 		int groundedHash = Animator.StringToHash("Grounded");
 		int jumpChargingHash = Animator.StringToHash("JumpCharging");
 		int armsHitHash = Animator.StringToHash("ArmsHit");
@@ -129,10 +128,10 @@ public class PlayerAnimator : MonoBehaviour {
 			// written above in this same frame.
 			if(getJumpCharging != myJumpCharging) {
 				if(myJumpCharging) {
-					if(getGrounded == a) {					
+					if(getGrounded) {					
 						ChangeState("Duck Movement", 0, 0.15f);
 					}
-				} else if(getGrounded == a)  {
+				} else if(getGrounded)  {
 					ChangeState("Ground Movement", 0, 0.15f);
 				}
 				
