@@ -256,15 +256,16 @@ public partial class Global : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stores the name at index + 1, so slot 0 is never written here. An index without room is
-	/// ignored.
+	/// Stores the name at index + 1, so slot 0 is never written here. An index without room
+	/// makes room for it.
 	/// </summary>
 	public static void SetPlayer(int index, string name)
 	{
-		if (Global.players.Length > index + 1)
+		if (Global.players.Length <= index + 1)
 		{
-			Global.players[index + 1] = name;
+			System.Array.Resize(ref Global.players, index + 2);
 		}
+		Global.players[index + 1] = name;
 	}
 
 	/// <summary>

@@ -43,6 +43,25 @@ public class ChatTests : IDisposable
 	}
 
 	[Fact]
+	public void BanTurnsAwayTheClientThatTakesTheLastPlace()
+	{
+		Game.Home();
+		PlayerInfo.playerName = "Host";
+		Game.Host(26405, () => Game.Do("type " + Controls.After("Max Players") + " 2"));
+		Game.Do("key Escape");
+		using var client = new Copy("ban-client");
+		client.Join();
+		Game.Until(() => Network.connections.Length == 1);
+		Say("/ban " + Environment.UserName);
+		Game.Until(() => Said(Language.banning + " " + Environment.UserName + " @ 127.0.0.1"));
+		client.Type("wait 2"); client.Type("screen"); client.Type("click OK");
+		Assert.True(client.Says("You were kicked."));
+		client.Join(); client.Type("wait 2"); client.Type("screen");
+		Game.Until(() => client.Output.Contains("You are banned from this server."));
+		Global.Pardon(Environment.UserName);
+	}
+
+	[Fact]
 	public void BanWritesTheBanListOnceAndPardonTakesTheNameOut()
 	{
 		Home();
